@@ -1,0 +1,124 @@
+using System;
+using Elvizo.ESD.Controls.Canvas.Objects;
+using Elvizo.ESD.Dataflows.Stages;
+using Elvizo.ESD.Dataflows;
+using Elvizo.ESD.Common.Applications.Dataflows.Editing.ContextMenu.Actions;
+using Elvizo.ESD.Flows.FlowAccess;
+using Elvizo.ESD.Common.Applications.Dataflows.Editing.Controls;
+using Elvizo.ESD.PlugInSDK.Interfaces.DataInterchange;
+using EventMediator = Elvizo.ESD.ApplicationShell.Events.Framework.EventMediator;
+using Elvizo.ESD.ApplicationShell.Events.Framework;
+using Elvizo.ESD.Common.Applications.Editing.Events;
+using Elvizo.ESD.Controls.Canvas;
+using Elvizo.ESD.ApplicationShell.Services.Framework.Services.Settings;
+using Elvizo.ESD.Core.ApplicationShell;
+using Elvizo.ESD.Controls.Canvas.Model;
+
+using Northwoods.Go.Draw;
+using Elvizo.ESD.Common.Applications.Dataflows.Editing.Operators;
+
+using Elvizo.ESD.Common.Applications.Dataflows.Editing.Operators.Utilities;
+
+using Elvizo.ESD.MultiLang.I18N;
+
+using Elvizo.ESD.Utilities.Documentation;
+using Elvizo.ESD.Utilities.LogWrapper;
+
+using Elvizo.ESD.PlugInSDK.Interfaces;
+using Elvizo.ESD.PlugInSDK.Export;
+using System.Windows;
+using Elvizo.ESD.Utilities.Diagnostics.Performance;
+using Elvizo.ESD.Common.Applications.Dataflows.FlowJobAssignment;
+using Elvizo.ESD.Common.Applications.Dataflows.Inspection.ErrorItems;
+using Elvizo.ESD.Common.Applications.Dataflows.NodeSpecs.Builders.IniSettings;
+using Elvizo.ESD.Common.Applications.Dataflows.NodeSpecs.Builders.DefaultSettings;
+using Elvizo.ESD.DataAccess.Settings;
+using Elvizo.ESD.Dataflows.Stages.Subgraph.Views;
+using Elvizo.ESD.PlugInSDK.Base.ExecutableComponents;
+using Elvizo.ESD.Security.Services.Interfaces;
+using Elvizo.ESD.Dataflows.Stages.Views.NoOptions;
+using Elvizo.ESD.Dataflows.Stages.ErrorHandling;
+using Elvizo.ESD.Dataflows.Stages.Subgraph.Interfaces;
+using Elvizo.ESD.Dataflows.Stages.Subgraph;
+using Elvizo.ESD.ClientInterfaces;
+using Elvizo.ESD.Common.Applications.Dataflows.Performance.Compilers;
+using Elvizo.ESDCommonUI;
+using Elvizo.ESD.Managers.Painters;
+using Elvizo.ESD.Common.Applications.Dataflows.Properties;
+using Elvizo.ESD.Dataflows;
+using Elvizo.ESD.Common.Applications.Dataflows.Dataflow.Node;
+using Elvizo.ESD.Utilities;
+using Elvizo.ESD.Common.Applications.Dataflows.Editing.ContextMenu.Actions;
+
+namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.ContextMenu.Items
+{
+    /// <summary>
+    /// Context-menu provider that offers "edit subflow" for a stage whose metadata marks it as a
+    /// subflow. The EventMediator must be set before GetActionItems is called, because it is handed
+    /// on to the action object that opens the subflow.
+    /// </summary>
+    public class OpenSubflowItem : IDataflowContextItemProvider
+    {
+        private IEventMediator eventMediator;
+        public IEventMediator EventMediator
+        {
+            get { return eventMediator; }
+            set { eventMediator = value; }
+        }
+
+        /// <summary>
+        /// Determine if the context object is a stage and can open sub flow
+        /// </summary>
+        /// <param name="o">Object to check if this context item can work with</param>
+        /// <param name="controller">Controller used to determine access mode</param>
+        /// <returns>true if this context item can work with the object</returns>
+        public bool CanGet(object o, DataflowController controller)
+        {
+            bool canGet = false;
+            Stage stage = o as Stage;
+
+            StageMetadata metadata = null;
+            if (stage != null)
+            {
+                metadata = stage.StageMetadata;
+            }
+            // Subflow editing is offered only when the controller's access mode allows
+            // modification. Read-only flows never get this item, even for subflow stages.
+            bool modifiableMode = controller.AccessMode.Allows(FlowPermissions.Modifier);
+            // The null check on stage comes before metadata.IsSubflow, so a non-stage object never
+            // dereferences the null metadata. A stage whose StageMetadata is null would still
+            // throw here.
+            canGet = modifiableMode && stage != null && metadata.IsSubflow;
+
+            return canGet;
+        }
+
+        /// <summary>
+        /// Return the OpenSubflow action item.
+        /// </summary>
+        /// <param name="o">Context object</param>
+        /// <param name="controller">Current controller</param>
+        /// <returns>Action item to be used as context menu item</returns>
+        public ActionItem[] GetActionItems(object o, DataflowController controller)
+        {
+            // The handler is built per call, so each menu item is bound to the stage it was opened
+            // on.
+            ActionHandler handler = GetActionHandler(o);
+            ActionItem item = new ActionItem("EditSubflow", Resources.EditDataflow, new DefaultPainter("folder.png"), handler);
+
+            return new ActionItem[] { item };
+        }
+
+        private ActionHandler GetActionHandler(object o)
+        {
+            // The action object captures the stage and the current mediator. Changing
+            // EventMediator afterwards does not affect items already created.
+            StageContextActions handlerObject = new StageContextActions(o as Stage);
+            handlerObject.EventMediator = this.eventMediator;
+
+            ActionHandler handler = new ActionHandler(handlerObject.OnOpenSubflow);
+
+            return handler;
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using Elvizo.ESD.ApplicationShell.Events;
+using Elvizo.ESD.Dataflows;
+
+namespace Elvizo.ESD.Common.Applications.Dataflows.Events
+{
+    /// <summary>
+    /// Raised when a node is deleted from the document tree.
+    /// </summary>
+    public class DocumentNodeDeletedEvent : AbstractEvent
+    {
+        public AbstractDataflowNode ActiveNode { get; set; }
+        public string Path { get; set; }
+    }
+}

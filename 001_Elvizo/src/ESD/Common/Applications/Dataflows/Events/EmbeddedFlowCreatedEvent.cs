@@ -1,0 +1,17 @@
+using Elvizo.ESD.ApplicationShell.Events;
+using Elvizo.ESD.Common.Applications.Dataflows.Nodes;
+
+namespace Elvizo.ESD.Common.Applications.Dataflows.Events
+{
+	/// <summary>
+	/// Carries only the name of the embedded flow just created.
+	/// </summary>
+	public class EmbeddedFlowCreatedEvent : AbstractEvent
+	{
+		public string Name
+		{
+			get;
+			set;
+		}
+	}
+}
