@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Elvizo.ESD.ApplicationShell.Events.Framework;
 using Elvizo.ESD.EnterpriseServer.PlugInSDK.Interfaces;
 using Elvizo.ESD.EnterpriseServer.PlugInSDK.Base;
-using SAL = Elvizo.ESD.SAL.Services;
 
 namespace Elvizo.ESD.Common.Applications.Execution.History
 {

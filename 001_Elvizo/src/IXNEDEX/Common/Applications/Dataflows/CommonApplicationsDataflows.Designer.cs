@@ -1,4 +1,4 @@
-namespace Elvizo.IXNEDEX.Common.Applications.Dataflows {
+namespace Elvizo.ESD.Common.Applications.Dataflows {
     /// <summary>
     ///   A strongly-typed resource class, for looking up localized strings, etc.
     /// </summary>
@@ -26,7 +26,7 @@ namespace Elvizo.IXNEDEX.Common.Applications.Dataflows {
         internal static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Elvizo.IXNEDEX.Common.Applications.Dataflows.CommonApplicationsDataflows", typeof(CommonApplicationsDataflows).Assembly);
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Elvizo.ESD.Common.Applications.Dataflows.CommonApplicationsDataflows", typeof(CommonApplicationsDataflows).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;

@@ -17,7 +17,6 @@ using Elvizo.ESD.ApplicationShell.Events.Canvas;
 using Elvizo.ESD.Common.Applications.Dataflows.Events;
 using Elvizo.ESD.Controls.Canvas;
 using Elvizo.ESD.Controls.Canvas.Events;
-using Elvizo.ESD.ProcessFlow;
 using Elvizo.ESD.Common.Applications.MainWindowShell;
 using Elvizo.ESD.Common.Applications.Editing;
 using Elvizo.ESD.Common.Applications.Editing.Flows.Validation;

@@ -17,7 +17,6 @@ using Elvizo.ESD.Common.Applications.Dataflows.Editing.UsedBy.UI;
 using Elvizo.ESD.Common.Applications.Dataflows.Events;
 using Elvizo.ESD.Controls;
 using Elvizo.ESD.Controls.Canvas.Events;
-using Elvizo.ESD.Dataflows.Controls.Canvas.Event;
 using Elvizo.ESD.EnterpriseServer.PlugInSDK.Base;
 using Elvizo.ESD.ESDControls.Canvas;
 using Elvizo.ESD.Plugin.DataFlows;

@@ -3,7 +3,6 @@ using System.Linq;
 using Elvizo.ESD.ClientInterfaces;
 using Elvizo.ESD.Dataflows.Stages;
 using Elvizo.ESD.EnterpriseServer.PlugInSDK.Interfaces;
-using IChangeInfo = Elvizo.ESD.EnterpriseServer.PlugInSDK.Interfaces.ChangeInfo<Elvizo.ESD.EnterpriseServer.PlugInSDK.Interfaces.IField>;
 
 namespace Elvizo.ESD.Common.Applications.Dataflows.Editing
 {

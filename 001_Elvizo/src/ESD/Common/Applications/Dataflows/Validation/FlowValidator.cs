@@ -30,11 +30,8 @@ using Elvizo.ESD.ProcessFlows;
 using Elvizo.ESD.SAL;
 using Elvizo.ESD.SAL.DataTypes;
 
-using DataflowDefinitions = Elvizo.ESD.SAL.DataTypes.DataflowDefinition;
-using DataflowSal = Elvizo.ESD.SAL.DataTypes.DataflowDefinition;
 using Elvizo.ESD.SAL.Services;
 
-using ProcessFlowSAL = Elvizo.ESD.SAL.DataTypes.ProcessFlowDefinition;
 
 namespace Elvizo.ESD.Common.Applications.Dataflows.Validation
 {

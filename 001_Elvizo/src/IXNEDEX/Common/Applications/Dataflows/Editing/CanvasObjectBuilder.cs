@@ -1,24 +1,24 @@
 using System;
-using Elvizo.IXNEDEX.ApplicationShell.ApplicationUtilities;
-using Elvizo.IXNEDEX.Common.Applications.Dataflows.NodeSpecs;
-using Elvizo.IXNEDEX.Common.Applications.Dataflows.Properties;
-using Elvizo.IXNEDEX.Common.Applications.Editing;
-using Elvizo.IXNEDEX.Common.Applications.Editing.Canvas;
-using Elvizo.IXNEDEX.Common.Applications.Editing.NodeSpecs;
-using Elvizo.IXNEDEX.Controls;
-using Elvizo.IXNEDEX.Controls.Canvas;
-using Elvizo.IXNEDEX.Controls.Canvas.Objects;
-using Elvizo.IXNEDEX.Controls.Canvas.Objects.Descriptors;
-using Elvizo.IXNEDEX.Dataflows.Reports;
-using Elvizo.IXNEDEX.Dataflows.Stages;
-using Elvizo.IXNEDEX.Managers;
-using Elvizo.IXNEDEX.ClientInterfaces;
-using Elvizo.IXNEDEX.ProcessFlows.Activities;
-using Elvizo.IXNEDEX.Managers.Painters;
-using Elvizo.IXNEDEX.Managers.Naming;
-using Elvizo.IXNEDEX.ApplicationShell.Events.Framework;
+using Elvizo.ESD.ApplicationShell.ApplicationUtilities;
+using Elvizo.ESD.Common.Applications.Dataflows.NodeSpecs;
+using Elvizo.ESD.Common.Applications.Dataflows.Properties;
+using Elvizo.ESD.Common.Applications.Editing;
+using Elvizo.ESD.Common.Applications.Editing.Canvas;
+using Elvizo.ESD.Common.Applications.Editing.NodeSpecs;
+using Elvizo.ESD.Controls;
+using Elvizo.ESD.Controls.Canvas;
+using Elvizo.ESD.Controls.Canvas.Objects;
+using Elvizo.ESD.Controls.Canvas.Objects.Descriptors;
+using Elvizo.ESD.Dataflows.Reports;
+using Elvizo.ESD.Dataflows.Stages;
+using Elvizo.ESD.Managers;
+using Elvizo.ESD.ClientInterfaces;
+using Elvizo.ESD.ProcessFlows.Activities;
+using Elvizo.ESD.Managers.Painters;
+using Elvizo.ESD.Managers.Naming;
+using Elvizo.ESD.ApplicationShell.Events.Framework;
 
-namespace Elvizo.IXNEDEX.Common.Applications.Dataflows.Editing
+namespace Elvizo.ESD.Common.Applications.Dataflows.Editing
 {
     /// <summary>
     /// This class encapsulates the creation of canvas objects based on
@@ -110,7 +110,7 @@ namespace Elvizo.IXNEDEX.Common.Applications.Dataflows.Editing
         private void BuildNodeDescriptor(CanvasNodeDescriptor nodeDescriptor, ICanvasNodeSpec spec, IDataflowNode node)
         {
             // Throws if the map has no entry for the spec name.
-            IXNEDEX.SAL.DataTypes.StageDescriptor descriptor = StageInfoMap[spec.Name].Descriptor;
+            ESD.SAL.DataTypes.StageDescriptor descriptor = StageInfoMap[spec.Name].Descriptor;
 
             // Handle flags
             nodeDescriptor.AllowDynamicInputPorts = descriptor.allowDynamicInputPorts;

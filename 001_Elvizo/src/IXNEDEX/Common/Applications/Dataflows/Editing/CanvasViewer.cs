@@ -1,20 +1,20 @@
 using System;
 using System.Windows.Forms;
-using Elvizo.IXNEDEX.ApplicationShell.ApplicationUtilities;
-using Elvizo.IXNEDEX.Common.Applications.Dataflows.Editing.EmbeddedFlow;
-using Elvizo.IXNEDEX.Common.Applications.Editing;
-using Elvizo.IXNEDEX.Controls;
-using Elvizo.IXNEDEX.Controls.Canvas;
-using Elvizo.IXNEDEX.SAL.DataTypes.Versioning;
+using Elvizo.ESD.ApplicationShell.ApplicationUtilities;
+using Elvizo.ESD.Common.Applications.Dataflows.Editing.EmbeddedFlow;
+using Elvizo.ESD.Common.Applications.Editing;
+using Elvizo.ESD.Controls;
+using Elvizo.ESD.Controls.Canvas;
+using Elvizo.ESD.SAL.DataTypes.Versioning;
 using System.ComponentModel;
 
-namespace Elvizo.IXNEDEX.Common.Applications.Dataflows.Editing
+namespace Elvizo.ESD.Common.Applications.Dataflows.Editing
 {
-	public class CanvasViewer : Elvizo.IXNEDEX.Controls.UserControl, IFlowUIContainer
+	public class CanvasViewer : Elvizo.ESD.Controls.UserControl, IFlowUIContainer
 	{
         private Container components;
 
-        public Elvizo.IXNEDEX.Common.Applications.Editing.IEditContextControl EditContextControl { get; private set; }
+        public Elvizo.ESD.Common.Applications.Editing.IEditContextControl EditContextControl { get; private set; }
         
         /// <summary>
         /// Dirty and FlowType are set before the edit control exists; FlowID must not be touched

@@ -1,7 +1,7 @@
-using Elvizo.IXNEDEX.Common.Applications.Editing;
+using Elvizo.ESD.Common.Applications.Editing;
 using Spring.Context;
 
-namespace Elvizo.IXNEDEX.Common.Applications.Dataflows.Editing
+namespace Elvizo.ESD.Common.Applications.Dataflows.Editing
 {
     /// <summary>
     /// Always reports that it can build, so the factory never receives null from it.

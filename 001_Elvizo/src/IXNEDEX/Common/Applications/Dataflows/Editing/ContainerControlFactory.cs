@@ -1,6 +1,6 @@
-using Elvizo.IXNEDEX.Common.Applications.Editing;
+using Elvizo.ESD.Common.Applications.Editing;
 
-namespace Elvizo.IXNEDEX.Common.Applications.Dataflows.Editing
+namespace Elvizo.ESD.Common.Applications.Dataflows.Editing
 {
     public class ContainerControlFactory
     {

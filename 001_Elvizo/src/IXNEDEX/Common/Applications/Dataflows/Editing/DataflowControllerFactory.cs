@@ -1,22 +1,22 @@
 using Spring.Context;
 
-using Elvizo.IXNEDEX.ApplicationShell.Events.Framework;
-using Elvizo.IXNEDEX.Managers.Naming;
-using Elvizo.IXNEDEX.Dataflows;
-using Elvizo.IXNEDEX.ProcessFlows;
-using Elvizo.IXNEDEX.Controls.Canvas;
-using Elvizo.IXNEDEX.Common.Applications.ProcessFlows.Editing;
-using Elvizo.IXNEDEX.Common.Applications.ProcessFlows.Editing.Operators;
-using Elvizo.IXNEDEX.Common.Applications.ProcessFlows.Editing.Deleting;
-using Elvizo.IXNEDEX.Common.Applications.Dataflows.Editing.Operators;
-using Elvizo.IXNEDEX.Common.Applications.Dataflows.Editing.Deleting;
-using Elvizo.IXNEDEX.Common.Applications.Dataflows.Editing.Inspection;
-using Elvizo.IXNEDEX.Common.Applications.Dataflows.Inspection;
+using Elvizo.ESD.ApplicationShell.Events.Framework;
+using Elvizo.ESD.Managers.Naming;
+using Elvizo.ESD.Dataflows;
+using Elvizo.ESD.ProcessFlows;
+using Elvizo.ESD.Controls.Canvas;
+using Elvizo.ESD.Common.Applications.ProcessFlows.Editing;
+using Elvizo.ESD.Common.Applications.ProcessFlows.Editing.Operators;
+using Elvizo.ESD.Common.Applications.ProcessFlows.Editing.Deleting;
+using Elvizo.ESD.Common.Applications.Dataflows.Editing.Operators;
+using Elvizo.ESD.Common.Applications.Dataflows.Editing.Deleting;
+using Elvizo.ESD.Common.Applications.Dataflows.Editing.Inspection;
+using Elvizo.ESD.Common.Applications.Dataflows.Inspection;
 using Common.Applications.Analysis.Interfaces;
 
 using log4net;
 
-namespace Elvizo.IXNEDEX.Common.Applications.Dataflows.Editing
+namespace Elvizo.ESD.Common.Applications.Dataflows.Editing
 {
 	/// <summary>
 	/// Builds dataflow and process-flow editing controllers. Every collaborator the controller does

@@ -1,14 +1,14 @@
 using System.Collections;
 using System.Windows.Forms;
-using Elvizo.IXNEDEX.ApplicationShell.Events.Framework;
-using Elvizo.IXNEDEX.Common.Applications.Dataflows.Editing.DataflowService;
-using Elvizo.IXNEDEX.Common.Applications.Dataflows.Editing.UsedBy.UI;
-using Elvizo.IXNEDEX.Common.Applications.Dataflows.Properties;
-using Elvizo.IXNEDEX.Common.Applications.Editing.Events;
-using Elvizo.IXNEDEX.SAL.DataTypes;
-using Elvizo.IXNEDEXCommonUI;
+using Elvizo.ESD.ApplicationShell.Events.Framework;
+using Elvizo.ESD.Common.Applications.Dataflows.Editing.DataflowService;
+using Elvizo.ESD.Common.Applications.Dataflows.Editing.UsedBy.UI;
+using Elvizo.ESD.Common.Applications.Dataflows.Properties;
+using Elvizo.ESD.Common.Applications.Editing.Events;
+using Elvizo.ESD.SAL.DataTypes;
+using Elvizo.ESDCommonUI;
 
-namespace Elvizo.IXNEDEX.Common.Applications.Dataflows.Editing
+namespace Elvizo.ESD.Common.Applications.Dataflows.Editing
 {
     public class DataflowDependentHelper
     {

@@ -1,18 +1,18 @@
 using System;
 using log4net;
-using Elvizo.IXNEDEX.ApplicationShell.Events.Framework;
-using Elvizo.IXNEDEX.ClientInterfaces;
-using Elvizo.IXNEDEX.Controls.Canvas.Events;
-using Elvizo.IXNEDEX.Controls.Canvas.Objects;
-using Elvizo.IXNEDEX.Dataflows;
-using Elvizo.IXNEDEX.Dataflows.BuiltIns;
-using Elvizo.IXNEDEX.Dataflows.Events;
-using Elvizo.IXNEDEX.Dataflows.Reports;
-using Elvizo.IXNEDEX.Common.Applications.Dataflows.Events;
-using Elvizo.IXNEDEX.Common.Applications.Editing;
-using Elvizo.IXNEDEX.Common.Applications.Editing.Events;
+using Elvizo.ESD.ApplicationShell.Events.Framework;
+using Elvizo.ESD.ClientInterfaces;
+using Elvizo.ESD.Controls.Canvas.Events;
+using Elvizo.ESD.Controls.Canvas.Objects;
+using Elvizo.ESD.Dataflows;
+using Elvizo.ESD.Dataflows.BuiltIns;
+using Elvizo.ESD.Dataflows.Events;
+using Elvizo.ESD.Dataflows.Reports;
+using Elvizo.ESD.Common.Applications.Dataflows.Events;
+using Elvizo.ESD.Common.Applications.Editing;
+using Elvizo.ESD.Common.Applications.Editing.Events;
 
-namespace Elvizo.IXNEDEX.Common.Applications.Dataflows.Editing
+namespace Elvizo.ESD.Common.Applications.Dataflows.Editing
 {
     /// <summary>
     /// DataflowEditingContextState

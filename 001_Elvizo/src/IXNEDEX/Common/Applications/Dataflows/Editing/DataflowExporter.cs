@@ -1,23 +1,23 @@
 using System;
 using System.Windows.Forms;
 using log4net;
-using Elvizo.IXNEDEX.ApplicationShell.Events.Framework;
-using Elvizo.IXNEDEX.CM;
-using Elvizo.IXNEDEX.Common.Applications.Dataflows.Events;
-using Elvizo.IXNEDEX.Common.Applications.Dataflows.Editing.Import;
-using Elvizo.IXNEDEX.Common.Applications.Editing.Flows;
-using Elvizo.IXNEDEX.Common.Applications.Dataflows.Properties;
-using Elvizo.IXNEDEX.Dataflows;
-using Elvizo.IXNEDEX.SAL.DataTypes;
-using Elvizo.IXNEDEX.SAL.DataTypes.Versioning;
-using Elvizo.IXNEDEX.IXNEDEXCommonUI.Dialogs;
-using Elvizo.IXNEDEX.Utilities;
-using Elvizo.IXNEDEXCommonUI;
+using Elvizo.ESD.ApplicationShell.Events.Framework;
+using Elvizo.ESD.CM;
+using Elvizo.ESD.Common.Applications.Dataflows.Events;
+using Elvizo.ESD.Common.Applications.Dataflows.Editing.Import;
+using Elvizo.ESD.Common.Applications.Editing.Flows;
+using Elvizo.ESD.Common.Applications.Dataflows.Properties;
+using Elvizo.ESD.Dataflows;
+using Elvizo.ESD.SAL.DataTypes;
+using Elvizo.ESD.SAL.DataTypes.Versioning;
+using Elvizo.ESDCommonUI.Dialogs;
+using Elvizo.ESD.Utilities;
+using Elvizo.ESDCommonUI;
 using System.Collections.Specialized;
 using System.Collections;
 
 
-namespace Elvizo.IXNEDEX.Common.Applications.Dataflows.Editing
+namespace Elvizo.ESD.Common.Applications.Dataflows.Editing
 {
     /// <summary>
     /// Export/Import Class for Dataflows
@@ -117,7 +117,7 @@ namespace Elvizo.IXNEDEX.Common.Applications.Dataflows.Editing
                 catch (Exception ex)
                 {
                     log.Error(string.Format("Unknown exception!\nMessage: {0}\nStacktrace: {1}", ex.Message, ex.StackTrace));
-                    Elvizo.IXNEDEX.CM.MessageBox.ShowError(Resources.UnableToExport, ex);
+                    Elvizo.ESD.CM.MessageBox.ShowError(Resources.UnableToExport, ex);
                 }
             }
         }

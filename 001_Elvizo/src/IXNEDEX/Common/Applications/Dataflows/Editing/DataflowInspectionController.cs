@@ -1,31 +1,31 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using Elvizo.IXNEDEX.ApplicationShell.Events.Framework;
-using Elvizo.IXNEDEX.ClientInterfaces;
-using Elvizo.IXNEDEX.Common.Applications.Dataflows.Editing.Inspection;
-using Elvizo.IXNEDEX.Common.Applications.Dataflows.Inspection.InspectionPoint;
-using Elvizo.IXNEDEX.Common.Applications.Dataflows.Events;
-using Elvizo.IXNEDEX.Common.Applications.Dataflows.Inspection;
-using Elvizo.IXNEDEX.Common.Applications.Dataflows.Properties;
-using Elvizo.IXNEDEX.Common.Applications.Editing;
-using Elvizo.IXNEDEX.Common.Applications.Editing.Events;
-using Elvizo.IXNEDEX.Controls.Canvas.Events;
-using Elvizo.IXNEDEX.Controls.Canvas.Objects;
-using Elvizo.IXNEDEX.Dataflows;
-using Elvizo.IXNEDEX.Dataflows.BuiltIns;
-using Elvizo.IXNEDEX.Dataflows.BuiltIns.Views;
-using Elvizo.IXNEDEX.Dataflows.Events;
-using Elvizo.IXNEDEX.Dataflows.Stages;
-using Elvizo.IXNEDEX.EnterpriseServer.PlugInSDK.Interfaces;
-using Elvizo.IXNEDEX.SAL;
-using Elvizo.IXNEDEX.SAL.DataTypes;
-using Elvizo.IXNEDEX.WebServiceProxies.Dataflow;
+using Elvizo.ESD.ApplicationShell.Events.Framework;
+using Elvizo.ESD.ClientInterfaces;
+using Elvizo.ESD.Common.Applications.Dataflows.Editing.Inspection;
+using Elvizo.ESD.Common.Applications.Dataflows.Inspection.InspectionPoint;
+using Elvizo.ESD.Common.Applications.Dataflows.Events;
+using Elvizo.ESD.Common.Applications.Dataflows.Inspection;
+using Elvizo.ESD.Common.Applications.Dataflows.Properties;
+using Elvizo.ESD.Common.Applications.Editing;
+using Elvizo.ESD.Common.Applications.Editing.Events;
+using Elvizo.ESD.Controls.Canvas.Events;
+using Elvizo.ESD.Controls.Canvas.Objects;
+using Elvizo.ESD.Dataflows;
+using Elvizo.ESD.Dataflows.BuiltIns;
+using Elvizo.ESD.Dataflows.BuiltIns.Views;
+using Elvizo.ESD.Dataflows.Events;
+using Elvizo.ESD.Dataflows.Stages;
+using Elvizo.ESD.EnterpriseServer.PlugInSDK.Interfaces;
+using Elvizo.ESD.SAL;
+using Elvizo.ESD.SAL.DataTypes;
+using Elvizo.ESD.WebServiceProxies.Dataflow;
 using log4net;
 using Infragistics.Win.UltraWinDock;
-using DataflowDefinition=Elvizo.IXNEDEX.SAL.DataTypes.DataflowDefinition;
+using DataflowDefinition=Elvizo.ESD.SAL.DataTypes.DataflowDefinition;
 
-namespace Elvizo.IXNEDEX.Common.Applications.Dataflows.Editing
+namespace Elvizo.ESD.Common.Applications.Dataflows.Editing
 {
 	/// <summary>
 	/// Coordinates inspection points for one dataflow: the InspectionManager holds the model side
@@ -48,7 +48,7 @@ namespace Elvizo.IXNEDEX.Common.Applications.Dataflows.Editing
 
         private InspectionViewController inspectionViewController;
 
-        private Elvizo.IXNEDEX.Dataflows.Dataflow dataflow;
+        private Elvizo.ESD.Dataflows.Dataflow dataflow;
 
         // web service reference encapsulation class
         private readonly DataflowService.DataflowServiceHelper helper;
@@ -56,7 +56,7 @@ namespace Elvizo.IXNEDEX.Common.Applications.Dataflows.Editing
 
         #region Properties
 
-        public Elvizo.IXNEDEX.Dataflows.Dataflow Dataflow
+        public Elvizo.ESD.Dataflows.Dataflow Dataflow
         {
             get { return dataflow; }
             set { dataflow = value; }
@@ -569,7 +569,7 @@ namespace Elvizo.IXNEDEX.Common.Applications.Dataflows.Editing
             if (inspectionViewController != null)
             {
                 // Convert the dataflow structure into a WS compatible representation.
-                var dataflowService = ServiceFacade.Instance.ConvertToWS(dataflowDefinition, "Elvizo.IXNEDEX.WebServiceProxies.Dataflow") as
+                var dataflowService = ServiceFacade.Instance.ConvertToWS(dataflowDefinition, "Elvizo.ESD.WebServiceProxies.Dataflow") as
                                       WebServiceProxies.Dataflow.DataflowDefinition;
 
                 inspectionViewController.RunInpsection(dataflowService, inspectInputData);
@@ -587,7 +587,7 @@ namespace Elvizo.IXNEDEX.Common.Applications.Dataflows.Editing
             if (inspectionViewController != null)
             {
                 // Convert the dataflow structure into a WS compatible representation.
-                var dataflowService = ServiceFacade.Instance.ConvertToWS(dataflowDefinition, "Elvizo.IXNEDEX.WebServiceProxies.Dataflow") as
+                var dataflowService = ServiceFacade.Instance.ConvertToWS(dataflowDefinition, "Elvizo.ESD.WebServiceProxies.Dataflow") as
                                       WebServiceProxies.Dataflow.DataflowDefinition;
 
                 inspectionViewController.RunInpsection(dataflowService, inspectInputData);

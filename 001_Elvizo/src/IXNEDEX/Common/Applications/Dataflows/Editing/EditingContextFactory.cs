@@ -1,12 +1,12 @@
 using Spring.Context;
-using Elvizo.IXNEDEX.ApplicationShell.Events.Framework;
-using Elvizo.IXNEDEX.Common.Applications.ProcessFlows.Editing;
-using Elvizo.IXNEDEX.Dataflows;
-using Elvizo.IXNEDEX.Dataflows.Conversion;
-using Elvizo.IXNEDEX.Managers.Naming;
-using Elvizo.IXNEDEX.ProcessFlows.Conversion;
+using Elvizo.ESD.ApplicationShell.Events.Framework;
+using Elvizo.ESD.Common.Applications.ProcessFlows.Editing;
+using Elvizo.ESD.Dataflows;
+using Elvizo.ESD.Dataflows.Conversion;
+using Elvizo.ESD.Managers.Naming;
+using Elvizo.ESD.ProcessFlows.Conversion;
 
-namespace Elvizo.IXNEDEX.Common.Applications.Dataflows.Editing
+namespace Elvizo.ESD.Common.Applications.Dataflows.Editing
 {
     public class EditingContextFactory : IApplicationContextAware
     {

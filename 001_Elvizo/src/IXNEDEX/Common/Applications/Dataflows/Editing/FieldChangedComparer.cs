@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using Elvizo.IXNEDEX.EnterpriseServer.PlugInSDK.Interfaces;
+using Elvizo.ESD.EnterpriseServer.PlugInSDK.Interfaces;
 
-namespace Elvizo.IXNEDEX.Common.Applications.Dataflows.Editing
+namespace Elvizo.ESD.Common.Applications.Dataflows.Editing
 {
     /// <summary>
     /// Provides a custom algorithm for EqualityComparer<IField>.Equals and .GetHashCode.

@@ -2,17 +2,17 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Elvizo.IXNEDEX.Common.Applications.Dataflows.Properties;
-using Elvizo.IXNEDEX.Common.Applications.Editing;
-using Elvizo.IXNEDEX.Controls.Canvas.Objects;
-using Elvizo.IXNEDEX.Dataflows.Reports;
-using Elvizo.IXNEDEX.Dataflows.Reports.Models;
-using Elvizo.IXNEDEX.ClientInterfaces;
-using Elvizo.IXNEDEX.ProcessFlows;
-using Elvizo.IXNEDEX.Common.Applications.Dataflows.Inspection.InspectionPoint;
+using Elvizo.ESD.Common.Applications.Dataflows.Properties;
+using Elvizo.ESD.Common.Applications.Editing;
+using Elvizo.ESD.Controls.Canvas.Objects;
+using Elvizo.ESD.Dataflows.Reports;
+using Elvizo.ESD.Dataflows.Reports.Models;
+using Elvizo.ESD.ClientInterfaces;
+using Elvizo.ESD.ProcessFlows;
+using Elvizo.ESD.Common.Applications.Dataflows.Inspection.InspectionPoint;
 using log4net;
 
-namespace Elvizo.IXNEDEX.Common.Applications.Dataflows.Editing
+namespace Elvizo.ESD.Common.Applications.Dataflows.Editing
 {
     /// <summary>
     /// A collection that associates the underlying model objects with their respective
@@ -127,7 +127,7 @@ namespace Elvizo.IXNEDEX.Common.Applications.Dataflows.Editing
             ReportModel model = reportNode.Model as ReportModel;
             if (model != null)
             {
-                IXNEDEX.SAL.DataTypes.DataSetDescriptor[] dsets = model.DataSets;
+                ESD.SAL.DataTypes.DataSetDescriptor[] dsets = model.DataSets;
                 for (int i = 0; i < canvasNode.InputCanvasPorts.Length; i++)
                 {
                     RemoveAssociationInternal(canvasNode.InputCanvasPorts[i], dsets[i]);

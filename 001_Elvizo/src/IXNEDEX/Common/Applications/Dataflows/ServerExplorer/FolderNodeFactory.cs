@@ -1,14 +1,14 @@
 using System;
-using Elvizo.IXNEDEXCommonUI;
+using Elvizo.ESDCommonUI;
 using Infragistics.Win.UltraWinTree;
-using Elvizo.IXNEDEX.ApplicationShell.Events.Framework;
-using Elvizo.IXNEDEX.Managers.Painters;
-using Elvizo.IXNEDEX.SAL;
-using Elvizo.IXNEDEX.SAL.DataTypes;
-using Elvizo.IXNEDEX.Common.Applications.Dataflows.Events;
+using Elvizo.ESD.ApplicationShell.Events.Framework;
+using Elvizo.ESD.Managers.Painters;
+using Elvizo.ESD.SAL;
+using Elvizo.ESD.SAL.DataTypes;
+using Elvizo.ESD.Common.Applications.Dataflows.Events;
 using log4net;
 
-namespace Elvizo.IXNEDEX.Common.Applications.Dataflows.ServerExplorer
+namespace Elvizo.ESD.Common.Applications.Dataflows.ServerExplorer
 {
     /// <summary>
     /// Builds tree nodes for plain folders; flow entries are also folders but are left to other

@@ -2,18 +2,18 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using Elvizo.IXNEDEXCommonUI;
-using Elvizo.IXNEDEX.Managers.Painters;
-using Elvizo.IXNEDEX.SAL;
-using Elvizo.IXNEDEX.SAL.DataTypes;
-using Elvizo.IXNEDEX.ApplicationShell.Events.Framework;
-using Elvizo.IXNEDEX.Common.Applications.ProcessFlows.Events;
-using Elvizo.IXNEDEX.Common.Applications.Dataflows.Events;
+using Elvizo.ESDCommonUI;
+using Elvizo.ESD.Managers.Painters;
+using Elvizo.ESD.SAL;
+using Elvizo.ESD.SAL.DataTypes;
+using Elvizo.ESD.ApplicationShell.Events.Framework;
+using Elvizo.ESD.Common.Applications.ProcessFlows.Events;
+using Elvizo.ESD.Common.Applications.Dataflows.Events;
 using Infragistics.Win;
 using Infragistics.Win.UltraWinTree;
 using log4net;
 
-namespace Elvizo.IXNEDEX.Common.Applications.Dataflows.ServerExplorer
+namespace Elvizo.ESD.Common.Applications.Dataflows.ServerExplorer
 {
     /// <summary>
     /// Tree node for a server folder: it accepts dropped folders, can be renamed in place and

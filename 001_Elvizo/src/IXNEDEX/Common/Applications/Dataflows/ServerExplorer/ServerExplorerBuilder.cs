@@ -1,15 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Elvizo.IXNEDEX.ApplicationShell.Events.Framework;
-using Elvizo.IXNEDEX.Common.Applications.Dataflows.Events;
-using Elvizo.IXNEDEX.Common.Applications.Editing.Events;
-using Elvizo.IXNEDEX.Common.Applications.ProcessFlows.Events;
-using Elvizo.IXNEDEX.SAL;
-using Elvizo.IXNEDEX.SAL.DataTypes;
+using Elvizo.ESD.ApplicationShell.Events.Framework;
+using Elvizo.ESD.Common.Applications.Dataflows.Events;
+using Elvizo.ESD.Common.Applications.Editing.Events;
+using Elvizo.ESD.Common.Applications.ProcessFlows.Events;
+using Elvizo.ESD.SAL;
+using Elvizo.ESD.SAL.DataTypes;
 using log4net;
 
-namespace Elvizo.IXNEDEX.Common.Applications.Dataflows.ServerExplorer
+namespace Elvizo.ESD.Common.Applications.Dataflows.ServerExplorer
 {
     /// <summary>
     /// Builds the server explorer tree from the server folders and flow descriptors and keeps it in

@@ -5,24 +5,24 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using System.Windows.Forms.Integration;
-using Elvizo.IXNEDEX.ApplicationShell.Events;
-using Elvizo.IXNEDEX.ApplicationShell.Events.Framework;
-using Elvizo.IXNEDEX.CM;
-using Elvizo.IXNEDEX.Controls;
-using Elvizo.IXNEDEX.EnterpriseServer.PlugInSDK.Base;
-using Elvizo.IXNEDEX.EnterpriseServer.PlugInSDK.Controls.Wpf.SearchTextBox;
-using Elvizo.IXNEDEXCommonUI;
+using Elvizo.ESD.ApplicationShell.Events;
+using Elvizo.ESD.ApplicationShell.Events.Framework;
+using Elvizo.ESD.CM;
+using Elvizo.ESD.Controls;
+using Elvizo.ESD.EnterpriseServer.PlugInSDK.Base;
+using Elvizo.ESD.EnterpriseServer.PlugInSDK.Controls.Wpf.SearchTextBox;
+using Elvizo.ESDCommonUI;
 using Infragistics.Shared;
 using Infragistics.Win;
 using Infragistics.Win.UltraWinToolbars;
 using Infragistics.Win.UltraWinTree;
 using log4net;
-using UserControl = Elvizo.IXNEDEX.Controls.UserControl;
-using MessageBox = Elvizo.IXNEDEX.CM.MessageBox;
-using Resources = Elvizo.IXNEDEX.Common.Applications.Dataflows.Properties.Resources;
-using Settings = Elvizo.IXNEDEX.EnterpriseServer.PlugInSDK.Base.Settings;
+using UserControl = Elvizo.ESD.Controls.UserControl;
+using MessageBox = Elvizo.ESD.CM.MessageBox;
+using Resources = Elvizo.ESD.Common.Applications.Dataflows.Properties.Resources;
+using Settings = Elvizo.ESD.EnterpriseServer.PlugInSDK.Base.Settings;
 
-namespace Elvizo.IXNEDEX.Common.Applications.Dataflows.ServerExplorer
+namespace Elvizo.ESD.Common.Applications.Dataflows.ServerExplorer
 {
     /// <summary>
     /// The control that displays the Server Explorer
@@ -46,12 +46,12 @@ namespace Elvizo.IXNEDEX.Common.Applications.Dataflows.ServerExplorer
         /// <summary>
         /// The tree that displays the server items
         /// </summary>
-        private Elvizo.IXNEDEX.Controls.TreeView serverTreeView;
+        private Elvizo.ESD.Controls.TreeView serverTreeView;
 
         /// <summary>
         /// The toolbars manager for the toolbar and the context menu
         /// </summary>
-        private Elvizo.IXNEDEX.Controls.ToolBarsManager toolBarsManager;
+        private Elvizo.ESD.Controls.ToolBarsManager toolBarsManager;
 
         private UltraToolbarsDockArea _ScrollablePanel_Toolbars_Dock_Area_Left;
         private UltraToolbarsDockArea _ScrollablePanel_Toolbars_Dock_Area_Right;
@@ -526,8 +526,8 @@ namespace Elvizo.IXNEDEX.Common.Applications.Dataflows.ServerExplorer
             UltraToolbar ultraToolbar1 = new UltraToolbar("toolBar");
             PopupMenuTool popupMenuTool1 = new PopupMenuTool("PopupMenuTool");
             PopupMenuTool popupMenuTool2 = new PopupMenuTool("PopupMenuTool");
-            serverTreeView = new Elvizo.IXNEDEX.Controls.TreeView();
-            toolBarsManager = new Elvizo.IXNEDEX.Controls.ToolBarsManager();
+            serverTreeView = new Elvizo.ESD.Controls.TreeView();
+            toolBarsManager = new Elvizo.ESD.Controls.ToolBarsManager();
             _ScrollablePanel_Toolbars_Dock_Area_Left = new UltraToolbarsDockArea();
             _ScrollablePanel_Toolbars_Dock_Area_Right = new UltraToolbarsDockArea();
             _ScrollablePanel_Toolbars_Dock_Area_Top = new UltraToolbarsDockArea();

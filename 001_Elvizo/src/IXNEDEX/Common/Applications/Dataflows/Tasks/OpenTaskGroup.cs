@@ -1,14 +1,14 @@
-using Elvizo.IXNEDEX.ApplicationShell.Events;
-using Elvizo.IXNEDEX.ApplicationShell.Events.Framework;
-using Elvizo.IXNEDEX.CM;
-using Elvizo.IXNEDEX.Common.Applications.Dataflows.Events;
-using Elvizo.IXNEDEX.Common.Applications.Dataflows.Properties;
-using Elvizo.IXNEDEX.Dataflows;
-using Elvizo.IXNEDEX.Managers.MRU;
-using Elvizo.IXNEDEX.SAL;
+using Elvizo.ESD.ApplicationShell.Events;
+using Elvizo.ESD.ApplicationShell.Events.Framework;
+using Elvizo.ESD.CM;
+using Elvizo.ESD.Common.Applications.Dataflows.Events;
+using Elvizo.ESD.Common.Applications.Dataflows.Properties;
+using Elvizo.ESD.Dataflows;
+using Elvizo.ESD.Managers.MRU;
+using Elvizo.ESD.SAL;
 using System;
 
-namespace Elvizo.IXNEDEX.Common.Applications.Dataflows.Tasks
+namespace Elvizo.ESD.Common.Applications.Dataflows.Tasks
 {
 	/// <summary>Task group listing the recently used dataflows.</summary>
 	public class OpenTaskGroup : ITaskGroupProvider

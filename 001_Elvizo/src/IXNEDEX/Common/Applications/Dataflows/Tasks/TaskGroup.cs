@@ -1,7 +1,7 @@
-using Elvizo.IXNEDEX.Common.Applications.Dataflows.Properties;
+using Elvizo.ESD.Common.Applications.Dataflows.Properties;
 using Infragistics.Win.UltraWinExplorerBar;
 
-namespace Elvizo.IXNEDEX.Common.Applications.Dataflows.Tasks
+namespace Elvizo.ESD.Common.Applications.Dataflows.Tasks
 {
 	/// <summary>Explorer bar group holding task items.</summary>
 	public class TaskGroup : UltraExplorerBarGroup

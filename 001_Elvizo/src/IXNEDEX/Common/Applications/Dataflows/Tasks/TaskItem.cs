@@ -1,7 +1,7 @@
-using Elvizo.IXNEDEX.Common.Applications.Dataflows.Properties;
+using Elvizo.ESD.Common.Applications.Dataflows.Properties;
 using Infragistics.Win.UltraWinExplorerBar;
 
-namespace Elvizo.IXNEDEX.Common.Applications.Dataflows.Tasks
+namespace Elvizo.ESD.Common.Applications.Dataflows.Tasks
 {
 	/// <summary>Hyperlink item of a task group bound to an action.</summary>
 	public class TaskItem : UltraExplorerBarItem

@@ -1,7 +1,7 @@
-using Elvizo.IXNEDEX.Dataflows;
+using Elvizo.ESD.Dataflows;
 using System.Collections.Specialized;
 
-namespace Elvizo.IXNEDEX.Common.Applications.Dataflows.Toolbox
+namespace Elvizo.ESD.Common.Applications.Dataflows.Toolbox
 {
 	/// <summary>
 	/// Provides the toolbox filters for each kind of dataflow.

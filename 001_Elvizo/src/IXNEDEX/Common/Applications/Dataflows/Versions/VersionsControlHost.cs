@@ -2,7 +2,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-namespace Elvizo.IXNEDEX.Common.Applications.Dataflows.Versions
+namespace Elvizo.ESD.Common.Applications.Dataflows.Versions
 {
 	/// <summary>Hosts a WPF versions view inside a Windows Forms control.</summary>
 	public class VersionsControlHost : UserControl

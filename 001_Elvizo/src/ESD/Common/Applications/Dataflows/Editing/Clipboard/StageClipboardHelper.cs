@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using Elvizo.ESD.Dataflows.Stages;
 using Elvizo.ESD.Dataflows;
-using Elvizo.ESD.Common.Applications.Dataflows.Editing.Controls;
 using EventMediator = Elvizo.ESD.ApplicationShell.Events.Framework.EventMediator;
 using Elvizo.ESD.Common.Applications.Editing.Events;
 using Elvizo.ESD.Controls.Canvas.Objects;

@@ -4,7 +4,6 @@ using log4net;
 using Elvizo.ESD.Common.Applications.Dataflows.Editing.DataflowService;
 using Elvizo.ESD.Controls;
 
-using Properties = Elvizo.ESD.Common.Applications.Dataflows.Properties;
 
 namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.Saving
 {

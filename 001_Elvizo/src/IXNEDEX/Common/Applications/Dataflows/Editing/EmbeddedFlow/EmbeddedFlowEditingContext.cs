@@ -1,21 +1,21 @@
 using System;
 using System.Collections.Generic;
-using Elvizo.IXNEDEX.ApplicationShell.Events.Framework;
-using Elvizo.IXNEDEX.ClientInterfaces;
-using Elvizo.IXNEDEX.Common.Applications.Dataflows.Canvas.Serialization;
-using Elvizo.IXNEDEX.Common.Applications.Dataflows.Events;
-using Elvizo.IXNEDEX.Common.Applications.Dataflows.Toolbox;
-using Elvizo.IXNEDEX.Common.Applications.Editing;
-using Elvizo.IXNEDEX.Controls.Canvas.Objects;
-using Elvizo.IXNEDEX.Dataflows;
-using Elvizo.IXNEDEX.Dataflows.BuiltIns;
-using Elvizo.IXNEDEX.Dataflows.Events;
-using Elvizo.IXNEDEX.Dataflows.Stages;
-using Elvizo.IXNEDEX.Managers.Naming;
+using Elvizo.ESD.ApplicationShell.Events.Framework;
+using Elvizo.ESD.ClientInterfaces;
+using Elvizo.ESD.Common.Applications.Dataflows.Canvas.Serialization;
+using Elvizo.ESD.Common.Applications.Dataflows.Events;
+using Elvizo.ESD.Common.Applications.Dataflows.Toolbox;
+using Elvizo.ESD.Common.Applications.Editing;
+using Elvizo.ESD.Controls.Canvas.Objects;
+using Elvizo.ESD.Dataflows;
+using Elvizo.ESD.Dataflows.BuiltIns;
+using Elvizo.ESD.Dataflows.Events;
+using Elvizo.ESD.Dataflows.Stages;
+using Elvizo.ESD.Managers.Naming;
 using Spring.Context;
 using Spring.Objects.Factory;
 
-namespace Elvizo.IXNEDEX.Common.Applications.Dataflows.Editing.EmbeddedFlow
+namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.EmbeddedFlow
 {
     /// <summary>
     /// Context for extracting commands bound in the spring.config for embedded flow editing. 

@@ -1,21 +1,21 @@
 using System;
 using System.Windows.Forms;
-using Elvizo.IXNEDEX.Dataflows.Stages;
-using Elvizo.IXNEDEX.Dataflows.Stages.Views.NoOptions;
-using Elvizo.IXNEDEX.Managers.Views;
-using Elvizo.IXNEDEXCommonUI;
-using Elvizo.IXNEDEX.Options.OptionsView.Wrapper;
-using Elvizo.IXNEDEX.ApplicationShell.Events.Framework;
-using Elvizo.IXNEDEX.Dataflows.Stages.Views.Options;
-using Elvizo.IXNEDEX.EnterpriseServer.PlugInSDK.Base;
-using Elvizo.IXNEDEX.EnterpriseServer.PlugInSDK.Interfaces;
-using Elvizo.IXNEDEX.EnterpriseServer.PlugInSDK.Support.Adapters;
-using Elvizo.IXNEDEX.Dataflows.Reports.Views;
-using Elvizo.IXNEDEX.Common.Applications.Dataflows.Properties;
-using Elvizo.IXNEDEX.Dataflows.Stages.Views.Runtime;
-using Elvizo.IXNEDEX.Managers.Views.Events;
+using Elvizo.ESD.Dataflows.Stages;
+using Elvizo.ESD.Dataflows.Stages.Views.NoOptions;
+using Elvizo.ESD.Managers.Views;
+using Elvizo.ESDCommonUI;
+using Elvizo.ESD.Options.OptionsView.Wrapper;
+using Elvizo.ESD.ApplicationShell.Events.Framework;
+using Elvizo.ESD.Dataflows.Stages.Views.Options;
+using Elvizo.ESD.EnterpriseServer.PlugInSDK.Base;
+using Elvizo.ESD.EnterpriseServer.PlugInSDK.Interfaces;
+using Elvizo.ESD.EnterpriseServer.PlugInSDK.Support.Adapters;
+using Elvizo.ESD.Dataflows.Reports.Views;
+using Elvizo.ESD.Common.Applications.Dataflows.Properties;
+using Elvizo.ESD.Dataflows.Stages.Views.Runtime;
+using Elvizo.ESD.Managers.Views.Events;
 
-namespace Elvizo.IXNEDEX.Common.Applications.Dataflows.Editing.NodeViews
+namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.NodeViews
 {
     /// <summary>
     /// Represents the dataflow node viewer.

@@ -3,17 +3,17 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using Elvizo.IXNEDEX.Managers.Views;
-using Elvizo.IXNEDEX.Managers.Views.Events;
-using Elvizo.IXNEDEX.ApplicationShell.Events.Framework;
-using Elvizo.IXNEDEX.Controls;
+using Elvizo.ESD.Managers.Views;
+using Elvizo.ESD.Managers.Views.Events;
+using Elvizo.ESD.ApplicationShell.Events.Framework;
+using Elvizo.ESD.Controls;
 
-namespace Elvizo.IXNEDEX.Common.Applications.Dataflows.Editing.NodeViews
+namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.NodeViews
 {
     /// <summary>
     /// Represents the dataflow node viewer control.
     /// </summary>
-    public class DataflowNodeViewerControl : Elvizo.IXNEDEX.Controls.UserControl, IHasIView
+    public class DataflowNodeViewerControl : Elvizo.ESD.Controls.UserControl, IHasIView
     {
         private Container components = null;
         private ShowViewControl showViewControl;

@@ -1,20 +1,20 @@
 using System;
 using Spring.Context;
-using Elvizo.IXNEDEX.Dataflows.Conversion;
-using Elvizo.IXNEDEX.Dataflows;
-using Elvizo.IXNEDEX.Dataflows.Managers;
-using Elvizo.IXNEDEX.Dataflows.Stages;
-using Elvizo.IXNEDEX.Flows.FlowAccess;
-using Elvizo.IXNEDEX.SAL.DataTypes;
-using Elvizo.IXNEDEX.SAL;
-using Elvizo.IXNEDEX.ApplicationShell.Events.Framework;
-using Elvizo.IXNEDEX.Common.Applications.Dataflows.Canvas.Serialization;
-using Elvizo.IXNEDEX.Common.Applications.Editing;
-using Elvizo.IXNEDEX.Controls.Canvas;
-using Elvizo.IXNEDEX.EnterpriseServer.PlugInSDK.Interfaces.Security;
+using Elvizo.ESD.Dataflows.Conversion;
+using Elvizo.ESD.Dataflows;
+using Elvizo.ESD.Dataflows.Managers;
+using Elvizo.ESD.Dataflows.Stages;
+using Elvizo.ESD.Flows.FlowAccess;
+using Elvizo.ESD.SAL.DataTypes;
+using Elvizo.ESD.SAL;
+using Elvizo.ESD.ApplicationShell.Events.Framework;
+using Elvizo.ESD.Common.Applications.Dataflows.Canvas.Serialization;
+using Elvizo.ESD.Common.Applications.Editing;
+using Elvizo.ESD.Controls.Canvas;
+using Elvizo.ESD.EnterpriseServer.PlugInSDK.Interfaces.Security;
 using log4net;
 
-namespace Elvizo.IXNEDEX.Common.Applications.Dataflows.Editing.Opening
+namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.Opening
 {
     /// <summary>
     /// Helper class for opening a dataflow.

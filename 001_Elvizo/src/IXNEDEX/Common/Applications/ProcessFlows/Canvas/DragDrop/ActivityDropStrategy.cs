@@ -1,15 +1,15 @@
-using Elvizo.IXNEDEX.ApplicationShell.Events.Framework;
-using Elvizo.IXNEDEX.Controls.Canvas;
-using Elvizo.IXNEDEX.Controls.Canvas.DragDrop;
-using Elvizo.IXNEDEX.Controls.Canvas.Objects;
-using Elvizo.IXNEDEX.Common.Applications.Dataflows.Editing;
-using Elvizo.IXNEDEX.Common.Applications.Dataflows.NodeSpecs;
-using Elvizo.IXNEDEX.Common.Applications.ProcessFlows.Events;
+using Elvizo.ESD.ApplicationShell.Events.Framework;
+using Elvizo.ESD.Controls.Canvas;
+using Elvizo.ESD.Controls.Canvas.DragDrop;
+using Elvizo.ESD.Controls.Canvas.Objects;
+using Elvizo.ESD.Common.Applications.Dataflows.Editing;
+using Elvizo.ESD.Common.Applications.Dataflows.NodeSpecs;
+using Elvizo.ESD.Common.Applications.ProcessFlows.Events;
 using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-namespace Elvizo.IXNEDEX.Common.Applications.ProcessFlows.Canvas.DragDrop
+namespace Elvizo.ESD.Common.Applications.ProcessFlows.Canvas.DragDrop
 {
 	/// <summary>
 	/// IDropStrategy which  accepts	ActivitySpecs.

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
-using Elvizo.IXNEDEX.Common.Applications.Dataflows.Editing.ContextMenu;
-using Elvizo.IXNEDEX.IXNEDEXAuditor.ProcessFlows;
-using Elvizo.IXNEDEXCommonUI;
+using Elvizo.ESD.Common.Applications.Dataflows.Editing.ContextMenu;
+using Elvizo.ESD.IXNEDEXAuditor.ProcessFlows;
+using Elvizo.ESDCommonUI;
 
-namespace Elvizo.IXNEDEX.Common.Applications.ProcessFlows.Editing.ContextMenu
+namespace Elvizo.ESD.Common.Applications.ProcessFlows.Editing.ContextMenu
 {
     /// <summary>
     /// Builds one context menu from every provider that accepts the clicked object.

@@ -1,18 +1,18 @@
 using System;
 using System.Linq;
-using Elvizo.IXNEDEX.Common.Applications.Dataflows.Editing;
-using Elvizo.IXNEDEX.Common.Applications.ProcessFlows.Canvas.Serialization;
-using Elvizo.IXNEDEX.Common.Applications.ProcessFlows.Editing.ProcessFlowService;
-using Elvizo.IXNEDEX.Controls.Canvas;
-using Elvizo.IXNEDEX.Flows.FlowAccess;
-using Elvizo.IXNEDEX.ProcessFlows;
-using Elvizo.IXNEDEX.ProcessFlows.Conversion;
-using Elvizo.IXNEDEX.SAL;
-using Elvizo.IXNEDEX.SAL.DataTypes;
+using Elvizo.ESD.Common.Applications.Dataflows.Editing;
+using Elvizo.ESD.Common.Applications.ProcessFlows.Canvas.Serialization;
+using Elvizo.ESD.Common.Applications.ProcessFlows.Editing.ProcessFlowService;
+using Elvizo.ESD.Controls.Canvas;
+using Elvizo.ESD.Flows.FlowAccess;
+using Elvizo.ESD.ProcessFlows;
+using Elvizo.ESD.ProcessFlows.Conversion;
+using Elvizo.ESD.SAL;
+using Elvizo.ESD.SAL.DataTypes;
 using Spring.Context;
 using log4net;
 
-namespace Elvizo.IXNEDEX.Common.Applications.ProcessFlows.Editing.Opening
+namespace Elvizo.ESD.Common.Applications.ProcessFlows.Editing.Opening
 {
     /// <summary>
     /// Builds an editing context for a process flow, either from the server by ID or from a

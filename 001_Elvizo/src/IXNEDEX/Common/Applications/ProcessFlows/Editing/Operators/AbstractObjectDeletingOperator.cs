@@ -1,12 +1,12 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
-using Elvizo.IXNEDEX.ApplicationShell.Events.Framework;
-using Elvizo.IXNEDEX.Common.Applications.Dataflows.Properties;
-using Elvizo.IXNEDEX.Common.Applications.ProcessFlows.Editing.Deleting;
-using Elvizo.IXNEDEX.Controls.Canvas.Objects;
-using Elvizo.IXNEDEX.ProcessFlows;
+using Elvizo.ESD.ApplicationShell.Events.Framework;
+using Elvizo.ESD.Common.Applications.Dataflows.Properties;
+using Elvizo.ESD.Common.Applications.ProcessFlows.Editing.Deleting;
+using Elvizo.ESD.Controls.Canvas.Objects;
+using Elvizo.ESD.ProcessFlows;
 
-namespace Elvizo.IXNEDEX.Common.Applications.ProcessFlows.Editing.Operators
+namespace Elvizo.ESD.Common.Applications.ProcessFlows.Editing.Operators
 {
 	/// <summary>
 	/// Base for operators that delete model objects only after the user confirms. DeleteHelper must

@@ -1,12 +1,12 @@
 using System;
-using Elvizo.IXNEDEX.ApplicationShell.Events.Framework;
-using Elvizo.IXNEDEX.Common.Applications.Dataflows.NodeSpecs;
-using Elvizo.IXNEDEX.Common.Applications.ProcessFlows.Events;
-using Elvizo.IXNEDEX.Controls.Canvas.Objects;
-using Elvizo.IXNEDEX.ProcessFlows.Activities;
+using Elvizo.ESD.ApplicationShell.Events.Framework;
+using Elvizo.ESD.Common.Applications.Dataflows.NodeSpecs;
+using Elvizo.ESD.Common.Applications.ProcessFlows.Events;
+using Elvizo.ESD.Controls.Canvas.Objects;
+using Elvizo.ESD.ProcessFlows.Activities;
 using log4net;
 
-namespace Elvizo.IXNEDEX.Common.Applications.ProcessFlows.Editing.Operators
+namespace Elvizo.ESD.Common.Applications.ProcessFlows.Editing.Operators
 {
 	/// <summary>
 	/// Turns a dropped activity spec into a model activity bound to the canvas node the canvas

@@ -1,10 +1,10 @@
-using Elvizo.IXNEDEX.ApplicationShell.Events.Framework;
-using Elvizo.IXNEDEX.Controls.Canvas.Events;
-using Elvizo.IXNEDEX.Controls.Canvas.Objects;
-using Elvizo.IXNEDEX.Managers.Views;
+using Elvizo.ESD.ApplicationShell.Events.Framework;
+using Elvizo.ESD.Controls.Canvas.Events;
+using Elvizo.ESD.Controls.Canvas.Objects;
+using Elvizo.ESD.Managers.Views;
 using log4net;
 
-namespace Elvizo.IXNEDEX.Common.Applications.ProcessFlows.Editing.Operators
+namespace Elvizo.ESD.Common.Applications.ProcessFlows.Editing.Operators
 {
 	/// <summary>
 	/// Opens the view of the model object behind a double-clicked node.

@@ -1,11 +1,11 @@
 using System;
-using Elvizo.IXNEDEX.ApplicationShell.Events.Framework;
-using Elvizo.IXNEDEX.Controls.Canvas.Objects;
-using Elvizo.IXNEDEX.ProcessFlows.Activities;
-using Elvizo.IXNEDEX.ProcessFlows.Events;
+using Elvizo.ESD.ApplicationShell.Events.Framework;
+using Elvizo.ESD.Controls.Canvas.Objects;
+using Elvizo.ESD.ProcessFlows.Activities;
+using Elvizo.ESD.ProcessFlows.Events;
 using log4net;
 
-namespace Elvizo.IXNEDEX.Common.Applications.ProcessFlows.Editing.Operators
+namespace Elvizo.ESD.Common.Applications.ProcessFlows.Editing.Operators
 {
 	/// <summary>
 	/// Refreshes a node's image after its activity changes painter; non-activity nodes and

@@ -1,10 +1,10 @@
 using System;
-using Elvizo.IXNEDEX.ApplicationShell.Events.Framework;
-using Elvizo.IXNEDEX.Common.Applications.ProcessFlows.Events;
-using Elvizo.IXNEDEX.ProcessFlows.Activities;
+using Elvizo.ESD.ApplicationShell.Events.Framework;
+using Elvizo.ESD.Common.Applications.ProcessFlows.Events;
+using Elvizo.ESD.ProcessFlows.Activities;
 using log4net;
 
-namespace Elvizo.IXNEDEX.Common.Applications.ProcessFlows.Editing.Operators
+namespace Elvizo.ESD.Common.Applications.ProcessFlows.Editing.Operators
 {
 	/// <summary>
 	/// Switches an activity's join (input) or split (output) branch type between Xor and And, and

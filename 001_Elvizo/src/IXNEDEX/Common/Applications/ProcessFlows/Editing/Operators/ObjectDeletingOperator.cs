@@ -1,7 +1,7 @@
-using Elvizo.IXNEDEX.ApplicationShell.Events.Framework;
-using Elvizo.IXNEDEX.Controls.Canvas.Events;
+using Elvizo.ESD.ApplicationShell.Events.Framework;
+using Elvizo.ESD.Controls.Canvas.Events;
 
-namespace Elvizo.IXNEDEX.Common.Applications.ProcessFlows.Editing.Operators
+namespace Elvizo.ESD.Common.Applications.ProcessFlows.Editing.Operators
 {
 	/// <summary>
 	/// Handles the canvas's pre-delete event: asks for confirmation and narrows the selection to

@@ -1,11 +1,11 @@
-using Elvizo.IXNEDEX.ApplicationShell.Events.Framework;
-using Elvizo.IXNEDEX.CM;
-using Elvizo.IXNEDEX.Common.Applications.Dataflows.Properties;
-using Elvizo.IXNEDEX.Controls.Canvas.Events;
-using Elvizo.IXNEDEX.ProcessFlows;
-using Elvizo.IXNEDEX.ProcessFlows.Activities;
+using Elvizo.ESD.ApplicationShell.Events.Framework;
+using Elvizo.ESD.CM;
+using Elvizo.ESD.Common.Applications.Dataflows.Properties;
+using Elvizo.ESD.Controls.Canvas.Events;
+using Elvizo.ESD.ProcessFlows;
+using Elvizo.ESD.ProcessFlows.Activities;
 
-namespace Elvizo.IXNEDEX.Common.Applications.ProcessFlows.Editing.Operators
+namespace Elvizo.ESD.Common.Applications.ProcessFlows.Editing.Operators
 {
 	/// <summary>
 	/// Keeps activity labels unique when the user renames a node on the canvas.

@@ -1,8 +1,8 @@
-using Elvizo.IXNEDEX.ApplicationShell.Events.Framework;
-using Elvizo.IXNEDEX.Dataflows.ProcessFlow.Events;
+using Elvizo.ESD.ApplicationShell.Events.Framework;
+using Elvizo.ESD.Dataflows.ProcessFlow.Events;
 using log4net;
 
-namespace Elvizo.IXNEDEX.Common.Applications.ProcessFlows.Editing.Operators
+namespace Elvizo.ESD.Common.Applications.ProcessFlows.Editing.Operators
 {
 	/// <summary>
 	/// Deletes an activity requested through an event; only activities present in the flow

@@ -1,16 +1,16 @@
 using System;
-using Elvizo.IXNEDEX.ApplicationShell.Events.Framework;
-using Elvizo.IXNEDEX.CM;
-using Elvizo.IXNEDEX.Common.Applications.Dataflows.ProcessFlow.Canvas;
-using Elvizo.IXNEDEX.Common.Applications.Dataflows.Properties;
-using Elvizo.IXNEDEX.Controls.Canvas.Events;
-using Elvizo.IXNEDEX.Controls.Canvas.Objects;
-using Elvizo.IXNEDEX.ProcessFlows;
-using Elvizo.IXNEDEX.ProcessFlows.Activities;
-using Elvizo.IXNEDEX.ProcessFlows.Transitions;
+using Elvizo.ESD.ApplicationShell.Events.Framework;
+using Elvizo.ESD.CM;
+using Elvizo.ESD.Common.Applications.Dataflows.ProcessFlow.Canvas;
+using Elvizo.ESD.Common.Applications.Dataflows.Properties;
+using Elvizo.ESD.Controls.Canvas.Events;
+using Elvizo.ESD.Controls.Canvas.Objects;
+using Elvizo.ESD.ProcessFlows;
+using Elvizo.ESD.ProcessFlows.Activities;
+using Elvizo.ESD.ProcessFlows.Transitions;
 using log4net;
 
-namespace Elvizo.IXNEDEX.Common.Applications.ProcessFlows.Editing.Operators
+namespace Elvizo.ESD.Common.Applications.ProcessFlows.Editing.Operators
 {
 	/// <summary>
 	/// Creates a model transition for a link the user has drawn on the canvas, or removes the link

@@ -1,15 +1,15 @@
-using Elvizo.IXNEDEX.ApplicationShell.Events.Framework;
-using Elvizo.IXNEDEX.Common.Applications;
-using Elvizo.IXNEDEX.Controls.Canvas.Events;
-using Elvizo.IXNEDEX.Controls.Canvas.Objects;
-using Elvizo.IXNEDEX.Common.Applications.Editing;
-using Elvizo.IXNEDEX.ProcessFlows;
-using Elvizo.IXNEDEX.ProcessFlows.Activities;
-using Elvizo.IXNEDEX.ProcessFlows.Transitions;
-using Elvizo.IXNEDEX.CM;
-using Elvizo.IXNEDEX.Common.Applications.Dataflows.Properties;
+using Elvizo.ESD.ApplicationShell.Events.Framework;
+using Elvizo.ESD.Common.Applications;
+using Elvizo.ESD.Controls.Canvas.Events;
+using Elvizo.ESD.Controls.Canvas.Objects;
+using Elvizo.ESD.Common.Applications.Editing;
+using Elvizo.ESD.ProcessFlows;
+using Elvizo.ESD.ProcessFlows.Activities;
+using Elvizo.ESD.ProcessFlows.Transitions;
+using Elvizo.ESD.CM;
+using Elvizo.ESD.Common.Applications.Dataflows.Properties;
 
-namespace Elvizo.IXNEDEX.Common.Applications.ProcessFlows.Editing.Operators
+namespace Elvizo.ESD.Common.Applications.ProcessFlows.Editing.Operators
 {
     /// <summary>
     /// Handles a link whose start or end the user dragged to another port on the canvas, and brings

@@ -9,24 +9,24 @@ using System.Drawing;
 using Infragistics.Documents.Excel;
 using Infragistics.Win;
 using Infragistics.Win.UltraWinGrid;
-using Elvizo.IXNEDEX.CM;
-using Elvizo.IXNEDEX.SAL.DataTypes;
-using Elvizo.IXNEDEX.Software.Client.CanvasClientLibraries;
-using Elvizo.IXNEDEX.Utilities;
-using Elvizo.IXNEDEX.EnterpriseServer.PlugInSDK.Base;
-using Elvizo.IXNEDEX.Common.Applications.Dataflows.Execution.SparkPlugIn;
-using Elvizo.IXNEDEX.Common.Applications.Execution.Details;
-using Elvizo.IXNEDEX.Common.Applications.Execution.Properties;
+using Elvizo.ESD.CM;
+using Elvizo.ESD.SAL.DataTypes;
+using Elvizo.ESD.Software.Client.CanvasClientLibraries;
+using Elvizo.ESD.Utilities;
+using Elvizo.ESD.EnterpriseServer.PlugInSDK.Base;
+using Elvizo.ESD.Common.Applications.Dataflows.Execution.SparkPlugIn;
+using Elvizo.ESD.Common.Applications.Execution.Details;
+using Elvizo.ESD.Common.Applications.Execution.Properties;
 using log4net;
-using Elvizo.IXNEDEX.EnterpriseServer.PlugInSDK.Interfaces;
+using Elvizo.ESD.EnterpriseServer.PlugInSDK.Interfaces;
 using Infragistics.Win.UltraWinToolbars;
 using Infragistics.Win.UltraWinGrid.ExcelExport;
 using System.Drawing.Printing;
-using MessageBox = Elvizo.IXNEDEX.CM.MessageBox;
-using Resources = Elvizo.IXNEDEX.Common.Applications.Execution.Properties.Resources;
+using MessageBox = Elvizo.ESD.CM.MessageBox;
+using Resources = Elvizo.ESD.Common.Applications.Execution.Properties.Resources;
 
 
-namespace Elvizo.IXNEDEX.Common.Applications.Execution.History
+namespace Elvizo.ESD.Common.Applications.Execution.History
 {
     /// <summary>
     /// Paged, filterable job list. The strategy decides which actions, columns, filters and joins

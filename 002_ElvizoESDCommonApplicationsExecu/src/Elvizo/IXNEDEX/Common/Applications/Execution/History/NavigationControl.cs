@@ -2,9 +2,9 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using Elvizo.IXNEDEX.Common.Applications.Execution.Properties;
+using Elvizo.ESD.Common.Applications.Execution.Properties;
 
-namespace Elvizo.IXNEDEX.Common.Applications.Execution.History
+namespace Elvizo.ESD.Common.Applications.Execution.History
 {
     /// <summary>
     /// Navigation control for navigation through pages of displayed database results

@@ -4,7 +4,6 @@ using Elvizo.ESD.Dataflows.Stages;
 using Elvizo.ESD.Dataflows;
 using Elvizo.ESD.Common.Applications.Dataflows.Editing.ContextMenu.Actions;
 using Elvizo.ESD.Flows.FlowAccess;
-using Elvizo.ESD.Common.Applications.Dataflows.Editing.Controls;
 using Elvizo.ESD.PlugInSDK.Interfaces.DataInterchange;
 using EventMediator = Elvizo.ESD.ApplicationShell.Events.Framework.EventMediator;
 using Elvizo.ESD.ApplicationShell.Events.Framework;
@@ -45,10 +44,7 @@ using Elvizo.ESD.Common.Applications.Dataflows.Performance.Compilers;
 using Elvizo.ESDCommonUI;
 using Elvizo.ESD.Managers.Painters;
 using Elvizo.ESD.Common.Applications.Dataflows.Properties;
-using Elvizo.ESD.Dataflows;
-using Elvizo.ESD.Common.Applications.Dataflows.Dataflow.Node;
 using Elvizo.ESD.Utilities;
-using Elvizo.ESD.Common.Applications.Dataflows.Editing.ContextMenu.Actions;
 
 namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.ContextMenu.Items
 {

@@ -1,23 +1,19 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
-using edmm = Elvizo.IXNEDEX.Common.Applications.DataManagement.Methods;
-using eddm = Elvizo.IXNEDEX.Common.Applications.DataManagement.DomainModel;
-using eao = Elvizo.IXNEDEX.Common.Applications.Objects;
 using System.Windows.Forms;
-using Elvizo.IXNEDEX.Common.Applications.Editing;
-using Elvizo.IXNEDEX.Controls;
-using Elvizo.IXNEDEXCommonUI;
-using Grid = Elvizo.IXNEDEX.Controls.Grid;
-using Elvizo.IXNEDEX.EnterpriseServer.PlugInSDK.Base;
+using Elvizo.ESD.Common.Applications.Editing;
+using Elvizo.ESD.Controls;
+using Elvizo.ESDCommonUI;
+using Elvizo.ESD.EnterpriseServer.PlugInSDK.Base;
 
-namespace Elvizo.IXNEDEX.Common.Applications.Dataflows.Editing.UsedBy.UI
+namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.UsedBy.UI
 {
     /// <summary>
     /// This editor view is used to display what types of changes have been made to a dataflow.
     /// </summary>
     [HelpTopic("Modify_a_Subflow.html")]
     [SuppressMessage("IXNEDEXRules.ESDCSharpRules", "ESDCSharp3002:UserControlsMustHaveControllerLogic", Justification = "Error Icon")]
-    public class DataflowChangeListViewer : Elvizo.IXNEDEX.Controls.UserControl
+    public class DataflowChangeListViewer : Elvizo.ESD.Controls.UserControl
     {
         #region log4net Declarations
 
@@ -29,19 +25,19 @@ namespace Elvizo.IXNEDEX.Common.Applications.Dataflows.Editing.UsedBy.UI
 
         #endregion
 
-        private Elvizo.IXNEDEX.Controls.ListBox resultsList;
-        private Elvizo.IXNEDEX.Controls.Label errorLabel;
+        private Elvizo.ESD.Controls.ListBox resultsList;
+        private Elvizo.ESD.Controls.Label errorLabel;
         private System.Windows.Forms.Button usedByButton;
         private readonly CommonEditorDialogFactory commonEditorDialogFactory;
         private ChangeTypes dirtyType;
-        private Elvizo.IXNEDEX.Controls.Label label1;
+        private Elvizo.ESD.Controls.Label label1;
         private System.Windows.Forms.TableLayoutPanel tableLayoutPanel1;
         private System.ComponentModel.Container components;
 
         /// <summary>
         /// Mediator for the current dataflow
         /// </summary>
-        public Elvizo.IXNEDEX.ApplicationShell.Events.Framework.IEventMediator EventMediator { get; set; }
+        public Elvizo.ESD.ApplicationShell.Events.Framework.IEventMediator EventMediator { get; set; }
         /// <summary>
         /// ID of the dataflow being edited
         /// </summary>
@@ -184,10 +180,10 @@ namespace Elvizo.IXNEDEX.Common.Applications.Dataflows.Editing.UsedBy.UI
             Infragistics.Win.UltraWinGrid.UltraGridBand resultsList_Band_0 = new Infragistics.Win.UltraWinGrid.UltraGridBand("", -1);
             Infragistics.Win.Appearance resultsList_2b = new Infragistics.Win.Appearance();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(DataflowChangeListViewer));
-            this.resultsList = new Elvizo.IXNEDEX.Controls.ListBox();
-            this.errorLabel = new Elvizo.IXNEDEX.Controls.Label();
+            this.resultsList = new Elvizo.ESD.Controls.ListBox();
+            this.errorLabel = new Elvizo.ESD.Controls.Label();
             this.usedByButton = new System.Windows.Forms.Button();
-            this.label1 = new Elvizo.IXNEDEX.Controls.Label();
+            this.label1 = new Elvizo.ESD.Controls.Label();
             this.tableLayoutPanel1 = new System.Windows.Forms.TableLayoutPanel();
             ((System.ComponentModel.ISupportInitialize)(this.resultsList)).BeginInit();
             this.tableLayoutPanel1.SuspendLayout();

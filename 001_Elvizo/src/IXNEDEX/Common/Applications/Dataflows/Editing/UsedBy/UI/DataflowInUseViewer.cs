@@ -1,27 +1,23 @@
 using System;
 using System.ComponentModel;
 using System.Collections.Generic;
-using Elvizo.IXNEDEX.Controls;
+using Elvizo.ESD.Controls;
 using System.Windows.Forms;
-using eedfr = Elvizo.IXNEDEX.Common.Applications.ExceptionManagement.DefaultPolicy.Resource;
-using ecp = Elvizo.IXNEDEX.Common.Applications.ClientProxies;
-using bs = Elvizo.IXNEDEX.Common.Applications.Objects.Base;
-using Elvizo.IXNEDEX.Common.Applications.DomainModel;
-using edm = Elvizo.IXNEDEX.Common.Applications.DataManagement;
-using Elvizo.IXNEDEX.Common.Applications.Managers;
-using Elvizo.IXNEDEX.Common.Applications.Editing;
-using Elvizo.IXNEDEX.EnterpriseServer.PlugInSDK.Base;
-using Elvizo.IXNEDEXCommonUI;
+using Elvizo.ESD.Common.Applications.DomainModel;
+using Elvizo.ESD.Common.Applications.Managers;
+using Elvizo.ESD.Common.Applications.Editing;
+using Elvizo.ESD.EnterpriseServer.PlugInSDK.Base;
+using Elvizo.ESDCommonUI;
 
 
-namespace Elvizo.IXNEDEX.Common.Applications.Dataflows.Editing.UsedBy.UI
+namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.UsedBy.UI
 {
     /// <summary>
     /// This class is the 'Can't Delete' dialog box indicating that 
     /// a dataflow's usage conflict must be resolved prior to deletion
     /// </summary>
     [HelpTopic("Delete_a_Subflow.html")]
-    public class DataflowInUseViewer : Elvizo.IXNEDEX.Controls.UserControl
+    public class DataflowInUseViewer : Elvizo.ESD.Controls.UserControl
     {
         #region log4net Declarations
 
@@ -35,11 +31,11 @@ namespace Elvizo.IXNEDEX.Common.Applications.Dataflows.Editing.UsedBy.UI
 
         #region Member Declarations
 
-        private Elvizo.IXNEDEX.Controls.Label errorLabel;
+        private Elvizo.ESD.Controls.Label errorLabel;
         /// <summary>
         /// Button that show the UsedByViewer 
         /// </summary>
-        private Elvizo.IXNEDEX.Controls.Button usedByButton;
+        private Elvizo.ESD.Controls.Button usedByButton;
 
         /// <summary>
         /// Mediator for the current dataflow
@@ -159,8 +155,8 @@ namespace Elvizo.IXNEDEX.Common.Applications.Dataflows.Editing.UsedBy.UI
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(DataflowInUseViewer));
             Infragistics.Win.Appearance appearance1 = new Infragistics.Win.Appearance();
-            this.errorLabel = new Elvizo.IXNEDEX.Controls.Label();
-            this.usedByButton = new Elvizo.IXNEDEX.Controls.Button();
+            this.errorLabel = new Elvizo.ESD.Controls.Label();
+            this.usedByButton = new Elvizo.ESD.Controls.Button();
             ((System.ComponentModel.ISupportInitialize)(this)).BeginInit();
             this.SuspendLayout();
             // 

@@ -1,21 +1,21 @@
 using System;
 using System.Windows.Forms;
 using log4net;
-using Elvizo.IXNEDEX.Common.Applications.Editing;
-using Elvizo.IXNEDEX.Common.Applications.Managers;
-using Elvizo.IXNEDEX.Controls;
-using Elvizo.IXNEDEX.Common.Applications.MessageManagement;
+using Elvizo.ESD.Common.Applications.Editing;
+using Elvizo.ESD.Common.Applications.Managers;
+using Elvizo.ESD.Controls;
+using Elvizo.ESD.Common.Applications.MessageManagement;
 using System.Diagnostics.CodeAnalysis;
-using Elvizo.IXNEDEX.ApplicationShell.Events.Framework;
+using Elvizo.ESD.ApplicationShell.Events.Framework;
 
-namespace Elvizo.IXNEDEX.Common.Applications.Dataflows.Editing.UsedBy.UI
+namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.UsedBy.UI
 {
     /// <summary>
     /// This editor view is used to display general properties about a dataflow.
     /// </summary>
     /// 
     [SuppressMessage("IXNEDEXRules.ESDCSharpRules", "ESDCSharp3002:UserControlsMustHaveControllerLogic", Justification = "due to skin methods")]
-    public class DataflowPropertiesViewer : Elvizo.IXNEDEX.Controls.UserControl
+    public class DataflowPropertiesViewer : Elvizo.ESD.Controls.UserControl
     {
         private static readonly ILog log =
             log4net.LogManager.GetLogger(typeof(DataflowPropertiesViewer));
@@ -43,16 +43,16 @@ namespace Elvizo.IXNEDEX.Common.Applications.Dataflows.Editing.UsedBy.UI
         /// </summary>
         private string _Version = string.Empty;
 
-        private Elvizo.IXNEDEX.Controls.Label VersionLabel;
-        private Elvizo.IXNEDEX.Controls.TextEditor VersionTextEditor;
-        private Elvizo.IXNEDEX.Controls.Label CreatedByLabel;
-        private Elvizo.IXNEDEX.Controls.Label ModifiedByLabel;
-        private Elvizo.IXNEDEX.Controls.Label CreatedDateLabel;
-        private Elvizo.IXNEDEX.Controls.Label ModifiedDateLabel;
-        private Elvizo.IXNEDEX.Controls.Label ModifiedDateValueLabel;
-        private Elvizo.IXNEDEX.Controls.Label ModifiedByValueLabel;
-        private Elvizo.IXNEDEX.Controls.Label CreatedDateValueLabel;
-        private Elvizo.IXNEDEX.Controls.Label CreatedByValueLabel;
+        private Elvizo.ESD.Controls.Label VersionLabel;
+        private Elvizo.ESD.Controls.TextEditor VersionTextEditor;
+        private Elvizo.ESD.Controls.Label CreatedByLabel;
+        private Elvizo.ESD.Controls.Label ModifiedByLabel;
+        private Elvizo.ESD.Controls.Label CreatedDateLabel;
+        private Elvizo.ESD.Controls.Label ModifiedDateLabel;
+        private Elvizo.ESD.Controls.Label ModifiedDateValueLabel;
+        private Elvizo.ESD.Controls.Label ModifiedByValueLabel;
+        private Elvizo.ESD.Controls.Label CreatedDateValueLabel;
+        private Elvizo.ESD.Controls.Label CreatedByValueLabel;
         private System.Windows.Forms.TableLayoutPanel tableLayoutPanel1;
         private System.ComponentModel.Container components;
         /// <summary>
@@ -191,16 +191,16 @@ namespace Elvizo.IXNEDEX.Common.Applications.Dataflows.Editing.UsedBy.UI
         private void InitializeComponent()
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(DataflowPropertiesViewer));
-            this.VersionLabel = new Elvizo.IXNEDEX.Controls.Label();
+            this.VersionLabel = new Elvizo.ESD.Controls.Label();
             this.VersionTextEditor = new TextEditor();
-            this.CreatedByLabel = new Elvizo.IXNEDEX.Controls.Label();
-            this.ModifiedByLabel = new Elvizo.IXNEDEX.Controls.Label();
-            this.CreatedDateLabel = new Elvizo.IXNEDEX.Controls.Label();
-            this.ModifiedDateLabel = new Elvizo.IXNEDEX.Controls.Label();
-            this.ModifiedDateValueLabel = new Elvizo.IXNEDEX.Controls.Label();
-            this.ModifiedByValueLabel = new Elvizo.IXNEDEX.Controls.Label();
-            this.CreatedDateValueLabel = new Elvizo.IXNEDEX.Controls.Label();
-            this.CreatedByValueLabel = new Elvizo.IXNEDEX.Controls.Label();
+            this.CreatedByLabel = new Elvizo.ESD.Controls.Label();
+            this.ModifiedByLabel = new Elvizo.ESD.Controls.Label();
+            this.CreatedDateLabel = new Elvizo.ESD.Controls.Label();
+            this.ModifiedDateLabel = new Elvizo.ESD.Controls.Label();
+            this.ModifiedDateValueLabel = new Elvizo.ESD.Controls.Label();
+            this.ModifiedByValueLabel = new Elvizo.ESD.Controls.Label();
+            this.CreatedDateValueLabel = new Elvizo.ESD.Controls.Label();
+            this.CreatedByValueLabel = new Elvizo.ESD.Controls.Label();
             this.tableLayoutPanel1 = new System.Windows.Forms.TableLayoutPanel();
             ((System.ComponentModel.ISupportInitialize)(this.VersionTextEditor)).BeginInit();
             this.tableLayoutPanel1.SuspendLayout();

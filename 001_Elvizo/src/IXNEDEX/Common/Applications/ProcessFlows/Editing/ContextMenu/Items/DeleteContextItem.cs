@@ -1,16 +1,16 @@
 using log4net;
-using Elvizo.IXNEDEX.ApplicationShell.Events.Framework;
-using Elvizo.IXNEDEX.Common.Applications.ProcessFlows.Editing;
-using Elvizo.IXNEDEX.Common.Applications.ProcessFlows.Editing.ContextMenu.Actions;
-using Elvizo.IXNEDEX.IXNEDEXAuditor.ProcessFlows;
-using Elvizo.IXNEDEX.Flows.FlowAccess;
-using Elvizo.IXNEDEX.Managers.Painters;
-using Elvizo.IXNEDEX.ProcessFlows.Activities;
-using Elvizo.IXNEDEX.ProcessFlows.Transitions;
-using Elvizo.IXNEDEXCommonUI;
-using Elvizo.IXNEDEX.Utilities.I18N;
+using Elvizo.ESD.ApplicationShell.Events.Framework;
+using Elvizo.ESD.Common.Applications.ProcessFlows.Editing;
+using Elvizo.ESD.Common.Applications.ProcessFlows.Editing.ContextMenu.Actions;
+using Elvizo.ESD.IXNEDEXAuditor.ProcessFlows;
+using Elvizo.ESD.Flows.FlowAccess;
+using Elvizo.ESD.Managers.Painters;
+using Elvizo.ESD.ProcessFlows.Activities;
+using Elvizo.ESD.ProcessFlows.Transitions;
+using Elvizo.ESDCommonUI;
+using Elvizo.ESD.Utilities.I18N;
 
-namespace Elvizo.IXNEDEX.Common.Applications.ProcessFlows.Editing.ContextMenu.Items
+namespace Elvizo.ESD.Common.Applications.ProcessFlows.Editing.ContextMenu.Items
 {
     /// <summary>
     /// Offers a single delete entry whenever the flow's access mode allows writing, for any clicked

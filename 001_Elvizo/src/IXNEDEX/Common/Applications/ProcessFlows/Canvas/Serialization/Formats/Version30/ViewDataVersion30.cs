@@ -1,11 +1,11 @@
 using System;
 using System.Xml;
-using Elvizo.IXNEDEX.Controls.Canvas;
-using Elvizo.IXNEDEX.Controls.Canvas.Objects;
-using Elvizo.IXNEDEX.Common.Applications.ProcessFlows.Editing;
-using Elvizo.IXNEDEX.Common.Applications.ProcessFlows.Canvas.DragDrop;
+using Elvizo.ESD.Controls.Canvas;
+using Elvizo.ESD.Controls.Canvas.Objects;
+using Elvizo.ESD.Common.Applications.ProcessFlows.Editing;
+using Elvizo.ESD.Common.Applications.ProcessFlows.Canvas.DragDrop;
 
-namespace Elvizo.IXNEDEX.Common.Applications.ProcessFlows.Canvas.Serialization.Formats.Version30
+namespace Elvizo.ESD.Common.Applications.ProcessFlows.Canvas.Serialization.Formats.Version30
 {
 	/// <summary>
 	/// View data format of version 3.0.

@@ -1,0 +1,7 @@
+namespace Elvizo.ESD.ApplicationShell.Events.Framework
+{
+    /// <summary>
+    /// Called with the event that was fired.
+    /// </summary>
+    public delegate void EventFiredHandler(IApplicationEvent applicationEvent);
+}

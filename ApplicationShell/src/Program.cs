@@ -1,0 +1,28 @@
+using System;
+using System.Windows.Forms;
+
+using log4net;
+using log4net.Config;
+
+namespace Elvizo.ESD.ApplicationShell
+{
+    /// <summary>
+    /// Starts the designer.
+    /// </summary>
+    public static class Program
+    {
+        private static readonly ILog log = LogManager.GetLogger(typeof(Program));
+
+        [STAThread]
+        public static void Main()
+        {
+            XmlConfigurator.Configure();
+            Application.EnableVisualStyles();
+            Application.SetCompatibleTextRenderingDefault(false);
+
+            log.Info("Starting");
+            Composition composition = new Composition();
+            Application.Run(composition.MainWindow);
+        }
+    }
+}
