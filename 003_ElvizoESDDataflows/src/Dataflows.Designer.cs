@@ -1,4 +1,4 @@
-namespace Elvizo.ESD.Dataflows {
+namespace Elvizo.ESD.Dataflows.Properties {
     /// <summary>
     ///   A strongly-typed resource class, for looking up localized strings, etc.
     /// </summary>

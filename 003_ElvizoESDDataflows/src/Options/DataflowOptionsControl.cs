@@ -179,7 +179,7 @@ namespace Elvizo.ESD.Dataflows.Options
             row[NAME] = optionItem.Option.name;
             row[DESCRIPTION] = optionItem.Option.description;
             row[DataflowOptions.EditorDefaultValue] = optionItem.Option.defaultValue;
-            if (optionItem.OptionTarget == OptionItem.DataflowOptionTarget.AllStages)
+            if (optionItem.OptionTarget == OptionItem.ApplysTo.AllStages)
             {
                 row[DataflowOptions.EditorTargets] = DataflowOptions.AllStages;
             }

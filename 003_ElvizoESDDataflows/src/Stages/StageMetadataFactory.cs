@@ -589,7 +589,7 @@ namespace Elvizo.ESD.Dataflows.Stages
 			string viewID = ViewManager.Add(stageInfo.ConsoleItem.ViewDefinition);
 			IView view = ViewManager.Get(viewID);
 			bool hasOptions = (stageInfo.Descriptor.stageInterface.options.Count > 0);
-			var dataflowNodeOptionsView = new DataflowNodeOptionsView(view as Options.OptionsView.Wrapper.IOptionView,
+			var dataflowNodeOptionsView = new DataflowNodeOptionsView(view as ESD.Options.OptionsView.Wrapper.IOptionView,
 					                                          stageInfo.ConsoleItem.ModelDefinition, hasOptions)
 			{
 				ModelManager = this.ModelManager,
@@ -641,9 +641,9 @@ namespace Elvizo.ESD.Dataflows.Stages
 		private void SetHasRuntimeInstances(StageInfo stageInfo, IView view)
 		{
 			// HasRuntimeInstances mirrors the descriptor's passthrough flag.
-			if (view != null && view is Options.OptionsView.Wrapper.IHasRuntimeInstances)
+			if (view != null && view is ESD.Options.OptionsView.Wrapper.IHasRuntimeInstances)
 			{
-				((Options.OptionsView.Wrapper.IHasRuntimeInstances) view).HasRuntimeInstances = stageInfo.Descriptor.passthrough;
+				((ESD.Options.OptionsView.Wrapper.IHasRuntimeInstances) view).HasRuntimeInstances = stageInfo.Descriptor.passthrough;
 			}
 		}
 		
@@ -654,9 +654,9 @@ namespace Elvizo.ESD.Dataflows.Stages
 		/// <param name="view">iview that gets set as a IHasRuntimeInstances</param>
 		private void SetIsDistributable(StageInfo stageInfo, IView view)
 		{
-			if (view != null && view is Options.OptionsView.Wrapper.IDistributable)
+			if (view != null && view is ESD.Options.OptionsView.Wrapper.IDistributable)
 			{
-				((Options.OptionsView.Wrapper.IDistributable) view).IsDistributable = stageInfo.Descriptor.distributable;
+				((ESD.Options.OptionsView.Wrapper.IDistributable) view).IsDistributable = stageInfo.Descriptor.distributable;
 			}
 		}
 		

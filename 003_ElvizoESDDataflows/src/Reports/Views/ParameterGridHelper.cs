@@ -8,6 +8,7 @@ using Elvizo.ESD.Dataflows.Properties;
 using Elvizo.ESD.SAL.DataTypes;
 using Elvizo.ESD.SAL.DomainObjects;
 using Infragistics.Win.UltraWinGrid;
+using ColumnStyle = Infragistics.Win.UltraWinGrid.ColumnStyle;
 
 namespace Elvizo.ESD.Dataflows.Reports.Views
 {

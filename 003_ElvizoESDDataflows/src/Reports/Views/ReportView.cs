@@ -191,7 +191,7 @@ namespace Elvizo.ESD.Dataflows.Reports.Views
                 if (reportControl.StageCheckedListBox.CheckedItems.Count == 0)
                 {
                     result = false;
-                    warningMessage = Resources.Dataflows.ReportMissingStageWarning;
+                    warningMessage = Properties.Dataflows.ReportMissingStageWarning;
                 }
             }
             else if (reportModel.HasEmbeddedQuery)
@@ -200,13 +200,13 @@ namespace Elvizo.ESD.Dataflows.Reports.Views
                 if (reportControl.UseEmbeddedQuery && string.IsNullOrEmpty(reportControl.SelectedConnection))
                 {
                     result = false;
-                    warningMessage = Resources.Dataflows.ReportMissingConnectionWarning;
+                    warningMessage = Properties.Dataflows.ReportMissingConnectionWarning;
                 }
             }
             if (!string.IsNullOrEmpty(warningMessage))
             {
                 CM.MessageBox.Show(warningMessage,
-                                Resources.Dataflows.ValidationErrors,
+                                Properties.Dataflows.ValidationErrors,
                                 MessageButtons.OK,
                                 MessageIcon.Error);
             }

@@ -122,7 +122,7 @@ namespace Elvizo.ESD.Dataflows.Stages.Views.Runtime
                     // Read-only mode drops the OK button; only an OK result stores anything.
                     buttons = EditorButtons.Cancel | EditorButtons.Help;
                 }
-                var dialog = this.CommonEditorDialogFactory.CreateCommonEditorDialog(runtimeOptionsControl, Dataflows.RunTimeTitle, buttons);
+                var dialog = this.CommonEditorDialogFactory.CreateCommonEditorDialog(runtimeOptionsControl, Properties.Dataflows.RunTimeTitle, buttons);
                 if (dialog.ShowDialog() == DialogResult.OK)
                 {
                     this.OnRuntimeDialogButtonClicked();
