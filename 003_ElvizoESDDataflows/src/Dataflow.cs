@@ -7,10 +7,8 @@ using Elvizo.ESD.ClientInterfaces;
 using Elvizo.ESD.Dataflows.Channels;
 using Elvizo.ESD.Dataflows.Stages;
 using Elvizo.ESD.EnterpriseServer.PlugInSDK.Interfaces;
-using Elvizo.ESD.EnterpriseServer.WebServices.Proxies.Gateway.Admin;
 using Elvizo.ESD.Flows;
 using Elvizo.ESD.Managers.Views;
-using Elvizo.Utilities.Text;
 using Elvizo.ESD.Dataflows.Reports;
 
 namespace Elvizo.ESD.Dataflows

@@ -17,7 +17,6 @@ using Elvizo.ESD.SAL;
 using Elvizo.ESD.SAL.DataTypes;
 using Elvizo.ESD.EnterpriseServer.PlugInSDK;
 using Elvizo.ESD.EnterpriseServer.PlugInSDK.Base;
-using Elvizo.ESD.EnterpriseServer.PlugInSDK.Base.DataTypes;
 using Elvizo.ESD.EnterpriseServer.PlugInSDK.Interfaces;
 using Elvizo.ESD.ApplicationShell.Events.Framework;
 using Elvizo.ESD.Dataflows;

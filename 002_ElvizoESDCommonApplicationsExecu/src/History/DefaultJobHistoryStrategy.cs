@@ -1,9 +1,7 @@
 using Elvizo.ESD.Common.Applications.Execution.Properties;
-using Elvizo.ESD.SAL.DataClasses;
 using Elvizo.ESD.SAL.DataTypes;
 using Elvizo.ESD.SAL.Services;
 using Elvizo.ESD.EnterpriseServer.PlugInSDK.Interfaces;
-using Elvizo.ESD.EnterpriseServer.PlugInSDK.Interfaces.Host;
 using System.Windows.Forms;
 
 namespace Elvizo.ESD.Common.Applications.Execution.History 

@@ -4,21 +4,14 @@ using System.Windows.Forms;
 using SAL = Elvizo.ESD.SAL.Services;
 
 using Elvizo.ESD.ApplicationShell.Events.Framework;
-using Elvizo.ESD.ApplicationShell.Events.Objects;
 using Elvizo.ESD.Common.Applications.Execution.Properties;
-using Elvizo.ESD.ESDCommonUICanvas.Interfaces;
 using Elvizo.ESDCommonUI;
-using Elvizo.ESD.ESDCommonUICanvas.Objects;
-using Elvizo.ESD.SAL.DataClasses;
 using Elvizo.ESD.EnterpriseServer.PlugInSDK.Base;
 using Elvizo.ESD.EnterpriseServer.PlugInSDK.Interfaces;
 using Elvizo.ESD.EnterpriseServer.PlugInSDK.Support;
 using Elvizo.ESD.EnterpriseServer.PlugInSDK.Support.Context;
 using Elvizo.ESD.EnterpriseServer.PlugInSDK.Support.Factory;
-using Elvizo.ESD.EnterpriseServer.PlugInSDK.Interfaces.Host;
-using Elvizo.ESD.EnterpriseServer.PlugInSDK.Base.Exceptions;
 
-using Elvizo.ESD.Common.Shared;
 
 namespace Elvizo.ESD.Common.Applications.Execution.History
 {

@@ -2,8 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.Globalization;
 
-using Elvizo.ESD.ESDCommonUICanvas.Objects;
-using Elvizo.ESD.EnterpriseServer.PlugInSDK.Interfaces.Host;
 using Elvizo.ESD.EnterpriseServer.PlugInSDK.Interfaces;
 
 namespace Elvizo.ESD.Common.Applications.Execution.History

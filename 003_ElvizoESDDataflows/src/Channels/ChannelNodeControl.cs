@@ -22,6 +22,8 @@ using Infragistics.Win.UltraWinEditors;
 using Infragistics.Win.UltraWinGrid;
 using Spring.Context;
 using Spring.Objects.Factory;
+using UserControl = Elvizo.ESD.Controls.UserControl;
+using Resources = Elvizo.ESD.Dataflows.Properties.Resources;
 
 namespace Elvizo.ESD.Dataflows.Channels
 {

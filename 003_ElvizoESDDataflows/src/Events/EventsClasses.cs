@@ -1,11 +1,9 @@
 using System;
 using System.Collections;
-using Elvizo.ESD.ApplicationShell.Editing;
 using Elvizo.ESD.ApplicationShell.Events;
 using Elvizo.ESD.ClientInterfaces;
 using Elvizo.ESD.Common.Applications.Editing.Flows.Validation;
 using Elvizo.ESD.Controls.Canvas.Objects;
-using Elvizo.ESD.Dataflows.Models.Nodes;
 using Elvizo.ESD.Dataflows.Reports;
 using Elvizo.ESD.Dataflows.Stages;
 

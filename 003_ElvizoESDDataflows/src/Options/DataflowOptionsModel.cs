@@ -2,14 +2,10 @@ using System;
 using System.Collections;
 using Elvizo.ESD.EnterpriseServer.PlugInSDK.Interfaces;
 using Elvizo.ESD.ClientInterfaces;
-using Elvizo.ESD.Common.Utilities;
-using Elvizo.ESD.Dataflows.Engine.Configuration;
 using Elvizo.ESD.Dataflows.Stages;
 using Elvizo.ESD.Dataflows.Stages.Models;
 using Elvizo.ESD.SAL;
 using Elvizo.ESD.SAL.DataTypes;
-using Elvizo.ESD.SAL.PlugIn;
-using Elvizo.ESD.ClientInterfaces.DataTypes;
 namespace Elvizo.ESD.Dataflows.Options
 {
 	/// <summary>

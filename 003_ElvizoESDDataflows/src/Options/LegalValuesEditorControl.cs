@@ -13,7 +13,6 @@ namespace Elvizo.ESD.Dataflows.Options
     using Infragistics.Win;
     using InfraUltraGrid = Infragistics.Win.UltraWinGrid;
     using SAL = Elvizo.ESD.SAL;
-    using Elvizo.ESD.Dataflows.Utilities;
     using Elvizo.ESD.CM;
     using Infragistics.Win.UltraWinDataSource;
 

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Elvizo.ESD.Controls;
 using Elvizo.ESD.Dataflows.Properties;
 using Elvizo.ESD.Flows;
-using Elvizo.ESD.Dataflows.Utilities;
 using Elvizo.ESD.Dataflows.Options;
 using Elvizo.ESD.SAL.DataTypes;
 using Elvizo.ESD.Dataflows.Options.Notification;

@@ -4,7 +4,6 @@ namespace Elvizo.ESD.Dataflows.Options
     using System.IO;
     using System.Runtime.Serialization.Formatters.Binary;
 
-    using Elvizo.ESD.Dataflows.Utilities;
     using Elvizo.ESD.SAL.DataTypes;
 
     using SAL = Elvizo.ESD.SAL;

@@ -13,7 +13,6 @@ using Elvizo.ESD.Managers.Views;
 using Elvizo.ESD.ApplicationShell.Events.Framework;
 using Elvizo.ESD.ClientInterfaces;
 using Elvizo.ESD.SAL.DataTypes;
-using Elvizo.ESD.SAL.WebServices;
 using Elvizo.ESD.Dataflows.Stages.Models;
 using Elvizo.ESD.Dataflows.Events;
 

@@ -7,7 +7,6 @@ using System.Linq;
 using log4net;
 using Elvizo.ESD.ApplicationShell.Events.Framework;
 using Elvizo.ESD.Options.OptionsView;
-using Elvizo.ESD.Common.Applications.Console;
 using Elvizo.ESD.Dataflows.Events;
 using Elvizo.ESD.SAL.DataTypes;
 

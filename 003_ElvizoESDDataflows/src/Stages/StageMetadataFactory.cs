@@ -10,21 +10,16 @@ using Elvizo.ESD.ApplicationShell.Events.Framework;
 
 using Elvizo.ESD.Managers.Models;
 using Elvizo.ESD.Managers.Painters;
-using Elvizo.ESD.Managers.Painters.Images;
-using Elvizo.ESD.Managers.Painters.UI;
 using Elvizo.ESD.Managers.Views;
 using Elvizo.ESD.Managers.Help;
 
-using Elvizo.ESD.Dataflows.Interfaces;
 using Elvizo.ESD.Dataflows.Events;
-using Elvizo.ESD.Dataflows.Views;
 using Elvizo.ESD.Dataflows.Stages.Models;
 using Elvizo.ESD.Dataflows.Stages.Views;
 using Elvizo.ESD.Dataflows.Stages.Views.Options;
 
 using Elvizo.ESD.EnterpriseServer.PlugInSDK.Interfaces;
 
-using Elvizo.ESD.Options.OptionsModel;
 using Elvizo.ESD.Options.OptionsView.ErrorView;
 
 using Elvizo.ESD.SAL.DataTypes;

@@ -16,6 +16,7 @@ using Elvizo.ESD.Dataflows.Properties;
 using Elvizo.ESD.Utilities;
 using Elvizo.ESD.WebServiceProxies.Dataflow;
 using MessageBox = Elvizo.ESD.CM.MessageBox;
+using Resources = Elvizo.ESD.Dataflows.Properties.Resources;
 
 namespace Elvizo.ESD.Dataflows.BuiltIns.Inspection
 {

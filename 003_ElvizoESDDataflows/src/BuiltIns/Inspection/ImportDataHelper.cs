@@ -11,7 +11,6 @@ using log4net;
 using Elvizo.ESD.Dataflows.ExtensionMethods;
 using Elvizo.ESD.Dataflows.Properties;
 using Elvizo.ESD.SAL.DataTypes;
-using Elvizo.ESD.SAL.DataTypes.Common;
 
 
 namespace Elvizo.ESD.Dataflows.BuiltIns.Inspection

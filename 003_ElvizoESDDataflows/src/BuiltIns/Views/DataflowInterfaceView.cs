@@ -10,7 +10,6 @@ using Elvizo.ESD.Dataflows.Fields;
 using Elvizo.ESD.Dataflows.Properties;
 using Elvizo.ESD.EnterpriseServer.PlugInSDK.Interfaces;
 using Elvizo.ESD.Managers.Models;
-using Elvizo.ESD.Managers.Models.Events;
 using Elvizo.ESD.Managers.Views;
 using Elvizo.ESD.Managers.Views.Events;
 using Elvizo.ESD.WebServiceProxies.Dataflow;

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Elvizo.ESD.ClientInterfaces;
 using Elvizo.ESD.Dataflows.Channels;
-using Elvizo.ESD.Managers.Paths;
 using Elvizo.ESD.SAL.DataTypes;
 using log4net;
 using System.Linq;
@@ -75,7 +74,7 @@ namespace Elvizo.ESD.Dataflows.Conversion.Converters
         {
             helper = new DataflowDefinitionHelper(dataflowDefinition);
             // A definition of type 3 marks every channel built from it as internal.
-            var addAsInternalChannel = dataflowDefinition.type == 3;
+            var addAsInternalChannel = dataflowDefinition.type == Elvizo.ESD.SAL.DataTypes.DataflowType.CHILD;
             if (dataflowDefinition.channels != null)
             {
                 foreach (ChannelDefinition channelDef in dataflowDefinition.channels)

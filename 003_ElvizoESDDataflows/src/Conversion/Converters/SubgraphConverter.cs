@@ -86,7 +86,7 @@ namespace Elvizo.ESD.Dataflows.Conversion.Converters
 
         private DataflowDefinition CreateChildDataflowDefinition(Dataflow childDataflow)
         {
-            DataflowDefinition definition = new DataflowDefinition {ID = childDataflow.Metadata.ID, type = DataflowType.Child};
+            DataflowDefinition definition = new DataflowDefinition {ID = childDataflow.Metadata.ID, type = Elvizo.ESD.SAL.DataTypes.DataflowType.CHILD};
             DataflowMetadata metadata = childDataflow.Metadata as DataflowMetadata;
             if (metadata != null)
             {

@@ -10,7 +10,6 @@ using Infragistics.Win.UltraWinTree;
 
 using Elvizo.ESD.Common.Applications.Editing.Flows.Notifications;
 using Elvizo.ESD.CM;
-using Elvizo.ESD.ING.Utilities;
 using Elvizo.ESD.SAL.DataTypes;
 
 namespace Elvizo.ESD.Dataflows.Options.Notification

@@ -13,6 +13,8 @@ using Elvizo.ESD.SAL;
 using Elvizo.ESD.SAL.DataTypes;
 using Elvizo.ESDCommonUI;
 using MessageBox = Elvizo.ESD.CM.MessageBox;
+using Button = System.Windows.Forms.Button;
+using UserControl = Elvizo.ESD.Controls.UserControl;
 
 namespace Elvizo.ESD.Dataflows.Options.Notification
 {

@@ -10,6 +10,7 @@ using Elvizo.ESD.EnterpriseServer.PlugInSDK.Gateways;
 using Elvizo.ESD.EnterpriseServer.PlugInSDK.Services;
 using Elvizo.ESD.SAL;
 using Elvizo.ESD.SAL.DataTypes;
+using Elvizo.ESD.Utilities.I18N;
 using log4net;
 
 namespace Elvizo.ESD.Dataflows.Options.Reports

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Diagramming.Core;
 using Elvizo.ESD.CM;
 using Elvizo.ESD.Managers.Models;
 using Elvizo.ESD.SAL;

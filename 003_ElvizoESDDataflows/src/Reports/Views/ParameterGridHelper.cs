@@ -6,9 +6,9 @@ using Elvizo.ESD.Controls;
 using Elvizo.ESD.Dataflows.Reports.Models;
 using Elvizo.ESD.Dataflows.Properties;
 using Elvizo.ESD.SAL.DataTypes;
-using Elvizo.ESD.SAL.DomainObjects;
 using Infragistics.Win.UltraWinGrid;
 using ColumnStyle = Infragistics.Win.UltraWinGrid.ColumnStyle;
+using Resources = Elvizo.ESD.Dataflows.Properties.Resources;
 
 namespace Elvizo.ESD.Dataflows.Reports.Views
 {

@@ -2,7 +2,6 @@ namespace Elvizo.ESD.Dataflows.Reports.Views
 {
     using Elvizo.ESD.EnterpriseServer.PlugInSDK.Base;
     using Elvizo.ESD.EnterpriseServer.PlugInSDK.Interfaces;
-    using Elvizo.ESD.EnterpriseServer.Utilities.Localization;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel;

@@ -7,5 +7,12 @@ namespace Elvizo.ESD.ApplicationShell.Events
     /// </summary>
     public abstract class AbstractEvent : IApplicationEvent
     {
+        /// <summary>
+        /// The name of the event's class.
+        /// </summary>
+        public string EventName
+        {
+            get { return GetType().Name; }
+        }
     }
 }

@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using Elvizo.ESD.Controls;
-using Elvizo.ESD.Common.Framework;
 using System.Windows.Forms;
 
 namespace Elvizo.ESD.Dataflows.Stages.Views.NoOptions

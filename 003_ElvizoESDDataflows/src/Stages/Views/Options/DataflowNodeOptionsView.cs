@@ -1,15 +1,10 @@
 using System;
 using System.Windows.Forms;
 using log4net;
-using Elvizo.ESD.EnterpriseServer.PlugInSDK.Editing.Interfaces;
 using Elvizo.ESD.EnterpriseServer.PlugInSDK.Interfaces;
 using Elvizo.ESD.Dataflows.Stages.Models;
-using Elvizo.ESD.Dataflows.Stages.Views.EventHandlerStages;
-using Elvizo.ESD.Dataflows.Stages.Views.InputStages;
 using Elvizo.ESD.Dataflows.Stages.Views.Runtime;
 using Elvizo.ESD.Dataflows.Stages.Views.RemoteOptions;
-using Elvizo.ESD.Dataflows.Stages.Views.ServerDefinedModules;
-using Elvizo.ESD.Dataflows.Stages.Views.User_Setting;
 using Elvizo.ESD.SAL.DataTypes;
 using Elvizo.ESD.ApplicationShell.Events.Framework;
 using Elvizo.ESD.Managers.Models;
@@ -18,7 +13,6 @@ using Elvizo.ESD.Managers.Views;
 using Elvizo.ESD.Managers.Views.Events;
 using Elvizo.ESD.Options.OptionsView;
 using Elvizo.ESD.Options.OptionsView.Wrapper;
-using Elvizo.ESD.WebServices.Util.ValueChangedEvent;
 using System.Collections;
 
 

@@ -9,7 +9,6 @@ using Elvizo.ESD.ApplicationShell.Events.Framework;
 using Elvizo.ESD.Managers.Painters;
 using Elvizo.ESD.Options.OptionsView.Wrapper;
 using Elvizo.ESD.EnterpriseServer.PlugInSDK.Interfaces;
-using Elvizo.ESD.WebServices.Util.ValueChangedEvent;
 
 namespace Elvizo.ESD.Dataflows.Stages.Views.Options
 {

@@ -6,5 +6,9 @@ namespace Elvizo.ESD.ApplicationShell.Events.Framework
     /// </summary>
     public interface IApplicationEvent
     {
+        /// <summary>
+        /// The event's name, for logging.
+        /// </summary>
+        string EventName { get; }
     }
 }

@@ -10,7 +10,6 @@ using Elvizo.ESD.Controls;
 
 using Elvizo.ESD.Common.Applications.Dataflows.Properties;
 
-using Elvizo.ESD.ClientInterfaces.Services;
 
 using Elvizo.ESD.Common.Applications.Dataflows.Editing;
 
@@ -21,7 +20,6 @@ using Elvizo.ESD.Dataflows;
 
 using Elvizo.ESD.Common.Applications.Editing;
 
-using Elvizo.ESD.Dataflows.Interfaces;
 
 namespace Elvizo.ESD.Common.Applications.Dataflows.DockPanes
 {

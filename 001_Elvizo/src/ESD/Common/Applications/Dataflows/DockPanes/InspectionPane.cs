@@ -1,7 +1,6 @@
 using System.Drawing;
 using System.Windows.Forms;
 using Elvizo.ESD.ApplicationShell.Docking;
-using Elvizo.ESD.ClientInterfaces.Services;
 using Elvizo.ESD.Utilities;
 
 namespace Elvizo.ESD.Common.Applications.Dataflows.DockPanes

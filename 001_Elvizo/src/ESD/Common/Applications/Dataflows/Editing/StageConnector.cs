@@ -1,6 +1,5 @@
 using Elvizo.ESD.ApplicationShell.Events.Framework;
 using Elvizo.ESD.ClientInterfaces;
-using Elvizo.ESD.ClientInterfaces.Dataflows;
 using Elvizo.ESD.Common.Applications.Dataflows.Editing.Clipboard;
 using Elvizo.ESD.Common.Applications.Dataflows.NodeSpecs;
 using Elvizo.ESD.Common.Applications.Dataflows.NodeSpecs.Builders;

@@ -1,6 +1,5 @@
 using System;
 using Elvizo.ESD.ApplicationShell.Events;
-using Elvizo.ESD.Common.Applications.Dataflows.Editing.Events;
 using Elvizo.ESD.Common.Applications.Editing;
 using Elvizo.ESD.Common.Applications.Editing.Events;
 

@@ -1,5 +1,4 @@
 using Elvizo.ESD.ApplicationShell.Events;
-using Elvizo.ESD.Common.Applications.Dataflows.Nodes;
 
 namespace Elvizo.ESD.Common.Applications.Dataflows.Events
 {

@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using System.Xml.XPath;
 using Elvizo.ESD.ApplicationShell.Events;
-using Elvizo.ESD.Common.Applications.Dataflows.Editing.Events;
 using Elvizo.ESD.Common.Applications.Editing.Events;
 
 namespace Elvizo.ESD.Common.Applications.Dataflows.Events

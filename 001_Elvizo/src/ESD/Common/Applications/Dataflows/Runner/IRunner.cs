@@ -1,16 +1,7 @@
 using Elvizo.ESD.Controls.Canvas;
 using Elvizo.ESD.Controls.Canvas.Objects;
-using Elvizo.ESD.Controls.Canvas.Positioning;
-using Elvizo.ESD.Common.Applications.Dataflows.ModelObjectViews;
-using Elvizo.ESD.Controls.Canvas.Users;
-using Elvizo.ESD.Common.Applications.Dataflows.CanvasObjectViews;
-using Elvizo.ESD.Common.Applications.Dataflows.PlugIns;
-using ESD.DataTransferObjects.Objects;
-using ESD.DataTransferObjects.Requests.Service;
 using Elvizo.ESD.SAL.DataTypes;
-using ESD.DataTransferObjects.References.Common;
 using Elvizo.ESD.SAL;
-using ESD.Foundation.Exceptions;
 
 namespace Elvizo.ESD.Common.Applications.Dataflows.Runner
 {

@@ -1,7 +1,6 @@
 using System.Collections;
 using Elvizo.ESD.SAL.DataTypes;
 using Infragistics.Win.UltraWinTree;
-using ESDControls.Explorer.TreeView;
 using System.Drawing.Design;
 
 namespace Elvizo.ESD.Common.Applications.Dataflows.ServerExplorer

@@ -17,8 +17,6 @@ using Elvizo.ESD.Common.Applications.Dataflows.Events;
 using Elvizo.ESD.Common.Applications.FileProcessor;
 using Elvizo.ESD.Common.Applications.ProcessFlows;
 using Elvizo.ESD.Common.Applications.ProcessFlows.Events;
-using Elvizo.ESD.Common.Applications.ProcessFlows.ProcessFlowServices;
-using Elvizo.ESD.Common.Applications.ProcessFlows.ProcessFlowServices.MethodData;
 using Elvizo.ESD.SAL;
 using Elvizo.ESD.SAL.DataTypes;
 

@@ -6,11 +6,8 @@ using Elvizo.ESD.ApplicationShell.Events.Framework;
 using Elvizo.ESD.Managers.Painters;
 using Elvizo.ESD.Common.Applications.Dataflows.Events;
 using Elvizo.ESD.Common.Applications.ProcessFlows.Events;
-using Core.ESD.Utilities.DataStructures;
 using Elvizo.ESDCommonUI;
 using Elvizo.ESD.SAL.DataTypes;
-using Elvizo.ESD.Managers.Command.Internal;
-using Elvizo.ESD.ApplicationShell.ClientInterfaces;
 
 namespace Elvizo.ESD.Common.Applications.Dataflows.ServerExplorer
 {

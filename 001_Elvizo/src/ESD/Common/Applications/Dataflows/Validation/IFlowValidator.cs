@@ -2,8 +2,6 @@ using System.Windows.Forms;
 using Elvizo.ESD.Common.Applications.Editing;
 using Elvizo.ESD.Common.Applications.Editing.Flows.Validation;
 using Elvizo.ESDCommonUI;
-using Elvizo.ESD.Common.Applications.Dataflows.CanvasObjectViews;
-using Elvizo.ESD.Common.Applications.Editing.ModelObjects;
 using Elvizo.ESD.SAL.DataTypes;
 
 namespace Elvizo.ESD.Common.Applications.Dataflows.Validation

@@ -1,9 +1,7 @@
 using System;
-using Elvizo.ESD.ApplicationShell.ApplicationUtilities;
 using Elvizo.ESD.Common.Applications.Dataflows.NodeSpecs;
 using Elvizo.ESD.Common.Applications.Dataflows.Properties;
 using Elvizo.ESD.Common.Applications.Editing;
-using Elvizo.ESD.Common.Applications.Editing.Canvas;
 using Elvizo.ESD.Common.Applications.Editing.NodeSpecs;
 using Elvizo.ESD.Controls;
 using Elvizo.ESD.Controls.Canvas;

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using Elvizo.ESD.ApplicationShell.ApplicationUtilities;
 using Elvizo.ESD.Common.Applications.Dataflows.Editing.EmbeddedFlow;
 using Elvizo.ESD.Common.Applications.Editing;
 using Elvizo.ESD.Controls;

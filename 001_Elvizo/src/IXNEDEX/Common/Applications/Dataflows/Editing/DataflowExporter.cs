@@ -10,7 +10,6 @@ using Elvizo.ESD.Common.Applications.Dataflows.Properties;
 using Elvizo.ESD.Dataflows;
 using Elvizo.ESD.SAL.DataTypes;
 using Elvizo.ESD.SAL.DataTypes.Versioning;
-using Elvizo.ESDCommonUI.Dialogs;
 using Elvizo.ESD.Utilities;
 using Elvizo.ESDCommonUI;
 using System.Collections.Specialized;

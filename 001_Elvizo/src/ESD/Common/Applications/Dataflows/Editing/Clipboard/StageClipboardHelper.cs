@@ -14,33 +14,19 @@ using Elvizo.ESD.Common.Applications.Dataflows.Editing.Operators.Utilities;
 using Elvizo.ESD.Utilities.I18N;
 using System.Reflection;
 
-using Elvizo.ESD.Utilities.Validation;
-using Elvizo.ESD.Common.Applications.Dataflows.NodeSpecs.Builders.DefaultSettings;
 using Elvizo.ESD.Controls.Canvas;
-using Northwoods.Go.Draw;
-using Elvizo.ESD.PlugInSDK.Interfaces;
-using Elvizo.ESD.MultiLang.I18N;
 
-using Elvizo.ESD.PlugInSDK.Export;
-using Elvizo.ESD.Utilities.Documentation;
 
-using Elvizo.ESD.Utilities.LogWrapper;
 using System.Drawing;
-using Elvizo.ESD.Common.Applications.Dataflows.Inspection.ErrorItems;
 using System.IO;
 using System.Windows.Forms;
-using Elvizo.ESD.Security.Services.Interfaces;
 using Elvizo.ESD.Common.Applications.Dataflows.Properties;
 using Elvizo.ESD.Common.Applications.Dataflows.Editing.Operators;
 using Elvizo.ESD.Dataflows.Stages.Views.NoOptions;
-using Elvizo.ESD.Dataflows.Stages.Subgraph.Views;
-using Elvizo.ESD.Common.Applications.Dataflows.Editing.Operators.Managers;
 using Elvizo.ESD.ClientInterfaces;
 
 using log4net;
-using Elvizo.ESD.Core.ApplicationShell;
 
-using Elvizo.ESD.Common.Applications.Dataflows.Performance.Compilers;
 
 namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.Clipboard
 {

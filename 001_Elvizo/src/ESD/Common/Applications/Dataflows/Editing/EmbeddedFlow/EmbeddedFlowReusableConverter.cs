@@ -7,9 +7,6 @@ using Elvizo.ESD.Common.Applications.Dataflows.Editing.Saving;
 using Elvizo.ESD.Controls.Canvas.Objects;
 using Elvizo.ESD.Dataflows;
 using Elvizo.ESD.Dataflows.Stages;
-using Elvizo.ESD.SAL.Client;
-using Elvizo.ESD.Services.Core.Interfaces.ESDManager;
-using Elvizo.ESD.Utils.Factories;
 using log4net;
 using Spring.Context;
 

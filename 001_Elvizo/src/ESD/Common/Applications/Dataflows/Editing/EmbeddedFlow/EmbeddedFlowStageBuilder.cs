@@ -12,7 +12,6 @@ using Elvizo.ESD.Dataflows.BuiltIns;
 using Elvizo.ESD.Dataflows.Stages;
 using Elvizo.ESD.EnterpriseServer.PlugInSDK.Interfaces;
 using Elvizo.ESD.SAL.DataTypes;
-using Elvizo.ESD.Utils.Factories;
 
 namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.EmbeddedFlow
 {

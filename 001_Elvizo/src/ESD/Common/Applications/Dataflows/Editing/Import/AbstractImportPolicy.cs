@@ -1,7 +1,4 @@
-using Elvizo.ESD.ComponentFramework.Service;
 using Elvizo.ESD.Dataflows;
-using Elvizo.ESD.Dataflows.PlugIn.Service.Helpers;
-using Elvizo.ESD.Dataflows.Readers.Xml;
 using Elvizo.ESD.SAL;
 using Elvizo.ESD.SAL.DataTypes;
 using Elvizo.ESD.SAL.Services;

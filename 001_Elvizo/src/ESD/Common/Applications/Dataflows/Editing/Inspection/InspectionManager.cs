@@ -4,14 +4,12 @@ using System.Diagnostics;
 using System.Drawing;
 using Elvizo.ESD.ApplicationShell.Events.Framework;
 using Elvizo.ESD.Common.Applications.Dataflows.Editing;
-using Elvizo.ESD.Common.Applications.Dataflows.Editing.Utilities;
 using Elvizo.ESD.Common.Applications.Dataflows.Events;
 using Elvizo.ESD.Common.Applications.Dataflows.Inspection.InspectionPoint;
 using Elvizo.ESD.Controls.Canvas;
 using Elvizo.ESD.Controls.Canvas.Objects;
 using Elvizo.ESD.EnterpriseServer.PlugInSDK.Base;
 using Elvizo.ESD.Managers.Naming;
-using Elvizo.ESD.Plugin.DataFlows;
 using log4net;
 
 namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.Inspection

@@ -1,10 +1,5 @@
 using Elvizo.ESD.Controls.Canvas;
 using Elvizo.ESD.Controls.Canvas.Objects;
-using Elvizo.ESD.Controls.Canvas.Positioning;
-using Elvizo.ESD.Common.Applications.Dataflows.ModelObjectViews;
-using Elvizo.ESD.Controls.Canvas.Users;
-using Elvizo.ESD.Common.Applications.Dataflows.CanvasObjectViews;
-using Elvizo.ESD.Common.Applications.Dataflows.PlugIns;
 using Elvizo.ESD.ApplicationShell.Events.Framework;
 
 namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.Operators

@@ -7,7 +7,6 @@ using Elvizo.ESD.Dataflows.Events;
 using Elvizo.ESD.Dataflows.Stages;
 using log4net;
 using Elvizo.ESD.Dataflows.Stages.Models;
-using Elvizo.ESD.Dataflows.Stages.Painters;
 using Elvizo.ESD.EnterpriseServer.PlugInSDK.Interfaces;
 
 #endregion

@@ -1,6 +1,5 @@
 using System;
 using Elvizo.ESD.Dataflows;
-using Elvizo.ESD.Dataflows.Versions;
 using Elvizo.ESD.Common.Applications.Dataflows.Canvas;
 using Elvizo.ESD.Controls.Canvas.Objects;
 using Elvizo.ESD.Common.Applications.Editing.Flows.Properties;

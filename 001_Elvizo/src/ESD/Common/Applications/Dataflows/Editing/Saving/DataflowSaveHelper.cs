@@ -13,7 +13,6 @@ using Elvizo.ESD.Common.Applications.Dataflows.Editing.UsedBy.UI;
 using Elvizo.ESD.Common.Applications.Dataflows.Editing.DataflowService;
 using Elvizo.ESD.Common.Applications.Dataflows.Events;
 using Elvizo.ESD.Dataflows.Events.Versioning;
-using Elvizo.ESD.Common.Applications.Dataflows.Events.Exposed;
 using Elvizo.ESD.Common.Applications.Dataflows.Editing.UsedBy;
 using Elvizo.ESD.Common.Applications.Editing;
 using Elvizo.ESD.Common.Applications.Editing.Flows.Validation;
@@ -25,9 +24,7 @@ using Elvizo.ESD.SAL.Services;
 using Elvizo.ESD.Dataflows;
 using Elvizo.ESD.Dataflows.Conversion;
 using Elvizo.ESD.Dataflows.Stages;
-using Elvizo.ESD.Dataflows.Versions.Events;
 using Elvizo.ESD.Dataflows.Events;
-using Elvizo.ESD.ApplicationShell.Processes;
 using Elvizo.ESD.CM;
 using Elvizo.ESD.ApplicationShell.Events;
 

@@ -1,8 +1,5 @@
 using Elvizo.ESD.Controls.Canvas;
 using Elvizo.ESD.Controls.Canvas.Objects;
-using Elvizo.ESD.Controls.Canvas.Positioning;
-using Elvizo.ESD.Controls.Canvas.Users;
-using Elvizo.ESD.Managers.CanvasObjectViews;
 using Elvizo.ESD.ApplicationShell.Events.Framework;
 
 namespace Elvizo.ESD.Common.Applications.ProcessFlows.Editing.Operators

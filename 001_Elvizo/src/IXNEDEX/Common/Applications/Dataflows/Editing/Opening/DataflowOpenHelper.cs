@@ -2,7 +2,6 @@ using System;
 using Spring.Context;
 using Elvizo.ESD.Dataflows.Conversion;
 using Elvizo.ESD.Dataflows;
-using Elvizo.ESD.Dataflows.Managers;
 using Elvizo.ESD.Dataflows.Stages;
 using Elvizo.ESD.Flows.FlowAccess;
 using Elvizo.ESD.SAL.DataTypes;

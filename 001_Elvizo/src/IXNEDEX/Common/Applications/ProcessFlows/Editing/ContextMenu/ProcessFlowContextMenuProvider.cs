@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Elvizo.ESD.Common.Applications.Dataflows.Editing.ContextMenu;
-using Elvizo.ESD.IXNEDEXAuditor.ProcessFlows;
 using Elvizo.ESDCommonUI;
 
 namespace Elvizo.ESD.Common.Applications.ProcessFlows.Editing.ContextMenu

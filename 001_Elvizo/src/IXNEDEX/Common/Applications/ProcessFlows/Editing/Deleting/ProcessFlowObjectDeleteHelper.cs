@@ -12,7 +12,6 @@ using Elvizo.ESD.Controls.Canvas;
 using Elvizo.ESD.Controls.Canvas.Events;
 using Elvizo.ESD.Controls.Canvas.Objects;
 using Elvizo.ESD.CM;
-using Elvizo.ESD.IXNEDEXAuditor.Events;
 using Elvizo.ESD.Flows.FlowEvents.Framework;
 using Elvizo.ESD.ProcessFlows;
 using Elvizo.ESD.ProcessFlows.Events;

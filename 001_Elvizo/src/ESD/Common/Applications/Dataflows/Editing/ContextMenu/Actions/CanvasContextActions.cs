@@ -3,7 +3,6 @@ using Elvizo.ESD.Common.Applications.Dataflows.Editing.Clipboard;
 using Elvizo.ESD.ApplicationShell.Events.Framework;
 using Elvizo.ESD.Controls.Canvas.Objects;
 using Elvizo.ESD.Dataflows.Stages;
-using Elvizo.ESD.Dataflows.Utilities;
 
 namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.ContextMenu.Actions
 {

@@ -4,43 +4,20 @@ using Elvizo.ESD.Dataflows.Stages;
 using Elvizo.ESD.Dataflows;
 using Elvizo.ESD.Common.Applications.Dataflows.Editing.ContextMenu.Actions;
 using Elvizo.ESD.Flows.FlowAccess;
-using Elvizo.ESD.PlugInSDK.Interfaces.DataInterchange;
 using EventMediator = Elvizo.ESD.ApplicationShell.Events.Framework.EventMediator;
 using Elvizo.ESD.ApplicationShell.Events.Framework;
 using Elvizo.ESD.Common.Applications.Editing.Events;
 using Elvizo.ESD.Controls.Canvas;
-using Elvizo.ESD.ApplicationShell.Services.Framework.Services.Settings;
-using Elvizo.ESD.Core.ApplicationShell;
-using Elvizo.ESD.Controls.Canvas.Model;
 
-using Northwoods.Go.Draw;
 using Elvizo.ESD.Common.Applications.Dataflows.Editing.Operators;
 
 using Elvizo.ESD.Common.Applications.Dataflows.Editing.Operators.Utilities;
 
-using Elvizo.ESD.MultiLang.I18N;
 
-using Elvizo.ESD.Utilities.Documentation;
-using Elvizo.ESD.Utilities.LogWrapper;
 
-using Elvizo.ESD.PlugInSDK.Interfaces;
-using Elvizo.ESD.PlugInSDK.Export;
 using System.Windows;
-using Elvizo.ESD.Utilities.Diagnostics.Performance;
-using Elvizo.ESD.Common.Applications.Dataflows.FlowJobAssignment;
-using Elvizo.ESD.Common.Applications.Dataflows.Inspection.ErrorItems;
-using Elvizo.ESD.Common.Applications.Dataflows.NodeSpecs.Builders.IniSettings;
-using Elvizo.ESD.Common.Applications.Dataflows.NodeSpecs.Builders.DefaultSettings;
-using Elvizo.ESD.DataAccess.Settings;
-using Elvizo.ESD.Dataflows.Stages.Subgraph.Views;
-using Elvizo.ESD.PlugInSDK.Base.ExecutableComponents;
-using Elvizo.ESD.Security.Services.Interfaces;
 using Elvizo.ESD.Dataflows.Stages.Views.NoOptions;
-using Elvizo.ESD.Dataflows.Stages.ErrorHandling;
-using Elvizo.ESD.Dataflows.Stages.Subgraph.Interfaces;
-using Elvizo.ESD.Dataflows.Stages.Subgraph;
 using Elvizo.ESD.ClientInterfaces;
-using Elvizo.ESD.Common.Applications.Dataflows.Performance.Compilers;
 using Elvizo.ESDCommonUI;
 using Elvizo.ESD.Managers.Painters;
 using Elvizo.ESD.Common.Applications.Dataflows.Properties;

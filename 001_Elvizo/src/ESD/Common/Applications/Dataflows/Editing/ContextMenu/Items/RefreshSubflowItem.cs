@@ -1,5 +1,4 @@
 using Elvizo.ESD.Common.Applications.Dataflows.Editing.ContextMenu.Actions;
-using Elvizo.ESD.Common.Applications.Dataflows.Editing.Events;
 using Elvizo.ESD.Common.Applications.Dataflows.Properties;
 using Elvizo.ESD.Controls.Canvas.Objects;
 using Elvizo.ESD.Dataflows.Stages;

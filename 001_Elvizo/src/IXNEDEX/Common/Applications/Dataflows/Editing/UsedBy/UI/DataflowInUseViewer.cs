@@ -3,8 +3,6 @@ using System.ComponentModel;
 using System.Collections.Generic;
 using Elvizo.ESD.Controls;
 using System.Windows.Forms;
-using Elvizo.ESD.Common.Applications.DomainModel;
-using Elvizo.ESD.Common.Applications.Managers;
 using Elvizo.ESD.Common.Applications.Editing;
 using Elvizo.ESD.EnterpriseServer.PlugInSDK.Base;
 using Elvizo.ESDCommonUI;

@@ -2,9 +2,7 @@ using System;
 using System.Windows.Forms;
 using log4net;
 using Elvizo.ESD.Common.Applications.Editing;
-using Elvizo.ESD.Common.Applications.Managers;
 using Elvizo.ESD.Controls;
-using Elvizo.ESD.Common.Applications.MessageManagement;
 using System.Diagnostics.CodeAnalysis;
 using Elvizo.ESD.ApplicationShell.Events.Framework;
 

@@ -2,7 +2,6 @@ using log4net;
 using Elvizo.ESD.ApplicationShell.Events.Framework;
 using Elvizo.ESD.Common.Applications.ProcessFlows.Editing;
 using Elvizo.ESD.Common.Applications.ProcessFlows.Editing.ContextMenu.Actions;
-using Elvizo.ESD.IXNEDEXAuditor.ProcessFlows;
 using Elvizo.ESD.Flows.FlowAccess;
 using Elvizo.ESD.Managers.Painters;
 using Elvizo.ESD.ProcessFlows.Activities;

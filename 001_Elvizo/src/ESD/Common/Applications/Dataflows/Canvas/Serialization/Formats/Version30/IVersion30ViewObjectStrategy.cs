@@ -1,5 +1,4 @@
 using Elvizo.ESD.Common.Applications.Dataflows.Editing;
-using Elvizo.ESD.EnterpriseServer.ClientInterfaces.DataTypes;
 using Elvizo.ESD.Controls.Canvas.Objects;
 
 namespace Elvizo.ESD.Common.Applications.Dataflows.Canvas.Serialization.Formats.Version30

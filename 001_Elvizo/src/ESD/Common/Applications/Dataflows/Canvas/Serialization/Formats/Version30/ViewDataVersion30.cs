@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Elvizo.ESD.Common.Applications.Dataflows.Editing;
-using Elvizo.ESD.EnterpriseServer.ClientInterfaces.DataTypes;
 using Elvizo.ESD.Controls.Canvas.Objects;
 using Elvizo.ESD.Common.Applications.Editing;
 

@@ -1,5 +1,4 @@
 using Elvizo.ESD.Common.Applications.ProcessFlows.Editing;
-using Elvizo.ESD.EnterpriseServer.ClientInterfaces.DataTypes;
 using Elvizo.ESD.Controls.Canvas.Objects;
 
 namespace Elvizo.ESD.Common.Applications.ProcessFlows.Canvas.Serialization.Formats.Version30

@@ -1,0 +1,18 @@
+using System;
+using System.Drawing;
+using Elvizo.ESD.ApplicationShell.Events;
+using Elvizo.ESD.Controls.Canvas.Objects;
+
+namespace Elvizo.ESD.Controls.Canvas.Events
+{
+    /// <summary>
+    /// Raised when the user renames an inspection point in place on the canvas.
+    /// </summary>
+    public class InspectionPointRenameEvent : AbstractObjectRenamedEvent
+    {
+        public InspectionPointRenameEvent(string canvasID, ICanvasObject canvasObject, string oldName, string newName)
+            : base(canvasID, canvasObject, oldName, newName)
+        {
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using System;
+using System.Xml.Serialization;
+
+namespace Elvizo.ESD.SAL.DataTypes.Versioning
+{
+    /// <summary>
+    /// One version of a flow in its version history.
+    /// </summary>
+    [Serializable]
+    public class VersionHistory
+    {
+        /// <summary>
+        /// The version's ID.
+        /// </summary>
+        [XmlAttribute]
+        public string VersionId { get; set; }
+    }
+}

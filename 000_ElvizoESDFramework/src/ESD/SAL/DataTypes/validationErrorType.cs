@@ -1,0 +1,10 @@
+namespace Elvizo.ESD.SAL.DataTypes
+{
+    /// <summary>
+    /// The kinds of validation error.
+    /// </summary>
+    public enum validationErrorType
+    {
+        SINGLE_STAGE_PORT
+    }
+}

@@ -1,0 +1,25 @@
+// Stands in for the enterprise server's web-service wire type Elvizo.ESD.WebServiceProxies.Dataflow.DateTimeValue.
+using System;
+using System.Xml.Serialization;
+
+namespace Elvizo.ESD.WebServiceProxies.Dataflow
+{
+    /// <summary>
+    /// A date-time value of a record field; without a value it stands for null.
+    /// </summary>
+    [Serializable]
+    public class DateTimeValue
+    {
+        /// <summary>
+        /// The value.
+        /// </summary>
+        [XmlAttribute]
+        public DateTime value { get; set; }
+
+        /// <summary>
+        /// Whether the value is set.
+        /// </summary>
+        [XmlIgnore]
+        public bool valueSpecified { get; set; }
+    }
+}

@@ -1,0 +1,162 @@
+// Stand-in for Infragistics.Win.UltraWinTabControl.UltraTab and its collection: one tab of an UltraTabControl.
+using System.Collections;
+using System.Collections.Generic;
+
+namespace Infragistics.Win.UltraWinTabControl
+{
+    /// <summary>
+    /// A tab: its text and the page it shows.
+    /// </summary>
+    public class UltraTab
+    {
+        private string text;
+        private bool visible = true;
+        private UltraTabPageControl tabPage;
+
+        public UltraTab()
+        {
+        }
+
+        public UltraTab(string key, string text)
+        {
+            Key = key;
+            this.text = text;
+        }
+
+        public string Key { get; set; }
+
+        public string Text
+        {
+            get { return text ?? Key ?? string.Empty; }
+            set { text = value; Changed(); }
+        }
+
+        public bool Visible
+        {
+            get { return visible; }
+            set { visible = value; Changed(); }
+        }
+
+        public bool Enabled { get; set; } = true;
+
+        public object Tag { get; set; }
+
+        public string ToolTipText { get; set; }
+
+        /// <summary>
+        /// Designer hint naming properties to take from resources; kept only.
+        /// </summary>
+        public string ForceApplyResources { get; set; }
+
+        public UltraTabPageControl TabPage
+        {
+            get { return tabPage; }
+            set
+            {
+                tabPage = value;
+                if (value != null)
+                {
+                    value.Tab = this;
+                }
+            }
+        }
+
+        public UltraTabControl TabControl { get; internal set; }
+
+        public int Index
+        {
+            get { return TabControl == null ? -1 : TabControl.Tabs.IndexOf(this); }
+        }
+
+        public bool Selected
+        {
+            get { return TabControl != null && TabControl.SelectedTab == this; }
+            set
+            {
+                if (value && TabControl != null)
+                {
+                    TabControl.SelectedTab = this;
+                }
+            }
+        }
+
+        private void Changed()
+        {
+            if (TabControl != null)
+            {
+                TabControl.OnTabsChanged();
+            }
+        }
+
+        public override string ToString()
+        {
+            return Text;
+        }
+    }
+
+    /// <summary>
+    /// The tabs of a tab control, by index or key.
+    /// </summary>
+    public class UltraTabsCollection : IEnumerable<UltraTab>
+    {
+        private readonly UltraTabControl owner;
+        private readonly List<UltraTab> tabs = new List<UltraTab>();
+
+        internal UltraTabsCollection(UltraTabControl owner)
+        {
+            this.owner = owner;
+        }
+
+        public int Count
+        {
+            get { return tabs.Count; }
+        }
+
+        public UltraTab this[int index]
+        {
+            get { return tabs[index]; }
+        }
+
+        public UltraTab this[string key]
+        {
+            get { return tabs.Find(t => t.Key == key); }
+        }
+
+        public bool Exists(string key)
+        {
+            return this[key] != null;
+        }
+
+        public int IndexOf(UltraTab tab)
+        {
+            return tabs.IndexOf(tab);
+        }
+
+        public UltraTab Add(string key, string text)
+        {
+            UltraTab tab = new UltraTab(key, text);
+            AddRange(new[] { tab });
+            return tab;
+        }
+
+        public void AddRange(UltraTab[] newTabs)
+        {
+            foreach (UltraTab tab in newTabs)
+            {
+                tab.TabControl = owner;
+                tabs.Add(tab);
+            }
+            owner.OnTabsChanged();
+        }
+
+        public IEnumerator<UltraTab> GetEnumerator()
+        {
+            return tabs.GetEnumerator();
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
+        }
+    }
+}
