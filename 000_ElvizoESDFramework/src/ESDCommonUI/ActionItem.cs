@@ -1,3 +1,5 @@
+using System;
+
 using Elvizo.ESD.Managers.Painters;
 
 namespace Elvizo.ESDCommonUI
@@ -11,7 +13,7 @@ namespace Elvizo.ESDCommonUI
     /// One entry of a context menu or toolbar: a key, the text and image shown, and either the work
     /// to do or, for a submenu, its child entries.
     /// </summary>
-    public class ActionItem
+    public class ActionItem : IDisposable
     {
         private readonly string key;
         private readonly string label;
@@ -97,5 +99,23 @@ namespace Elvizo.ESDCommonUI
         /// True when the entry also shows while several items are selected.
         /// </summary>
         public bool AllowMultiSelectedNodes { get; set; }
+
+        /// <summary>
+        /// Shuts the painter down and disposes the sub-items.
+        /// </summary>
+        public void Dispose()
+        {
+            if (painter != null)
+            {
+                painter.Shutdown();
+            }
+            if (actionItems != null)
+            {
+                foreach (ActionItem child in actionItems)
+                {
+                    child.Dispose();
+                }
+            }
+        }
     }
 }

@@ -16,9 +16,9 @@ namespace Elvizo.ESD.Common.Applications.Execution.History
         private static readonly string BASE_JOIN = string.Empty;
         private string userFilterValue = string.Empty;
         /// <summary>
-        /// Null until a caller assigns one. Nothing here sets it.
+        /// StartedToday until a caller assigns one. Nothing here sets it.
         /// </summary>
-        private UserFilter userFilter = null;
+        private UserFilter userFilter = 0;
 
 
         #region IJobHistoryStrategy Members

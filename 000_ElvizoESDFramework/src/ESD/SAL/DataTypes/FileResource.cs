@@ -8,5 +8,14 @@ namespace Elvizo.ESD.SAL.DataTypes
     [Serializable]
     public class FileResource
     {
+        /// <summary>
+        /// The file's path on the default file server.
+        /// </summary>
+        public string ServerPath { get; set; }
+
+        /// <summary>
+        /// Where on this machine the file goes; empty for the job's own folder.
+        /// </summary>
+        public string LocalPath { get; set; }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using Elvizo.ESDCommonUI;
 
 namespace Elvizo.ESD.SAL.DataTypes
 {

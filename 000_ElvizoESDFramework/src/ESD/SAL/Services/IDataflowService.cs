@@ -98,5 +98,12 @@ namespace Elvizo.ESD.SAL.Services
         /// Stores the dataflow an export file holds; with overwrite false an existing one with the same ID makes it throw <see cref="DataflowServiceException"/>.
         /// </summary>
         DataflowDefinition ImportDataflow(string dataflowXml, bool overwrite);
+
+        /// <summary>
+        /// Runs the dataflow on the given test input and returns the records seen on each of the
+        /// channels, in the order of channelIds.
+        /// </summary>
+        Elvizo.ESD.WebServiceProxies.Dataflow.DataMap[][] InspectDataflow(Elvizo.ESD.WebServiceProxies.Dataflow.DataflowDefinition dataflow,
+            string[] channelIds, Elvizo.ESD.WebServiceProxies.Dataflow.InspectionInputData[] inputData);
     }
 }

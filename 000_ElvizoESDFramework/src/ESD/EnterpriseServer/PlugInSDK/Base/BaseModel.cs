@@ -1,6 +1,5 @@
 using Elvizo.ESD.EnterpriseServer.PlugInSDK.Interfaces;
 using Elvizo.ESD.EnterpriseServer.PlugInSDK.Interfaces.Security;
-using Elvizo.ESD.Options.OptionsView.Wrapper;
 using Elvizo.ESD.SAL;
 
 namespace Elvizo.ESD.EnterpriseServer.PlugInSDK.Base

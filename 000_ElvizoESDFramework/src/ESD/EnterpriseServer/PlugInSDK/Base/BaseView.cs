@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using Elvizo.ESD.EnterpriseServer.PlugInSDK.Interfaces;
-using Elvizo.ESD.Options.OptionsView.Wrapper;
 
 namespace Elvizo.ESD.EnterpriseServer.PlugInSDK.Base
 {

@@ -1,5 +1,3 @@
-using Elvizo.ESD.Options.OptionsView.Wrapper;
-
 namespace Elvizo.ESD.EnterpriseServer.PlugInSDK.Interfaces
 {
     /// <summary>

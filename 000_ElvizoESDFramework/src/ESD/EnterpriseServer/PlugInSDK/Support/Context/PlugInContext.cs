@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Elvizo.ESD.Options.OptionsView.Wrapper;
+using Elvizo.ESD.EnterpriseServer.PlugInSDK.Interfaces;
 
 namespace Elvizo.ESD.EnterpriseServer.PlugInSDK.Support.Context
 {

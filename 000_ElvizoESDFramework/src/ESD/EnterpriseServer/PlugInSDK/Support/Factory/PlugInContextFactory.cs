@@ -1,7 +1,7 @@
 using Elvizo.ESD.ApplicationShell.Events.Framework;
 using Elvizo.ESD.EnterpriseServer.PlugInSDK.Base;
 using Elvizo.ESD.EnterpriseServer.PlugInSDK.Support.Context;
-using Elvizo.ESD.Options.OptionsView.Wrapper;
+using Elvizo.ESD.EnterpriseServer.PlugInSDK.Interfaces;
 using Elvizo.ESDCommonUI;
 
 namespace Elvizo.ESD.EnterpriseServer.PlugInSDK.Support.Factory

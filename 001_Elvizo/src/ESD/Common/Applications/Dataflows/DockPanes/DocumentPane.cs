@@ -19,6 +19,7 @@ using Elvizo.ESD.Utilities;
 using Elvizo.ESD.Dataflows;
 
 using Elvizo.ESD.Common.Applications.Editing;
+using UserControl = System.Windows.Forms.UserControl;
 
 
 namespace Elvizo.ESD.Common.Applications.Dataflows.DockPanes

@@ -7,8 +7,6 @@ using System.Linq;
 using log4net;
 
 using Infragistics.Win.UltraWinDock;
-using Infragistics.Win.UltraWinTree;
-using Infragistics.Win.UltraWinGrid;
 
 using Elvizo.ESD.Managers.Views;
 using Elvizo.ESD.Core.ExtensionMethods;
@@ -36,6 +34,7 @@ using Elvizo.ESD.Flows.FlowAccess;
 
 using Common.Applications.Analysis.Interfaces;
 using Elvizo.ESD.Dataflows.Events;
+using DataflowDefinition = Elvizo.ESD.SAL.DataTypes.DataflowDefinition;
 
 namespace Elvizo.ESD.Common.Applications.Dataflows.Editing
 {

@@ -46,6 +46,9 @@ using Spring.Context;
 using Spring.Objects.Factory;
 using Elvizo.ESD.CM;
 using Elvizo.ESDCommonUI;
+using DataflowDefinition = Elvizo.ESD.SAL.DataTypes.DataflowDefinition;
+using DataflowType = Elvizo.ESD.Dataflows.DataflowType;
+using Resources = Elvizo.ESD.Common.Applications.Dataflows.Properties.Resources;
 
 namespace Elvizo.ESD.Common.Applications.Dataflows.Editing
 {
@@ -478,7 +481,7 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing
                     viewer.EventMediator = EventMediator;
                     DataflowNodeViewerControl viewerControl = ApplicationContext.GetObject("NewDataflowNodeViewerControl") as DataflowNodeViewerControl;
                     // Users without write permission can open the dialog but not change anything.
-                    viewer.IsReadOnly = !DataflowController.AccessMode.Allows(FlowAccess.FlowPermissions.Write);
+                    viewer.IsReadOnly = !DataflowController.AccessMode.Allows(Flows.FlowAccess.FlowPermissions.Write);
                     if (viewerControl != null)
                     {
                         viewer.Initialize(node, viewerControl, CommonEditorDialogFactory, GetHelpPrefix());
@@ -538,7 +541,7 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing
             if (viewer.ShowView)
             {
                 // Read-only applies here as well when write permission is missing.
-                viewer.IsReadOnly = !DataflowController.AccessMode.Allows(FlowAccess.FlowPermissions.Write);
+                viewer.IsReadOnly = !DataflowController.AccessMode.Allows(Flows.FlowAccess.FlowPermissions.Write);
                 viewer.ShowRuntime();
                 if (viewer.ViewChanged)
                 {

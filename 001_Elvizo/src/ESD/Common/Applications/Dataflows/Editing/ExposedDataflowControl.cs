@@ -19,6 +19,7 @@ using Elvizo.ESD.SAL.Services;
 using Elvizo.ESDCommonUI;
 
 using log4net;
+using UserControl = Elvizo.ESD.Controls.UserControl;
 
 namespace Elvizo.ESD.Common.Applications.Dataflows.Editing
 {

@@ -38,6 +38,26 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing
             }
         }
 
+        /// <summary>
+        /// Reads the node's fields again and tells the channels of its ports what changed since
+        /// construction.
+        /// </summary>
+        public void SendChannelNotifications()
+        {
+            // A notifier made for no node has nothing to compare.
+            if (node == null)
+            {
+                return;
+            }
+
+            ClearStageFieldCache();
+            updatedInputs = GetFieldsPerPort(node.InputPorts, node.GetInputFields);
+            updatedOutputs = GetFieldsPerPort(node.OutputPorts, node.GetOutputFields);
+
+            SendChannelNotifications(originalInputs, updatedInputs);
+            SendChannelNotifications(originalOutputs, updatedOutputs);
+        }
+
         private static void SendChannelNotifications(IDictionary<IDataflowPort, IList<IField>> original, IDictionary<IDataflowPort, IList<IField>> updated)
         {
             // Ports are taken from the updated map, so each one must also be a key in original, or

@@ -164,7 +164,7 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing
 				}
 				else
 				{
-					exists = new DataflowService().DataflowExists(GetFlowId(filename, false));
+					exists = new SAL.Services.DataflowService().DataflowExists(GetFlowId(filename, false));
 				}
 
 				if (exists)
@@ -284,7 +284,7 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing
 				throw new Exception(builder.ToString());
 			}
 
-			DataflowDefinition importedFlowDef = new DataflowService().ImportDataflow(importData, overwrite);
+			DataflowDefinition importedFlowDef = new SAL.Services.DataflowService().ImportDataflow(importData, overwrite);
 			Log.DebugFormat("Dataflow '{0}' has been saved to the server", importedFlowDef.ID); //debugging
 
 			return importedFlowDef;

@@ -25,6 +25,7 @@ using Elvizo.ESD.EnterpriseServer.PlugInSDK.Interfaces;
 using Elvizo.ESD.Managers.Painters;
 using Elvizo.ESD.SAL.DataTypes;
 using log4net;
+using DataflowType = Elvizo.ESD.Dataflows.DataflowType;
 
 namespace Elvizo.ESD.Common.Applications.Dataflows.Editing
 {
@@ -229,7 +230,7 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing
         /// <returns>Editing context for the new sub flow</returns>
         private DataflowEditingContext CreateSubflow(DataflowController controller, Stage stage, CanvasNode canvasNode)
         {
-            var newContext = EditingContextFactory.CreateEditingContext(DataflowType.SubFlow);
+            var newContext = EditingContextFactory.CreateEditingContext(DataflowType.Subflow);
             // The sub-flow is marked exposed so it can later be referenced as a reusable stage.
             newContext.DataflowController.Dataflow.Metadata.Exposed = true;
             var labelText = canvasNode.Label.Text;
@@ -270,7 +271,7 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing
         {
             var addVersionEvent = new AddVersionEvent(context.ToFlowDefinition());
             context.EventMediator.FireEvent(addVersionEvent);
-            var versionExposeToggleEvent = new VersionExposeToggleEvent(addVersionEvent.Version)
+            var versionExposeToggleEvent = new VersionExposeToggleEvent(addVersionEvent.Version, true)
             {
                 ValidateControlPane = context.DataflowValidationHelper.ValidateControlPane
             };
@@ -361,7 +362,7 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing
         {
             var tempIndex = index;
             var portIndex = 0;
-            foreach (var port in newStage.OutputPorts)
+            foreach (Port port in newStage.OutputPorts)
             {
                 // The match is found by label and is used only to copy extra fields. This differs
                 // from CanAddPort, which matches by name.
@@ -429,7 +430,7 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing
         {
             var tempIndex = index;
             var portIndex = 0;
-            foreach (var port in newStage.InputPorts)
+            foreach (Port port in newStage.InputPorts)
             {
                 var oldPort = GetOldOtherPort(port, originalStage.InputPorts);
                 if (CanAddPort(port, originalStage.InputPorts))
@@ -597,7 +598,7 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing
                 // as custom fields. Each one is a fresh copy, and duplicates by name are not added
                 // to the schema.
                 var fields = isInput ? FieldHelper.FindInputFieldsThisPortOnly(oldPort) : FieldHelper.FindOutputFieldsThisPortOnly(oldPort);
-                foreach (var field in fields)
+                foreach (IField field in fields)
                 {
                     var f = new Field(field);
                     if (model != null)

@@ -7,9 +7,9 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Events
     public class ToolboxControlFilterEvent : AbstractEvent
     {
         /// <summary>
-        /// Core is only the field default; the constructor always overwrites it.
+        /// Job is only the field default; the constructor always overwrites it.
         /// </summary>
-        private DataflowType dataflowType = DataflowType.Core;
+        private DataflowType dataflowType = DataflowType.Job;
 
         public ToolboxControlFilterEvent(DataflowType dataflowType)
         {

@@ -194,19 +194,19 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.ServerExplorer
             // Subflow.
             switch(type)
             {
-                case (int) Dataflow.DataflowConstants.FOLDER:
+                case (int) SAL.DataTypes.Dataflow.DataflowConstants.FOLDER:
                     this.type = ServerExplorerItemType.Folder;
                     break;
-                case (int) Dataflow.DataflowConstants.JOB:
+                case (int) SAL.DataTypes.Dataflow.DataflowConstants.JOB:
                     this.type = ServerExplorerItemType.Job;
                     break;
-                case (int) Dataflow.DataflowConstants.SERVICE:
+                case (int) SAL.DataTypes.Dataflow.DataflowConstants.SERVICE:
                     this.type = ServerExplorerItemType.Service;
                     break;
-                case (int) Dataflow.DataflowConstants.SUBFLOW:
+                case (int) SAL.DataTypes.Dataflow.DataflowConstants.SUBFLOW:
                     this.type = ServerExplorerItemType.Subflow;
                     break;
-                case (int) Dataflow.DataflowConstants.PROCESS_FLOW:
+                case (int) SAL.DataTypes.Dataflow.DataflowConstants.PROCESS_FLOW:
                     this.type = ServerExplorerItemType.ProcessFlow;
                     break;
                 default:

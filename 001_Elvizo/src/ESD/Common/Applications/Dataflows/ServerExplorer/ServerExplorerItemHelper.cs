@@ -28,6 +28,7 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.ServerExplorer
     using Elvizo.ESD.Common.Applications.Editing;
     using Elvizo.ESD.Common.Applications.Editing.Events;
     using Elvizo.ESD.Common.Applications.ProcessFlows.Events;
+    using DataflowType = Elvizo.ESD.Dataflows.DataflowType;
 
     /// <summary>
     /// Creates, imports, deletes and exports explorer items; setters and the application context
@@ -430,7 +431,7 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.ServerExplorer
 
         private FolderItem CreateDataflowFolderItem(string label, Folder parent)
         {
-            return CreateFolderItem(label, parent, FolderItem.FolderItemType.Flow.ToString());
+            return CreateFolderItem(label, parent, FolderItem.FolderItemType.DATAFLOW.ToString());
         }
 
         private FolderItem CreateFolderItem(Elvizo.ESD.ProcessFlows.ProcessFlow processFlow, Folder parent)
@@ -440,7 +441,7 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.ServerExplorer
 
         private FolderItem CreateProcessflowFolderItem(string label, Folder parent)
         {
-            return CreateFolderItem(label, parent, FolderItem.FolderItemType.ProcessFlow.ToString());
+            return CreateFolderItem(label, parent, FolderItem.FolderItemType.PROCESSFLOW.ToString());
         }
 
         /// <summary>

@@ -36,6 +36,7 @@ using Spring.Context;
 using Spring.Objects.Factory;
 using IFlowManager = Elvizo.ESD.SAL.Services.IFlowManager;
 using MessageBox = Elvizo.ESD.CM.MessageBox;
+using ToolboxControlFilterEvent = Elvizo.ESD.Common.Applications.ProcessFlows.Events.ToolboxControlFilterEvent;
 
 namespace Elvizo.ESD.Common.Applications.ProcessFlows.Editing
 {

@@ -7,6 +7,7 @@ using Elvizo.ESD.Controls;
 using Elvizo.ESD.Controls.Canvas;
 using Elvizo.ESD.Controls.Canvas.Objects;
 using Elvizo.ESD.Controls.Canvas.Objects.Descriptors;
+using Elvizo.ESD.Dataflows;
 using Elvizo.ESD.Dataflows.Reports;
 using Elvizo.ESD.Dataflows.Stages;
 using Elvizo.ESD.Managers;
@@ -190,8 +191,8 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing
                 AllowDynamicInputPorts = true,
                 AllowDynamicOutputPorts = 
                     (spec.Name != ActivityInfoMap.SUCCESS_ACTIVITY_NAME),
-                All = (spec.JoinType == ProcessFlows.Activities.BranchType.All),
-                SplitAll = (spec.SplitType == ProcessFlows.Activities.BranchType.All)
+                All = (spec.JoinType == ESD.ProcessFlows.Activities.BranchType.All),
+                SplitAll = (spec.SplitType == ESD.ProcessFlows.Activities.BranchType.All)
             };
 
 

@@ -174,7 +174,7 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing
 
         public ProcessFlowController CreateProcessFlowController()
         {            
-            ProcessFlow processFlow = this.GetObject("NewProcessFlow") as ProcessFlow;
+            Elvizo.ESD.ProcessFlows.ProcessFlow processFlow = this.GetObject("NewProcessFlow") as Elvizo.ESD.ProcessFlows.ProcessFlow;
 
             // Process flows use their own canvas definition, but they share the model-view
             // association definition with dataflows.
@@ -189,7 +189,7 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing
             return processFlowController;
         }
 
-        public ProcessFlowController CreateProcessFlowController(ProcessFlow processFlow, CanvasControl canvas,
+        public ProcessFlowController CreateProcessFlowController(Elvizo.ESD.ProcessFlows.ProcessFlow processFlow, CanvasControl canvas,
 			ModelViewAssociation association)
         {
             ProcessFlowController processFlowController = new ProcessFlowController(processFlow, canvas, association);

@@ -27,8 +27,8 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.ServerExplorer
         /// These type names are also the key suffix in LoadedItems, for example flow "A" becomes
         /// "A" + the dataflow type name.
         /// </summary>
-        private static readonly string DATAFLOW_TYPE = FolderItem.FolderItemType.dataflow.ToString();
-        private static readonly string PROCESSFLOW_TYPE = FolderItem.FolderItemType.processflow.ToString();
+        private static readonly string DATAFLOW_TYPE = FolderItem.FolderItemType.DATAFLOW.ToString();
+        private static readonly string PROCESSFLOW_TYPE = FolderItem.FolderItemType.PROCESSFLOW.ToString();
 
         /// <summary>
         /// Creates all nodes for the Server Explorer

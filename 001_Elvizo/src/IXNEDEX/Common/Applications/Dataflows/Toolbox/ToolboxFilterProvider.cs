@@ -43,8 +43,8 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Toolbox
 		{
 			switch (dataflowType)
 			{
-				case DataflowType.subflow : return subflowFilters;
-				case DataflowType.job : return jobFilters;
+				case DataflowType.Subflow : return subflowFilters;
+				case DataflowType.Job : return jobFilters;
 				default : return otherFilters;
 			}
 		}

@@ -42,7 +42,7 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.EmbeddedFlow
             DataflowMetadata newMetadata = newController.Dataflow.Metadata as DataflowMetadata;
             if (newMetadata != null)
             {
-                newMetadata.DataflowType = DataflowType.EMBEDDED;
+                newMetadata.DataflowType = DataflowType.Child;
             }
             
             // A zero offset keeps the pasted stages at their original positions instead of

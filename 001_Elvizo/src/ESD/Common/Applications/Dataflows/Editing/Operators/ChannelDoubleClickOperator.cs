@@ -6,6 +6,7 @@ using Elvizo.ESD.Common.Applications.Dataflows.Events;
 using Elvizo.ESD.Common.Applications.Dataflows.Properties;
 using Elvizo.ESD.Controls.Canvas.Events;
 using Elvizo.ESD.Controls.Canvas.Objects;
+using Elvizo.ESD.Dataflows;
 using Elvizo.ESD.Dataflows.Channels;
 using Elvizo.ESD.Dataflows.Events;
 using Elvizo.ESD.Dataflows.Stages;

@@ -132,7 +132,7 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.Saving
             // label from an earlier use of the dialog.
             switch (metadata.DataflowType)
             {
-                case DataflowType.JobStep:
+                case DataflowType.Subflow:
                     {
                         this.idDialog.InformationLabel =
                             String.Format(Resources.SaveInformationLabel,

@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using log4net;
 using Elvizo.ESD.Common.Applications.Dataflows.Editing.DataflowService;
 using Elvizo.ESD.Controls;
+using Button = System.Windows.Forms.Button;
 
 
 namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.Saving

@@ -637,7 +637,7 @@ namespace Elvizo.ESD.Common.Applications.Execution.History
         {
             string filter = (preserveFilter ? GetCurrentFilter() : GetDefaultFilter());
             MapEntry[] variables = GetVariables();
-            IXNEDEXSortOrder[] orders = GetOrders();
+            ESDSortOrder[] orders = GetOrders();
             WebServiceQuery param = new WebServiceQuery
             {
                 filter = filter,
@@ -653,7 +653,7 @@ namespace Elvizo.ESD.Common.Applications.Execution.History
             return param;
         }
 
-        private IXNEDEXSortOrder[] GetOrders()
+        private ESDSortOrder[] GetOrders()
         {
             // Returns null before the grid has columns, so no ordering is sent.
             ColumnsCollection columns = jobGrid.DisplayLayout.Bands[0].Columns;
@@ -661,7 +661,7 @@ namespace Elvizo.ESD.Common.Applications.Execution.History
             {
                 return null;
             }
-            List<IXNEDEXSortOrder> orders = new List<IXNEDEXSortOrder>();
+            List<ESDSortOrder> orders = new List<ESDSortOrder>();
             foreach (UltraGridColumn sortedColumn in columns)
             {
                 // Disabled columns such as Comment never contribute an ordering.
@@ -669,7 +669,7 @@ namespace Elvizo.ESD.Common.Applications.Execution.History
                 {
                     bool isAscending = (sortedColumn.SortIndicator == SortIndicator.Ascending);
                     string field = GetDatabaseField(sortedColumn);
-                    IXNEDEXSortOrder order = new IXNEDEXSortOrder
+                    ESDSortOrder order = new ESDSortOrder
                     {
                         field = field,
                         ascending = isAscending

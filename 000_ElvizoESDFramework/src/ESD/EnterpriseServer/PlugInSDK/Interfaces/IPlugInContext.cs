@@ -1,4 +1,4 @@
-namespace Elvizo.ESD.Options.OptionsView.Wrapper
+namespace Elvizo.ESD.EnterpriseServer.PlugInSDK.Interfaces
 {
     /// <summary>
     /// What a plug-in's model and view share: the server they work against, and the services the

@@ -1,6 +1,6 @@
 using System;
 
-namespace Elvizo.ESDCommonUI
+namespace Elvizo.ESD.SAL.DataTypes
 {
     /// <summary>
     /// One key a server query sorts its results by: a field and its direction. Its members are

@@ -1,6 +1,6 @@
 using Elvizo.ESD.ApplicationShell.Events;
 
-namespace Elvizo.ESD.Common.Applications.Editing.Events
+namespace Elvizo.ESD.Common.Applications.Dataflows.Events
 {
     /// <summary>
     /// Asks the main window to validate the flow of the editor that has the focus.

@@ -1,0 +1,34 @@
+using System;
+using System.Collections;
+using Elvizo.ESD.ApplicationShell.Events;
+
+namespace Elvizo.ESD.Common.Applications.Editing.Events
+{
+    /// <summary>
+    /// Raised after the flows that use a dataflow were unexposed, so other parts of the program
+    /// can update what they show about them.
+    /// </summary>
+    public class UnexposedDependentFlowsEvent : AbstractEvent
+    {
+        private readonly ArrayList flows;
+
+        /// <summary>
+        /// The descriptors (FlowDescriptor) of the flows that were unexposed.
+        /// </summary>
+        public ArrayList Flows
+        {
+            get { return flows; }
+        }
+
+        /// <summary>
+        /// A null list throws, so Flows is never null.
+        /// </summary>
+        public UnexposedDependentFlowsEvent(ArrayList unexposedFlows)
+        {
+            if (unexposedFlows == null)
+                throw new ArgumentNullException("unexposedFlows");
+
+            flows = unexposedFlows;
+        }
+    }
+}
