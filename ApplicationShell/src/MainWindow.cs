@@ -77,6 +77,37 @@ namespace Elvizo.ESD.ApplicationShell
         }
 
         /// <summary>
+        /// Raised by File, Save: the shell saves the active editor.
+        /// </summary>
+        public event EventHandler SaveRequested;
+
+        /// <summary>
+        /// Raised by File, Close: the shell closes the active editor.
+        /// </summary>
+        public event EventHandler CloseRequested;
+
+        /// <summary>
+        /// Raised by File, Export: the shell exports the active editor's flow.
+        /// </summary>
+        public event EventHandler ExportRequested;
+
+        /// <summary>
+        /// Shows the docked pane under key, bringing its tab to the front.
+        /// </summary>
+        public void ShowDockPane(string key)
+        {
+            foreach (TabControl area in dockAreas.Values)
+            {
+                TabPage page = area.TabPages[key];
+                if (page != null)
+                {
+                    area.Parent.Visible = true;
+                    area.SelectedTab = page;
+                }
+            }
+        }
+
+        /// <summary>
         /// The docked pane under key, or null.
         /// </summary>
         public DockPane GetDockPane(string key)
@@ -114,14 +145,20 @@ namespace Elvizo.ESD.ApplicationShell
             ToolStripMenuItem file = AddMenu("&File");
             ToolStripMenuItem newMenu = AddItem(file, "&New", null, Keys.None);
             AddItem(newMenu, "&Job", () => new NewJobEvent(), Keys.Control | Keys.N);
+            AddItem(newMenu, "S&ervice", () => new NewServiceEvent(), Keys.None);
             AddItem(newMenu, "&Subflow", () => new NewSubflowEvent(), Keys.None);
+            AddItem(newMenu, "&Process Flow", () => new NewProcessFlowEvent(), Keys.None);
             AddItem(newMenu, "&Folder", () => new NewFolderEvent(), Keys.None);
             AddItem(file, "&Open...", () => new OpenEvent(), Keys.Control | Keys.O);
+            AddRequest(file, "&Save", () => SaveRequested, Keys.Control | Keys.S);
+            AddRequest(file, "&Close", () => CloseRequested, Keys.Control | Keys.W);
+            AddRequest(file, "&Export...", () => ExportRequested, Keys.None);
             file.DropDownItems.Add(new ToolStripSeparator());
             ToolStripMenuItem exit = AddItem(file, "E&xit", null, Keys.Alt | Keys.F4);
             exit.Click += delegate { Close(); };
 
             ToolStripMenuItem flow = AddMenu("F&low");
+            AddItem(flow, "&Validate", () => new ValidateEvent(), Keys.F7);
             AddItem(flow, "&Run", () => new RunCurrentJobEvent(), Keys.F5);
             AddItem(flow, "E&xpose", () => new ExposeToggleEvent(), Keys.None);
             ToolStripMenuItem changeTo = AddItem(flow, "&Change to", null, Keys.None);
@@ -162,6 +199,12 @@ namespace Elvizo.ESD.ApplicationShell
                 item.Click += delegate { Fire(command()); };
             parent.DropDownItems.Add(item);
             return item;
+        }
+
+        private void AddRequest(ToolStripMenuItem parent, string text, Func<EventHandler> request, Keys shortcut)
+        {
+            ToolStripMenuItem item = AddItem(parent, text, null, shortcut);
+            item.Click += delegate { request()?.Invoke(this, EventArgs.Empty); };
         }
 
         private void AddTool(string text, Func<IApplicationEvent> command)

@@ -20,6 +20,13 @@ namespace Elvizo.ESD.ApplicationShell
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
 
+            // A fault in an event handler is logged and shown, and the program goes on.
+            Application.ThreadException += (sender, e) =>
+            {
+                log.Error("Unhandled fault", e.Exception);
+                Elvizo.ESD.CM.MessageBox.ShowError(e.Exception.Message, e.Exception);
+            };
+
             log.Info("Starting");
             Composition composition = new Composition();
             Application.Run(composition.MainWindow);

@@ -419,7 +419,7 @@ namespace Elvizo.ESD.Common.Applications.Execution.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Showing {0} - {1} of {2} items.
+        ///   Looks up a localized string similar to Showing {0} of {1} items.
         /// </summary>
         internal static string NavigatorShowingRecords {
             get {

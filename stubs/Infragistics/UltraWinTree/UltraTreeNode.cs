@@ -8,7 +8,7 @@ namespace Infragistics.Win.UltraWinTree
     /// A tree node: key, text, child nodes and its state. While its tree shows it, a WinForms TreeNode
     /// (<see cref="ViewNode"/>) draws it and follows its text, check state, expansion and visibility.
     /// </summary>
-    public class UltraTreeNode : IDisposable
+    public class UltraTreeNode : IDisposable, IComparable
     {
         private readonly TreeNodesCollection nodes;
         private string text;
@@ -266,6 +266,15 @@ namespace Infragistics.Win.UltraWinTree
             {
                 ParentNodesCollection.Remove(this);
             }
+        }
+
+        /// <summary>
+        /// Orders nodes by their text.
+        /// </summary>
+        public int CompareTo(object obj)
+        {
+            UltraTreeNode other = obj as UltraTreeNode;
+            return other == null ? 1 : string.Compare(Text, other.Text, StringComparison.CurrentCulture);
         }
 
         /// <summary>

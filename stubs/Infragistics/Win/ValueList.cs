@@ -118,14 +118,14 @@ namespace Infragistics.Win
         public ValueListItem Add(object dataValue)
         {
             ValueListItem item = new ValueListItem(dataValue);
-            Add(item);
+            base.Add(item);
             return item;
         }
 
         public ValueListItem Add(object dataValue, string displayText)
         {
             ValueListItem item = new ValueListItem(dataValue, displayText);
-            Add(item);
+            base.Add(item);
             return item;
         }
 
@@ -133,7 +133,7 @@ namespace Infragistics.Win
         {
             foreach (ValueListItem item in newItems)
             {
-                Add(item);
+                base.Add(item);
             }
         }
     }

@@ -458,7 +458,7 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.ServerExplorer
             folderitem.deleteable = true;
             folderitem.editable = true;
             folderitem.type = folderType;
-            manager.AddFolder(folderitem, parent.ID);
+            manager.AddFolder(folderitem, parent == null ? null : parent.ID);
             return folderitem;
         }
 

@@ -1,0 +1,101 @@
+using System.Windows.Forms;
+
+using log4net;
+
+using Elvizo.ESD.ApplicationShell.Events;
+using Elvizo.ESD.ApplicationShell.Events.Framework;
+using Elvizo.ESD.Common.Applications.Dataflows.NodeSpecs;
+using Elvizo.ESD.Dataflows.Reports;
+using Elvizo.ESD.Dataflows.Stages;
+
+namespace Elvizo.ESD.ApplicationShell
+{
+    /// <summary>
+    /// The toolbox: the stages of the stage catalog that belong on the palette, the Input and
+    /// Output of a flow's interface, and the report templates, each dragged onto a canvas as the
+    /// node spec its drop strategy takes. It is rebuilt from the catalogs on a refresh.
+    /// </summary>
+    public class ToolboxControl : UserControl
+    {
+        private static readonly ILog log = LogManager.GetLogger(typeof(ToolboxControl));
+
+        public const string StagesGroup = "Stages";
+        public const string InterfaceGroup = "Interface";
+        public const string ReportsGroup = "Reports";
+
+        private readonly TreeView tree = new TreeView();
+        private readonly StageInfoMap stageInfoMap;
+        private readonly ReportInfoMap reportInfoMap;
+        private readonly EventHelper eventHelper;
+
+        public ToolboxControl(StageInfoMap stageInfoMap, ReportInfoMap reportInfoMap, IEventMediator eventMediator)
+        {
+            this.stageInfoMap = stageInfoMap;
+            this.reportInfoMap = reportInfoMap;
+
+            tree.Dock = DockStyle.Fill;
+            tree.HideSelection = false;
+            tree.ItemDrag += OnItemDrag;
+            Controls.Add(tree);
+
+            eventHelper = new EventHelper(new IEventSubscription[]
+            {
+                new EventSubscription(typeof(RefreshEvent), e => Reload())
+            });
+            eventHelper.EventMediator = eventMediator;
+            Reload();
+        }
+
+        /// <summary>
+        /// The tree of groups and their items; each item's Tag is its node spec.
+        /// </summary>
+        public TreeView Tree
+        {
+            get { return tree; }
+        }
+
+        /// <summary>
+        /// Lists the catalogs' items again.
+        /// </summary>
+        public void Reload()
+        {
+            tree.BeginUpdate();
+            tree.Nodes.Clear();
+
+            TreeNode stages = tree.Nodes.Add(StagesGroup, StagesGroup);
+            foreach (StageInfo stageInfo in stageInfoMap.Values)
+            {
+                if (stageInfo.PaletteItem)
+                {
+                    stages.Nodes.Add(stageInfo.Name, stageInfo.Name).Tag = new StageSpec(stageInfo.Name);
+                }
+            }
+
+            TreeNode flowInterface = tree.Nodes.Add(InterfaceGroup, InterfaceGroup);
+            flowInterface.Nodes.Add("Input", "Input").Tag = new BuiltInSpec(true);
+            flowInterface.Nodes.Add("Output", "Output").Tag = new BuiltInSpec(false);
+
+            TreeNode reports = tree.Nodes.Add(ReportsGroup, ReportsGroup);
+            foreach (ReportInfo reportInfo in reportInfoMap.Values)
+            {
+                reports.Nodes.Add(reportInfo.Name, reportInfo.Name).Tag = new ReportSpec(reportInfo.Name);
+            }
+
+            tree.Sort();
+            tree.ExpandAll();
+            tree.EndUpdate();
+            log.DebugFormat("Toolbox lists {0} stages and {1} reports", stages.Nodes.Count, reports.Nodes.Count);
+        }
+
+        private void OnItemDrag(object sender, ItemDragEventArgs e)
+        {
+            TreeNode node = e.Item as TreeNode;
+            if (node != null && node.Tag != null)
+            {
+                DataObject data = new DataObject();
+                data.SetData(node.Tag.GetType(), node.Tag);
+                DoDragDrop(data, DragDropEffects.Copy);
+            }
+        }
+    }
+}

@@ -1,0 +1,103 @@
+using System.Linq;
+using System.Windows.Forms;
+
+using Xunit;
+
+using Elvizo.ESD.ApplicationShell;
+using Elvizo.ESD.ApplicationShell.Events.Framework;
+using Elvizo.ESD.Common.Applications.Dataflows.Editing.Saving;
+using Elvizo.ESD.Common.Applications.Dataflows.ServerExplorer;
+using Elvizo.ESD.SAL;
+using Elvizo.ESD.SAL.DataTypes;
+
+namespace Elvizo.Tests
+{
+    /// <summary>
+    /// The server explorer jobs (SE1-SE3, SE5), run from the explorer pane of the composed program.
+    /// </summary>
+    public class ServerExplorerTests
+    {
+        [Fact]
+        public void SE1_RefreshShowsTheServersFlowsUnderItsRootFolder()
+        {
+            Composition composition = Start.Compose();
+            Start.AddDataflow("Orders", DataflowType.JOB);
+            Start.AddDataflow("Customers", DataflowType.SUBFLOW);
+
+            composition.EventMediator.FireEvent(new RefreshEvent());
+
+            // Flows in no folder are listed under the server, after its folders, by name.
+            AbstractExplorerItem server = (AbstractExplorerItem)Start.Tree(composition.ServerExplorer).Nodes[0];
+            Assert.Equal(new[] { "Flows", "Customers", "Orders" }, server.Nodes.Cast<AbstractExplorerItem>().Select(node => node.Text).ToArray());
+        }
+
+        [Fact]
+        public void SE2_NewFolderIsNamedStoredRenamedAndDeleted()
+        {
+            Composition composition = Start.Compose();
+            AbstractExplorerItem root = Start.Nodes(composition).First(node => node.ServerObject is Folder);
+
+            Start.Act(root, "FolderNewFolder");
+            Start.Act(root, "FolderNewFolder");
+            AbstractExplorerItem second = Start.Node(composition, "New Folder1");
+            second.Label = "Archive";
+
+            Folder stored = ServiceFacade.Instance.FolderServices.GetRootFolders()[0];
+            Assert.Equal(new[] { "New Folder", "Archive" }, stored.items.Select(folder => folder.label).ToArray());
+
+            using (new ModalAnswer(form => ModalAnswer.Close(form, DialogResult.Yes)))
+            {
+                Start.Act(second, "FolderDelete");
+            }
+            Assert.Equal(new[] { "New Folder" },
+                ServiceFacade.Instance.FolderServices.GetRootFolders()[0].items.Select(folder => folder.label).ToArray());
+        }
+
+        [Fact]
+        public void SE3_NewJobInAFolderIsNamedSavedAndListed()
+        {
+            Composition composition = Start.Compose();
+            AbstractExplorerItem root = Start.Node(composition, "Flows");
+
+            using (new ModalAnswer(form => form is ServiceIDDialog && Name(form, "NightlyLoad")))
+            {
+                Start.Act(root, "FolderNewJobName");
+            }
+
+            Assert.True(ServiceFacade.Instance.DataFlowService.DataflowExists("NightlyLoad"));
+            Assert.Equal(DataflowType.JOB, ServiceFacade.Instance.DataFlowService.GetDataflow("NightlyLoad").type);
+            Assert.Contains(Start.Nodes(composition), node => node.Text == "NightlyLoad");
+            // The folder's New Job opens the new flow in an editor.
+            Assert.Equal("NightlyLoad", composition.Shell.EditingContexts.Single().FlowID);
+        }
+
+        [Fact]
+        public void SE5_DeletingAFlowAsksRemovesItOnTheServerAndFromTheTree()
+        {
+            Composition composition = Start.Compose();
+            Start.AddDataflow("Orders", DataflowType.JOB);
+            Start.AddDataflow("Customers", DataflowType.JOB);
+            composition.EventMediator.FireEvent(new RefreshEvent());
+
+            using (ModalAnswer answer = new ModalAnswer(form => ModalAnswer.Close(form, DialogResult.Yes)))
+            {
+                Start.Act(Start.Node(composition, "Orders"), "DataflowDelete");
+                Assert.NotEmpty(answer.Seen);
+            }
+
+            Assert.False(ServiceFacade.Instance.DataFlowService.DataflowExists("Orders"));
+            Assert.True(ServiceFacade.Instance.DataFlowService.DataflowExists("Customers"));
+            Assert.DoesNotContain(Start.Nodes(composition), node => node.Text == "Orders");
+        }
+
+        /// <summary>
+        /// Types the name into the ID dialog and presses OK.
+        /// </summary>
+        private static bool Name(Form dialog, string id)
+        {
+            Start.Descendants(dialog).OfType<TextBox>().First().Text = id;
+            Start.Descendants(dialog).OfType<Button>().First(button => button.Name == "okButton").PerformClick();
+            return true;
+        }
+    }
+}
