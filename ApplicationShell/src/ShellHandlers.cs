@@ -39,7 +39,7 @@ namespace Elvizo.ESD.ApplicationShell
     /// helper the event names, and keeps the editor tabs of the main window: one tab per editing
     /// context, the selected tab being the active editor.
     /// </summary>
-    public class ShellHandlers
+    public partial class ShellHandlers
     {
         private static readonly ILog log = LogManager.GetLogger(typeof(ShellHandlers));
 
