@@ -59,7 +59,8 @@ namespace Elvizo.ESD.ApplicationShell
         {
             serverExplorerPane.Control = Get<ServerExplorerTreeControl>("ServerExplorerTreeControl");
             taskPane.Control = Get<TaskListControl>("TaskListControl");
-            toolboxPane.Control = new ToolboxControl(Get<StageInfoMap>("StageInfoMap"), Get<ReportInfoMap>("ReportInfoMap"), EventMediator);
+            toolboxPane.Control = new ToolboxControl(Get<StageInfoMap>("StageInfoMap"), Get<ReportInfoMap>("ReportInfoMap"),
+                Get<Elvizo.ESD.ProcessFlows.Activities.ActivityInfoMap>("ActivityInfoMap"), EventMediator);
             documentPane.Control = new DocumentTreeControl(EventMediator);
             documentPane.EventMediator = EventMediator;
             versionsPane.Control = new VersionsControlHost();
@@ -74,6 +75,7 @@ namespace Elvizo.ESD.ApplicationShell
             Dock(versionsPane);
             Dock(validationPane);
             Dock(inspectionPane);
+            Dock(analysisPane);
         }
 
         private void Dock(DockPane pane)

@@ -6,8 +6,6 @@ using Elvizo.ESD.Common.Applications.Dataflows.Editing.Opening;
 using Elvizo.ESD.Common.Applications.Dataflows.Editing.Saving;
 using Elvizo.ESD.Common.Applications.Dataflows.ServerExplorer;
 using Elvizo.ESD.Common.Applications.Dataflows.Tasks;
-using Elvizo.ESD.Common.Applications.Execution.Details;
-using Elvizo.ESD.Common.Applications.Execution.History;
 using Elvizo.ESD.Common.Applications.ProcessFlows.Editing.Opening;
 using Elvizo.ESD.Common.Applications.ProcessFlows.Editing.ProcessFlowService;
 using Elvizo.ESD.Common.Applications.ProcessFlows.Editing.Saving;
@@ -22,7 +20,7 @@ using ProcessFlowViewSerializer = Elvizo.ESD.Common.Applications.ProcessFlows.Ca
 namespace Elvizo.ESD.ApplicationShell
 {
     /// <summary>
-    /// Saving, export, opening, the server explorer, the task list and the execution history.
+    /// Saving, export, opening, the server explorer and the task list.
     /// </summary>
     public partial class Composition
     {
@@ -111,40 +109,6 @@ namespace Elvizo.ESD.ApplicationShell
                     {
                         new OpenTaskGroup(Get<MRUFileManager>("MRUFileManager")) { EventMediator = EventMediator }
                     }
-                });
-        }
-
-        private void RegisterExecution()
-        {
-            CommonEditorDialogFactory dialogs = Get<CommonEditorDialogFactory>("CommonEditorDialogFactory");
-
-            Singleton("ExecutionHistoryModel", () => new ExecutionHistoryModel());
-            Singleton("ExecutionDetailsControl",
-                () => new ExecutionDetailsControl
-                {
-                    DataflowOpenHelper = Get<DataflowOpenHelper>("DataflowOpenHelper"),
-                    ProcessFlowOpenHelper = Get<ProcessFlowOpenHelper>("ProcessFlowOpenHelper"),
-                    EventMediator = EventMediator
-                });
-            Singleton("ExecutionDetails",
-                () => new ExecutionDetails(dialogs, Get<ExecutionDetailsControl>("ExecutionDetailsControl"))
-                {
-                    Model = Get<ExecutionHistoryModel>("ExecutionHistoryModel")
-                });
-            Singleton("JobHistoryControl",
-                () => new JobHistoryControl(new DefaultJobHistoryStrategy()) { ExecutionDetails = Get<ExecutionDetails>("ExecutionDetails") });
-            Singleton("ProcessFlowHistoryControl",
-                () => new ProcessFlowHistoryControl { ExecutionDetails = Get<ExecutionDetails>("ExecutionDetails") });
-            Singleton("ExecutionHistoryControl",
-                () => new ExecutionHistoryControl(Get<JobHistoryControl>("JobHistoryControl"), Get<ProcessFlowHistoryControl>("ProcessFlowHistoryControl"))
-                {
-                    Model = Get<ExecutionHistoryModel>("ExecutionHistoryModel")
-                });
-            Singleton("ExecutionHistory",
-                () => new ExecutionHistory(dialogs)
-                {
-                    ExecutionHistoryModel = Get<ExecutionHistoryModel>("ExecutionHistoryModel"),
-                    EventMediator = EventMediator
                 });
         }
     }

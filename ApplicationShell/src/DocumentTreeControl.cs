@@ -28,6 +28,7 @@ namespace Elvizo.ESD.ApplicationShell
                 new EventSubscription(typeof(DocumentNodeAddedEvent), OnDocumentNodeAdded),
                 new EventSubscription(typeof(DocumentNodeDeletedEvent), OnDocumentNodeDeleted),
                 new EventSubscription(typeof(DocumentNodeRenamedEvent), OnDocumentNodeRenamed),
+                new EventSubscription(typeof(Elvizo.ESD.Dataflows.Events.DataflowNodeRenamedEvent), OnDataflowNodeRenamed),
                 new EventSubscription(typeof(DocumentTreeClearEvent), e => tree.Nodes.Clear())
             });
             eventHelper.EventMediator = eventMediator;
@@ -79,11 +80,25 @@ namespace Elvizo.ESD.ApplicationShell
         private void OnDocumentNodeRenamed(IApplicationEvent applicationEvent)
         {
             DocumentNodeRenamedEvent renamed = (DocumentNodeRenamedEvent)applicationEvent;
-            TreeNode[] found = tree.Nodes.Find(renamed.OldName ?? string.Empty, false);
+            Rename(renamed.OldName, renamed.NewName);
+        }
+
+        /// <summary>
+        /// A node renamed on a canvas is renamed in the outline too.
+        /// </summary>
+        private void OnDataflowNodeRenamed(IApplicationEvent applicationEvent)
+        {
+            var renamed = (Elvizo.ESD.Dataflows.Events.DataflowNodeRenamedEvent)applicationEvent;
+            Rename(renamed.OldName, renamed.NewName);
+        }
+
+        private void Rename(string oldName, string newName)
+        {
+            TreeNode[] found = tree.Nodes.Find(oldName ?? string.Empty, false);
             foreach (TreeNode node in found)
             {
-                node.Name = renamed.NewName;
-                node.Text = renamed.NewName;
+                node.Name = newName;
+                node.Text = newName;
             }
         }
     }

@@ -92,6 +92,11 @@ namespace Elvizo.ESD.ApplicationShell
         public event EventHandler ExportRequested;
 
         /// <summary>
+        /// Raised by File, Save As: the shell saves the active editor's flow under a new name.
+        /// </summary>
+        public event EventHandler SaveAsRequested;
+
+        /// <summary>
         /// Shows the docked pane under key, bringing its tab to the front.
         /// </summary>
         public void ShowDockPane(string key)
@@ -151,6 +156,7 @@ namespace Elvizo.ESD.ApplicationShell
             AddItem(newMenu, "&Folder", () => new NewFolderEvent(), Keys.None);
             AddItem(file, "&Open...", () => new OpenEvent(), Keys.Control | Keys.O);
             AddRequest(file, "&Save", () => SaveRequested, Keys.Control | Keys.S);
+            AddRequest(file, "Save &As...", () => SaveAsRequested, Keys.None);
             AddRequest(file, "&Close", () => CloseRequested, Keys.Control | Keys.W);
             AddRequest(file, "&Export...", () => ExportRequested, Keys.None);
             file.DropDownItems.Add(new ToolStripSeparator());

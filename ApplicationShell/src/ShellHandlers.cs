@@ -87,6 +87,9 @@ namespace Elvizo.ESD.ApplicationShell
                 new EventSubscription(typeof(ShowInspectionResultsEvent), OnShowInspectionResults)
             });
             eventHelper.EventMediator = composition.EventMediator;
+            SubscribeDataflowEditing();
+            SubscribeInspection();
+            SubscribeProcessFlowEditing();
         }
 
         /// <summary>
@@ -188,6 +191,13 @@ namespace Elvizo.ESD.ApplicationShell
         {
             EditingContext context = contexts[page];
             contexts.Remove(page);
+            // Mono's tab control fails when the focus leaves a removed last tab for it: the
+            // focus is moved to the tabs first.
+            Control active = composition.MainWindow.ActiveControl;
+            if (active != null && page.Contains(active))
+            {
+                composition.MainWindow.ActiveControl = editors;
+            }
             editors.TabPages.Remove(page);
             context.Dispose();
             page.Dispose();
@@ -387,11 +397,6 @@ namespace Elvizo.ESD.ApplicationShell
         {
             DockPane pane = ((DockPaneInitializedEvent)applicationEvent).DockPane;
             log.DebugFormat("Pane {0} initialized", pane.Key);
-        }
-
-        private void OnShowInspectionResults(IApplicationEvent applicationEvent)
-        {
-            composition.MainWindow.ShowDockPane(InspectionPane.InspectionPaneKey);
         }
 
         private void ActiveEditor(Action<EditingContext> action)

@@ -7,13 +7,15 @@ using Elvizo.ESD.ApplicationShell.Events.Framework;
 using Elvizo.ESD.Common.Applications.Dataflows.NodeSpecs;
 using Elvizo.ESD.Dataflows.Reports;
 using Elvizo.ESD.Dataflows.Stages;
+using Elvizo.ESD.ProcessFlows.Activities;
 
 namespace Elvizo.ESD.ApplicationShell
 {
     /// <summary>
     /// The toolbox: the stages of the stage catalog that belong on the palette, the Input and
     /// Output of a flow's interface, and the report templates, each dragged onto a canvas as the
-    /// node spec its drop strategy takes. It is rebuilt from the catalogs on a refresh.
+    /// node spec its drop strategy takes; and the activities of the activity catalog, dropped onto a
+    /// process-flow canvas. It is rebuilt from the catalogs on a refresh.
     /// </summary>
     public class ToolboxControl : UserControl
     {
@@ -22,16 +24,28 @@ namespace Elvizo.ESD.ApplicationShell
         public const string StagesGroup = "Stages";
         public const string InterfaceGroup = "Interface";
         public const string ReportsGroup = "Reports";
+        public const string ActivitiesGroup = "Activities";
 
         private readonly TreeView tree = new TreeView();
         private readonly StageInfoMap stageInfoMap;
         private readonly ReportInfoMap reportInfoMap;
+        private readonly ActivityInfoMap activityInfoMap;
         private readonly EventHelper eventHelper;
 
         public ToolboxControl(StageInfoMap stageInfoMap, ReportInfoMap reportInfoMap, IEventMediator eventMediator)
+            : this(stageInfoMap, reportInfoMap, null, eventMediator)
+        {
+        }
+
+        /// <summary>
+        /// A toolbox that lists the activities too; the activity catalog reloads itself on a
+        /// refresh, so it is made (and listening) before the toolbox.
+        /// </summary>
+        public ToolboxControl(StageInfoMap stageInfoMap, ReportInfoMap reportInfoMap, ActivityInfoMap activityInfoMap, IEventMediator eventMediator)
         {
             this.stageInfoMap = stageInfoMap;
             this.reportInfoMap = reportInfoMap;
+            this.activityInfoMap = activityInfoMap;
 
             tree.Dock = DockStyle.Fill;
             tree.HideSelection = false;
@@ -79,6 +93,15 @@ namespace Elvizo.ESD.ApplicationShell
             foreach (ReportInfo reportInfo in reportInfoMap.Values)
             {
                 reports.Nodes.Add(reportInfo.Name, reportInfo.Name).Tag = new ReportSpec(reportInfo.Name);
+            }
+
+            if (activityInfoMap != null)
+            {
+                TreeNode activities = tree.Nodes.Add(ActivitiesGroup, ActivitiesGroup);
+                foreach (ActivityInfo activityInfo in activityInfoMap.Values)
+                {
+                    activities.Nodes.Add(activityInfo.Name, activityInfo.Name).Tag = new ActivitySpec(activityInfo.Name);
+                }
             }
 
             tree.Sort();

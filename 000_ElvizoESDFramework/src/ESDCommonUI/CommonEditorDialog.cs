@@ -222,6 +222,18 @@ namespace Elvizo.ESDCommonUI
             base.OnFormClosing(e);
         }
 
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            // Message boxes shown over the dialog are owned by it. They are let go here, on the
+            // dialog's thread: left to their finalizers, they would lay the dialog out on the
+            // finalizer thread, which Mono's GDI+ does not survive.
+            foreach (Form owned in OwnedForms)
+            {
+                owned.Owner = null;
+            }
+            base.OnFormClosed(e);
+        }
+
         protected override void Dispose(bool disposing)
         {
             if (disposing && primaryControl.Parent == contentPanel)

@@ -67,10 +67,12 @@ namespace Elvizo.ESD.Common.Applications.Execution.History
                 if (tempPages != prevPages)
                 {
                     // Example: going from 100 to 30 items at 25 per page drops the page count from
-                    // 4 to 2, so active page 4 becomes 2.
+                    // 4 to 2, so active page 4 becomes 2, and the parent is told so that it asks
+                    // for that page.
                     if (ActivePage > tempPages)
                     {
                         ActivePage = tempPages;   // force active page to the last page
+                        PageUpdateEvent?.Invoke(this, EventArgs.Empty);
                     }
                     UpdatePageInformation();
                 }

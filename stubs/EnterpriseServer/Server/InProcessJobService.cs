@@ -51,6 +51,7 @@ namespace Elvizo.ESD.EnterpriseServer
                     user = state.UserName,
                     status = ServerState.Running,
                     started = now,
+                    comment = string.Empty,
                     reports = new ReportDescriptor[0],
                     resourceBundles = new ResourceBundleDescriptor[0]
                 };

@@ -44,6 +44,12 @@ namespace Elvizo.ESD.EnterpriseServer
         private int lastRunNumber;
 
         /// <summary>
+        /// Marks this server's report IDs: run numbers start again with each server, but the
+        /// client keeps downloaded reports by ID.
+        /// </summary>
+        private readonly string reportPrefix = Guid.NewGuid().ToString("N").Substring(0, 8) + "-";
+
+        /// <summary>
         /// Starts a server from the settings and the data file.
         /// </summary>
         public ServerState(ServerData data)
@@ -180,7 +186,7 @@ namespace Elvizo.ESD.EnterpriseServer
                 ReportDefinition definition = definitions[i];
                 ReportDescriptor report = new ReportDescriptor
                 {
-                    id = job.Result.id + "-" + (i + 1),
+                    id = reportPrefix + job.Result.id + "-" + (i + 1),
                     name = definition.label ?? definition.reportTemplateName,
                     outputFormat = definition.outputFormat
                         ?? (Data.reportConfiguration == null ? null : Data.reportConfiguration.defaultOutputFormat) ?? "html"

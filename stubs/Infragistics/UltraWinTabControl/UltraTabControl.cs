@@ -160,6 +160,16 @@ namespace Infragistics.Win.UltraWinTabControl
             }
         }
 
+        /// <summary>
+        /// Lays the pages out when the control first shows: a layout asked for while the form's
+        /// designer code held layout suspended is dropped by its ResumeLayout(false).
+        /// </summary>
+        protected override void OnCreateControl()
+        {
+            base.OnCreateControl();
+            PerformLayout();
+        }
+
         protected override void OnLayout(LayoutEventArgs levent)
         {
             base.OnLayout(levent);

@@ -34,10 +34,13 @@ namespace Elvizo.ESD.Dataflows.Options.WebServices
             // Hooked up after loading, so that loading does not count as a change.
             optionsControl.ContentChanged += delegate { changed = true; };
 
-            CommonEditorDialog optionsDialog = commonEditorDialogFactory.CreateCommonEditorDialog(
-                optionsControl, CAPTION, EditorButtons.OK | EditorButtons.Cancel);
-            optionsDialog.ButtonClicked += OnButtonClicked;
-            optionsDialog.ShowDialog();
+            // Disposed once closed, so the message boxes it owned are let go on this thread.
+            using (CommonEditorDialog optionsDialog = commonEditorDialogFactory.CreateCommonEditorDialog(
+                optionsControl, CAPTION, EditorButtons.OK | EditorButtons.Cancel))
+            {
+                optionsDialog.ButtonClicked += OnButtonClicked;
+                optionsDialog.ShowDialog();
+            }
         }
 
         public bool Dirty { get; private set; }

@@ -299,7 +299,9 @@ namespace Elvizo.ESD.Controls.Canvas
             DeleteObjectEvent deleteEvent = applicationEvent as DeleteObjectEvent;
             if (deleteEvent != null && view.ContainsObject(deleteEvent.CanvasObject))
             {
-                view.RemoveObject(deleteEvent.CanvasObject);
+                // As a delete by key, the object leaves with an ObjectDeletedEvent, so a delete
+                // from a menu reaches the same operators.
+                view.DeleteObject(deleteEvent.CanvasObject);
             }
         }
 

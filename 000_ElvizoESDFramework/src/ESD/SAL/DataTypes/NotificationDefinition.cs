@@ -22,9 +22,9 @@ namespace Elvizo.ESD.SAL.DataTypes
         public string[] destinations { get; set; }
 
         /// <summary>
-        /// The events that send the notification.
+        /// The events that send the notification; none for a new notification.
         /// </summary>
-        public EventType[] eventTypes { get; set; }
+        public EventType[] eventTypes { get; set; } = new EventType[0];
 
         /// <summary>
         /// The subject, with placeholders.

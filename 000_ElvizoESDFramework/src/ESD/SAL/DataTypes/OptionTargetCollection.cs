@@ -17,10 +17,11 @@ namespace Elvizo.ESD.SAL.DataTypes
         }
 
         /// <summary>
-        /// Creates a collection holding the given items.
+        /// Creates a collection holding the given items. An option stored with no targets comes
+        /// back from the server's XML with none (null): it gives an empty collection.
         /// </summary>
         public OptionTargetCollection(IEnumerable<OptionTarget> items)
-            : base(items)
+            : base(items ?? new OptionTarget[0])
         {
         }
 

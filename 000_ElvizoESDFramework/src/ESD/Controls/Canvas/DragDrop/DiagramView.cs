@@ -1227,27 +1227,36 @@ namespace Elvizo.ESD.Controls.Canvas.DragDrop
             }
             foreach (ICanvasObject canvasObject in deletingEvent.CanvasObjects)
             {
-                if (!ContainsObject(canvasObject))
+                DeleteObject(canvasObject);
+            }
+        }
+
+        /// <summary>
+        /// Takes the object (and the links on it first) off the canvas, each with an
+        /// <see cref="ObjectDeletedEvent"/>; an object no longer on the canvas is left alone.
+        /// </summary>
+        internal void DeleteObject(ICanvasObject canvasObject)
+        {
+            if (!ContainsObject(canvasObject))
+            {
+                return;
+            }
+            IPortOwner owner = canvasObject as IPortOwner;
+            if (owner != null)
+            {
+                foreach (CanvasLink link in owner.Ports.All.SelectMany(p => p.Links).Distinct().ToList())
                 {
-                    continue;
-                }
-                IPortOwner owner = canvasObject as IPortOwner;
-                if (owner != null)
-                {
-                    foreach (CanvasLink link in owner.Ports.All.SelectMany(p => p.Links).Distinct().ToList())
+                    if (ContainsObject(link))
                     {
-                        if (ContainsObject(link))
-                        {
-                            RemoveObject(link);
-                            Fire(new ObjectDeletedEvent(ID, link));
-                        }
+                        RemoveObject(link);
+                        Fire(new ObjectDeletedEvent(ID, link));
                     }
                 }
-                if (ContainsObject(canvasObject))
-                {
-                    RemoveObject(canvasObject);
-                    Fire(new ObjectDeletedEvent(ID, canvasObject));
-                }
+            }
+            if (ContainsObject(canvasObject))
+            {
+                RemoveObject(canvasObject);
+                Fire(new ObjectDeletedEvent(ID, canvasObject));
             }
         }
 

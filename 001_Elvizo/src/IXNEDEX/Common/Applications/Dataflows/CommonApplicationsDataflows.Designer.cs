@@ -214,7 +214,7 @@ namespace Elvizo.ESD.Common.Applications.Dataflows {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to ({0}) Input Modes Changed.
+        ///   Looks up a localized string similar to Input Modes.
         /// </summary>
         internal static string InputModes {
             get {
@@ -286,7 +286,7 @@ namespace Elvizo.ESD.Common.Applications.Dataflows {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to ({0}) Output Modes Changed.
+        ///   Looks up a localized string similar to Output Modes.
         /// </summary>
         internal static string OutputModes {
             get {

@@ -368,7 +368,7 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Delete.
+        ///   Looks up a localized string similar to Are you sure you want to delete {0}?.
         /// </summary>
         internal static string DeleteConfirm {
             get {
@@ -691,7 +691,7 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {FlowFiles}|*.processflow;*.dataflow|Process Flows (*.processflow)|*.processflow|Dataflows (*.dataflow)|*.dataflow.
+        ///   Looks up a localized string similar to Flow Files (*.processflow;*.dataflow)|*.processflow;*.dataflow|Process Flows (*.processflow)|*.processflow|Dataflows (*.dataflow)|*.dataflow.
         /// </summary>
         internal static string FlowFileType {
             get {

@@ -116,8 +116,7 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing
         }
 
         /// <summary>
-        /// Input ports are removed for every canvas input port even when they were never added
-        /// because the counts differed, which then throws after the node itself is already gone.
+        /// Input ports are removed only when their counts match, as they were added.
         /// </summary>
         public void RemoveAssociation(ICanvasNode canvasNode, Report reportNode)
         {
@@ -125,7 +124,7 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing
 
             // When the model is not a ReportModel the input port associations are left in place.
             ReportModel model = reportNode.Model as ReportModel;
-            if (model != null)
+            if (model != null && canvasNode.InputCanvasPorts.Length == reportNode.InputPorts.Length)
             {
                 ESD.SAL.DataTypes.DataSetDescriptor[] dsets = model.DataSets;
                 for (int i = 0; i < canvasNode.InputCanvasPorts.Length; i++)

@@ -1,0 +1,380 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+
+using Xunit;
+
+using Elvizo.ESD.ApplicationShell;
+using Elvizo.ESD.ClientInterfaces;
+using Elvizo.ESD.Common.Applications.Dataflows.Editing;
+using Elvizo.ESD.Common.Applications.Dataflows.Editing.ContextMenu;
+using Elvizo.ESD.Common.Applications.Dataflows.Events;
+using Elvizo.ESD.Common.Applications.Dataflows.NodeSpecs;
+using Elvizo.ESD.Controls.Canvas;
+using Elvizo.ESD.Controls.Canvas.DragDrop;
+using Elvizo.ESD.Controls.Canvas.Events;
+using Elvizo.ESD.Controls.Canvas.Objects;
+using Elvizo.ESD.Dataflows;
+using Elvizo.ESD.Dataflows.Stages;
+using Elvizo.ESD.Managers.Views;
+using Elvizo.ESD.SAL;
+using Elvizo.ESDCommonUI;
+
+using DataflowType = Elvizo.ESD.Dataflows.DataflowType;
+
+namespace Elvizo.Tests
+{
+    /// <summary>
+    /// The dataflow editing jobs (DE1-DE13), each run in an editor tab of the composed program
+    /// the way a user runs it: toolbox drops on the canvas, links, renames, keys and context menus.
+    /// </summary>
+    public class DataflowJobTests
+    {
+        private readonly Composition composition = Start.Compose();
+
+        [Fact]
+        public void DE1_NewJobAndAnExistingFlowOpenInEditorTabs()
+        {
+            Start.AddDataflow("Customers", Elvizo.ESD.SAL.DataTypes.DataflowType.SUBFLOW);
+
+            DataflowEditingContext created = NewJob();
+            composition.EventMediator.FireEvent(new OpenDataflowEvent("Customers"));
+
+            Assert.True(created.NewFlow);
+            Assert.Equal(DataflowType.Job, created.DataflowType);
+            DataflowEditingContext opened = Assert.IsType<DataflowEditingContext>(composition.Shell.ActiveEditingContext);
+            Assert.Equal("Customers", opened.FlowID);
+            Assert.Equal(DataflowType.Subflow, opened.DataflowType);
+            Assert.Equal(2, composition.MainWindow.Editors.TabCount);
+        }
+
+        [Fact]
+        public void DE2_StageInputAndReportDroppedFromTheToolboxJoinTheFlow()
+        {
+            DataflowEditingContext context = NewJob();
+
+            CanvasNode stage = Drop(context, "Read From File", 40, 40);
+            CanvasNode input = Drop(context, "Input", 40, 200);
+            CanvasNode report = Drop(context, "Record Listing", 300, 200);
+
+            Assert.IsType<Stage>(Model(context, stage));
+            Assert.IsType<Elvizo.ESD.Dataflows.BuiltIns.Input>(Model(context, input));
+            Assert.IsType<Elvizo.ESD.Dataflows.Reports.Report>(Model(context, report));
+            Assert.Equal(new[] { input.Text, report.Text, stage.Text }.OrderBy(t => t),
+                composition.DocumentTree.Controls.OfType<TreeView>().Single().Nodes.Cast<TreeNode>().Select(n => n.Text).OrderBy(t => t));
+        }
+
+        [Fact]
+        public void DE3_ChannelsJoinStagesAndALinkClosingALoopIsRefused()
+        {
+            DataflowEditingContext context = NewJob();
+            CanvasNode source = Drop(context, "source", 40, 40);
+            CanvasNode first = Drop(context, "dbsink", 200, 40);
+            CanvasNode second = Drop(context, "dbsink", 360, 40);
+
+            ICanvasLink link = Link(context, source, first);
+            Link(context, first, second);
+            ICanvasLink back = null;
+            List<string> shown = RuleTestDialogs.Answer(() => back = Link(context, second, first));
+
+            IDataflowChannel channel = Assert.IsAssignableFrom<IDataflowChannel>(Model(context, link));
+            Assert.Same(Model(context, source.OutputCanvasPorts[0]), channel.FromPort);
+            Assert.Single(shown);
+            Assert.False(context.DataflowController.Canvas.Contains(back));
+            Assert.Equal(2, context.DataflowController.Dataflow.Structure.Channels.Length);
+        }
+
+        [Fact]
+        public void DE4_RenameTakesANewNameAndRefusesABlankOrTakenOne()
+        {
+            DataflowEditingContext context = NewJob();
+            CanvasNode reader = Drop(context, "Read From File", 40, 40);
+            CanvasNode writer = Drop(context, "Write To File", 300, 40);
+
+            ObjectRenamedEvent blank = Rename(context, reader, " ");
+            ObjectRenamedEvent taken = null;
+            List<string> shown = RuleTestDialogs.Answer(() => taken = Rename(context, writer, reader.Text));
+            ObjectRenamedEvent renamed = Rename(context, reader, "Orders");
+
+            Assert.True(blank.Cancel);
+            Assert.True(taken.Cancel);
+            Assert.Single(shown);
+            Assert.False(renamed.Cancel);
+            Assert.Equal("Orders", ((IViewable)Model(context, reader)).Name);
+            Assert.Equal("Write To File", ((IViewable)Model(context, writer)).Name);
+            Assert.Equal(new[] { "Orders", "Write To File" },
+                composition.DocumentTree.Tree.Nodes.Cast<TreeNode>().Select(n => n.Text).OrderBy(t => t));
+        }
+
+        [Fact]
+        public void DE5_DeleteKeyAndDeleteMenuRemoveStagesFromTheFlow()
+        {
+            DataflowEditingContext context = NewJob();
+            CanvasNode reader = Drop(context, "Read From File", 40, 40);
+            CanvasNode writer = Drop(context, "Write To File", 300, 40);
+            Link(context, reader, writer);
+
+            context.DataflowController.Canvas.SetSelection(reader, false);
+            RuleTestDialogs.Answer(() => Key(context, Keys.Delete));
+            RuleTestDialogs.Answer(() => Menu(context, writer, "Delete"));
+
+            Assert.Empty(context.DataflowController.Dataflow.Structure.Nodes);
+            Assert.Empty(context.DataflowController.Dataflow.Structure.Channels);
+            Assert.Empty(context.DataflowController.Canvas.CanvasObjects);
+            Assert.Empty(composition.DocumentTree.Controls.OfType<TreeView>().Single().Nodes);
+        }
+
+        [Fact]
+        public void DE6_CopyAndPasteAddAStageWithACopyName()
+        {
+            DataflowEditingContext context = NewJob();
+            CanvasNode writer = Drop(context, "Write To File", 40, 40);
+
+            Menu(context, writer, "Copy");
+            context.DataflowController.Canvas.PointClicked = new Point(200, 200);
+            CanvasMenu(context, "Paste");
+
+            Stage[] stages = context.DataflowController.Dataflow.Structure.Nodes.OfType<Stage>().ToArray();
+            Assert.Equal(2, stages.Length);
+            Assert.Equal(2, stages.Select(s => s.Name).Distinct().Count());
+            Assert.Equal(2, context.DataflowController.Canvas.CanvasObjects.OfType<CanvasNode>().Count());
+
+            // A copied sink can be pasted as the source that reads what it wrote.
+            Menu(context, Drop(context, "sink", 40, 300), "Copy");
+            context.DataflowController.Canvas.PointClicked = new Point(300, 300);
+            CanvasMenu(context, "PasteAsSource");
+            Assert.Equal(4, context.DataflowController.Dataflow.Structure.Nodes.OfType<Stage>().Count());
+        }
+
+        [Fact]
+        public void DE7_SelectedStagesBecomeAnEmbeddedFlowThatOpensAndUngroups()
+        {
+            DataflowEditingContext context = NewJob();
+            CanvasNode reader = Drop(context, "Read From File", 40, 40);
+            CanvasNode writer = Drop(context, "Write To File", 300, 40);
+            Link(context, reader, writer);
+            DataflowController controller = context.DataflowController;
+
+            controller.Canvas.SetSelection(reader, false);
+            controller.Canvas.SetSelection(writer, true);
+            // The name the ID dialog offers for the embedded flow is taken.
+            using (new ModalAnswer(form => ModalAnswer.Close(form, DialogResult.OK)))
+            {
+                Run(composition.Get<ContextMenuProvider>("ContextMenuProvider").GetActionable(new ICanvasObject[] { reader, writer }, controller),
+                    "Create Embedded Flow");
+            }
+            Stage embedded = Assert.Single(controller.Dataflow.Structure.Nodes.OfType<Stage>());
+            ICanvasObject embeddedNode = controller.ModelViewAssociation.GetAssociatedCanvasObject(embedded);
+            Menu(context, embeddedNode, "EditEmbeddedFlow");
+            CanvasControl shown = Start.Descendants(composition.MainWindow.Editors.SelectedTab).OfType<CanvasControl>().Single();
+            string[] inside = shown.CanvasObjects.OfType<CanvasNode>().Select(n => n.Text).OrderBy(n => n).ToArray();
+            Menu(context, embeddedNode, "UnGroupEmbeddedFlow");
+
+            Assert.NotSame(controller.Canvas, shown);
+            Assert.Equal(4, inside.Length);
+            Assert.Contains("Read From File", inside);
+            Assert.Contains("Write To File", inside);
+            string[] after = controller.Dataflow.Structure.Nodes.OfType<Stage>().Select(s => s.Name).ToArray();
+            Assert.Contains("Read From File", after);
+            Assert.Contains("Write To File", after);
+            Assert.DoesNotContain(embedded.Name, after);
+        }
+
+        [Fact]
+        public void DE10_NewIteratorWrapsTheStageAndKeepsItsChannel()
+        {
+            DataflowEditingContext context = NewJob();
+            CanvasNode reader = Drop(context, "Read From File", 40, 40);
+            CanvasNode writer = Drop(context, "Write To File", 300, 40);
+            Link(context, reader, writer);
+
+            Menu(context, writer, "CreateProcessList");
+
+            CanvasControl canvas = context.DataflowController.Canvas;
+            CanvasSubGraph iterator = Assert.Single(canvas.CanvasObjects.OfType<CanvasSubGraph>());
+            Stage iteratorStage = Assert.IsType<Stage>(Model(context, iterator));
+            Assert.Contains("Write To File", iteratorStage.ChildDataflow.Structure.Nodes.Cast<IDataflowNode>().Select(n => n.Name));
+            Assert.Single(context.DataflowController.Dataflow.Structure.Channels);
+        }
+
+        [Fact]
+        public void DE11_ChangeToServiceChangesTheFlowTypeAfterTheUserConfirms()
+        {
+            DataflowEditingContext context = NewJob();
+            Link(context, Drop(context, "Read From File", 40, 40), Drop(context, "Write To File", 300, 40));
+            Drop(context, "Record Listing", 300, 200);
+
+            using (ModalAnswer answer = new ModalAnswer(box => ModalAnswer.Close(box, DialogResult.OK)))
+            {
+                composition.EventMediator.FireEvent(new ChangeToServiceEvent());
+                Assert.Single(answer.Seen);
+            }
+
+            Assert.Equal(DataflowType.Service, context.DataflowType);
+            Assert.Empty(context.DataflowController.Canvas.CanvasObjects.OfType<CanvasNode>().Where(n => n.Text == "Record_Listing"));
+            Assert.True(context.Dirty);
+        }
+
+        [Fact]
+        public void DE12_SavedFlowReopensWithTheSameCanvas()
+        {
+            DataflowEditingContext context = NewJob();
+            CanvasNode reader = Drop(context, "Read From File", 40, 40);
+            CanvasNode writer = Drop(context, "Write To File", 300, 120);
+            Link(context, reader, writer);
+
+            using (new ModalAnswer(dialog => Name(dialog, "Orders")))
+            {
+                composition.Shell.SaveActiveEditor();
+            }
+            composition.Shell.CloseActiveEditor();
+            composition.EventMediator.FireEvent(new OpenDataflowEvent("Orders"));
+
+            Assert.True(ServiceFacade.Instance.DataFlowService.DataflowExists("Orders"));
+            DataflowEditingContext reopened = Assert.IsType<DataflowEditingContext>(composition.Shell.ActiveEditingContext);
+            Assert.Equal("Orders", reopened.FlowID);
+            CanvasNode[] nodes = reopened.DataflowController.Canvas.CanvasObjects.OfType<CanvasNode>().OrderBy(n => n.Text).ToArray();
+            Assert.Equal(new[] { reader.Text, writer.Text }, nodes.Select(n => n.Text));
+            Assert.Equal(new[] { reader.Location, writer.Location }, nodes.Select(n => n.Location));
+            Assert.Single(reopened.DataflowController.Canvas.CanvasObjects.OfType<ICanvasLink>());
+
+            // Save As gives the flow a new ID; a change left unsaved is saved when the editor closes.
+            using (new ModalAnswer(dialog => Name(dialog, "Orders Copy")))
+            {
+                composition.Shell.SaveActiveEditorAs();
+            }
+            Drop(reopened, "sink", 40, 300);
+            using (new ModalAnswer(dialog => ModalAnswer.Close(dialog, DialogResult.Yes)))
+            {
+                composition.Shell.CloseActiveEditor();
+            }
+            Assert.Equal(0, composition.MainWindow.Editors.TabCount);
+            Assert.Equal(2, ServiceFacade.Instance.DataFlowService.GetDataflow("Orders").stages.Count);
+            Assert.Equal(3, ServiceFacade.Instance.DataFlowService.GetDataflow("Orders Copy").stages.Count);
+        }
+
+        [Fact]
+        public void DE13_ValidationResultsShowInTheValidationPane()
+        {
+            DataflowEditingContext context = NewJob();
+            Drop(context, "Read From File", 40, 40);
+
+            composition.EventMediator.FireEvent(new ValidateEvent());
+
+            ListView results = Start.Descendants(composition.MainWindow.GetDockPane("ValidationDockPane").Control).OfType<ListView>().Single();
+            Assert.NotEmpty(results.Items);
+            Assert.True(results.Visible);
+        }
+
+        [Fact]
+        public void OT3_PickingANodeInTheOutlineSelectsItOnTheCanvas()
+        {
+            DataflowEditingContext context = NewJob();
+            CanvasNode reader = Drop(context, "Read From File", 40, 40);
+            CanvasNode writer = Drop(context, "Write To File", 300, 40);
+            context.DataflowController.Canvas.SetSelection(reader, false);
+
+            TreeView outline = composition.DocumentTree.Tree;
+            outline.SelectedNode = outline.Nodes[writer.Text];
+
+            ICanvasObject[] selection = (ICanvasObject[])typeof(DiagramView)
+                .GetProperty("Selection", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(View(context), null);
+            Assert.Equal(new ICanvasObject[] { writer }, selection);
+        }
+
+        private DataflowEditingContext NewJob()
+        {
+            composition.EventMediator.FireEvent(new NewJobEvent());
+            Application.DoEvents();
+            return Assert.IsType<DataflowEditingContext>(composition.Shell.ActiveEditingContext);
+        }
+
+        private static DiagramView View(DataflowEditingContext context)
+        {
+            return context.DataflowController.Canvas.Controls.OfType<DiagramView>().Single();
+        }
+
+        /// <summary>
+        /// Drags the toolbox item with the label onto the canvas at a point of its view.
+        /// </summary>
+        private CanvasNode Drop(DataflowEditingContext context, string label, int x, int y)
+        {
+            TreeNode item = composition.Toolbox.Tree.Nodes.Cast<TreeNode>().SelectMany(g => g.Nodes.Cast<TreeNode>()).First(n => n.Text == label);
+            DataObject data = new DataObject();
+            data.SetData(item.Tag.GetType(), item.Tag);
+            DiagramView view = View(context);
+            Point screen = view.PointToScreen(new Point(x, y));
+            List<CanvasNode> before = context.DataflowController.Canvas.CanvasObjects.OfType<CanvasNode>().ToList();
+            Protected(view, "OnDragDrop", new DragEventArgs(data, 0, screen.X, screen.Y, DragDropEffects.Copy, DragDropEffects.Copy));
+            CanvasNode dropped = context.DataflowController.Canvas.CanvasObjects.OfType<CanvasNode>().Except(before).SingleOrDefault();
+            Assert.True(dropped != null, label + " was not dropped");
+            return dropped;
+        }
+
+        private ICanvasLink Link(DataflowEditingContext context, CanvasNode from, CanvasNode to)
+        {
+            CanvasControl canvas = context.DataflowController.Canvas;
+            ICanvasLink link = canvas.CreateLink(from.OutputCanvasPorts[0], to.InputCanvasPorts[0]);
+            composition.EventMediator.FireEvent(new LinkCreatedEvent(canvas.ID, link));
+            return link;
+        }
+
+        private ObjectRenamedEvent Rename(DataflowEditingContext context, CanvasNode node, string newName)
+        {
+            ObjectRenamedEvent rename = new ObjectRenamedEvent(context.DataflowController.Canvas.ID, node, node.Text, newName);
+            composition.EventMediator.FireEvent(rename);
+            return rename;
+        }
+
+        private static void Key(DataflowEditingContext context, Keys key)
+        {
+            Protected(View(context), "OnKeyDown", new KeyEventArgs(key));
+        }
+
+        /// <summary>
+        /// Runs the item with the label of the context menu the canvas shows for the object.
+        /// </summary>
+        private void Menu(DataflowEditingContext context, ICanvasObject canvasObject, string label)
+        {
+            DataflowController controller = context.DataflowController;
+            Run(composition.Get<ContextMenuProvider>("ContextMenuProvider").GetActionable(Model(context, canvasObject), controller), label);
+        }
+
+        /// <summary>
+        /// Runs the menu item with the label or key.
+        /// </summary>
+        private static void Run(IActionable actionable, string label)
+        {
+            actionable.Actions.First(a => a.Label == label || a.Key == label).ActionDelegate();
+        }
+
+        private void CanvasMenu(DataflowEditingContext context, string label)
+        {
+            DataflowController controller = context.DataflowController;
+            Run(composition.Get<ContextMenuProvider>("ContextMenuProvider").GetActionable(controller.Canvas, controller), label);
+        }
+
+        private static object Model(DataflowEditingContext context, ICanvasObject canvasObject)
+        {
+            return context.DataflowController.ModelViewAssociation.GetAssociatedModelObject(canvasObject);
+        }
+
+        private static void Protected(Control control, string method, EventArgs args)
+        {
+            control.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { args });
+        }
+
+        /// <summary>
+        /// Types the name into the ID dialog and presses OK.
+        /// </summary>
+        private static bool Name(Form dialog, string name)
+        {
+            Start.Descendants(dialog).OfType<TextBox>().First().Text = name;
+            Start.Descendants(dialog).OfType<Button>().First(button => button.Text == "OK").PerformClick();
+            return true;
+        }
+    }
+}
