@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 
 using Xunit;
@@ -7,6 +8,7 @@ using Elvizo.ESD.ApplicationShell;
 using Elvizo.ESD.ApplicationShell.Events.Framework;
 using Elvizo.ESD.Common.Applications.Dataflows.Editing.Saving;
 using Elvizo.ESD.Common.Applications.Dataflows.ServerExplorer;
+using Elvizo.ESD.EnterpriseServer.PlugInSDK.Controls.Wpf.SearchTextBox;
 using Elvizo.ESD.SAL;
 using Elvizo.ESD.SAL.DataTypes;
 
@@ -18,7 +20,7 @@ namespace Elvizo.Tests
     public class ServerExplorerTests
     {
         [Fact]
-        public void SE1_RefreshShowsTheServersFlowsUnderItsRootFolder()
+        public void SE1_RefreshShowsTheServersFlowsAndTheSearchFiltersThem()
         {
             Composition composition = Start.Compose();
             Start.AddDataflow("Orders", DataflowType.JOB);
@@ -29,10 +31,17 @@ namespace Elvizo.Tests
             // Flows in no folder are listed under the server, after its folders, by name.
             AbstractExplorerItem server = (AbstractExplorerItem)Start.Tree(composition.ServerExplorer).Nodes[0];
             Assert.Equal(new[] { "Flows", "Customers", "Orders" }, server.Nodes.Cast<AbstractExplorerItem>().Select(node => node.Text).ToArray());
+
+            // Typing in the search box hides the flows that don't match.
+            SearchTextBox search = (SearchTextBox)typeof(ServerExplorerTreeControl)
+                .GetField("searchTextBox", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(composition.ServerExplorer);
+            search.Text = "Ord";
+            Assert.True(Start.Node(composition, "Orders").Visible);
+            Assert.False(Start.Node(composition, "Customers").Visible);
         }
 
         [Fact]
-        public void SE2_NewFolderIsNamedStoredRenamedAndDeleted()
+        public void SE2_NewFolderIsNamedStoredRenamedMovedAndDeleted()
         {
             Composition composition = Start.Compose();
             AbstractExplorerItem root = Start.Nodes(composition).First(node => node.ServerObject is Folder);
@@ -45,12 +54,18 @@ namespace Elvizo.Tests
             Folder stored = ServiceFacade.Instance.FolderServices.GetRootFolders()[0];
             Assert.Equal(new[] { "New Folder", "Archive" }, stored.items.Select(folder => folder.label).ToArray());
 
+            // Dropping one folder on the other moves it there, on the server too.
+            AbstractExplorerItem first = Start.Node(composition, "New Folder");
+            first.ObjectDropped(second);
+            Folder moved = ServiceFacade.Instance.FolderServices.GetRootFolders()[0].items.Single();
+            Assert.Equal("New Folder", moved.label);
+            Assert.Equal(new[] { "Archive" }, moved.items.Select(folder => folder.label).ToArray());
+
             using (new ModalAnswer(form => ModalAnswer.Close(form, DialogResult.Yes)))
             {
                 Start.Act(second, "FolderDelete");
             }
-            Assert.Equal(new[] { "New Folder" },
-                ServiceFacade.Instance.FolderServices.GetRootFolders()[0].items.Select(folder => folder.label).ToArray());
+            Assert.Empty(ServiceFacade.Instance.FolderServices.GetRootFolders()[0].items.Single().items);
         }
 
         [Fact]
