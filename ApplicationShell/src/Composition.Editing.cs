@@ -429,6 +429,7 @@ namespace Elvizo.ESD.ApplicationShell
                     new CreateEmbeddedFlow { EventMediator = EventMediator, StageClipboardHelper = clipboard },
                     new UpgroupEmbeddedFlow { EventMediator = EventMediator },
                     new CreateIteratorItem { EventMediator = EventMediator },
+                    new ReusableStageItem { EventMediator = EventMediator },
                     WithClipboard(Reflect<IDataflowContextItemProvider>(typeof(ContextMenuProvider).Namespace + ".Items.CopyContextItem"), clipboard),
                     WithClipboard(Reflect<IDataflowContextItemProvider>(typeof(ContextMenuProvider).Namespace + ".Items.PasteContextItem"), clipboard),
                     WithClipboard(Reflect<IDataflowContextItemProvider>(typeof(ContextMenuProvider).Namespace + ".Items.PasteAsSourceContextItem"), clipboard),

@@ -90,6 +90,7 @@ namespace Elvizo.ESD.ApplicationShell
             SubscribeDataflowEditing();
             SubscribeInspection();
             SubscribeProcessFlowEditing();
+            SubscribeVersions();
         }
 
         /// <summary>
@@ -150,7 +151,15 @@ namespace Elvizo.ESD.ApplicationShell
             ProcessFlowEditingContext processFlowContext = context as ProcessFlowEditingContext;
             if (dataflowContext != null)
             {
-                composition.Get<DataflowSaveHelper>("DataflowSaveHelper").SaveAndCheckout(dataflowContext);
+                DataflowSaveHelper saveHelper = composition.Get<DataflowSaveHelper>("DataflowSaveHelper");
+                // Changes to an exposed flow reach the flows using it: they are told, and where
+                // there are any the user confirms first.
+                if (!dataflowContext.NewFlow && dataflowContext.Dirty
+                    && !saveHelper.CanExpose(dataflowContext, (DataflowDefinition)dataflowContext.ToFlowDefinition(), dataflowContext.DirtyType))
+                {
+                    return;
+                }
+                saveHelper.SaveAndCheckout(dataflowContext);
             }
             else if (processFlowContext != null)
             {

@@ -15,7 +15,8 @@ namespace Elvizo.ESD.ApplicationShell
     /// The toolbox: the stages of the stage catalog that belong on the palette, the Input and
     /// Output of a flow's interface, and the report templates, each dragged onto a canvas as the
     /// node spec its drop strategy takes; and the activities of the activity catalog, dropped onto a
-    /// process-flow canvas. It is rebuilt from the catalogs on a refresh.
+    /// process-flow canvas. On a refresh the stage catalog is loaded from the server again, so
+    /// newly exposed subflows join it, and the toolbox is rebuilt.
     /// </summary>
     public class ToolboxControl : UserControl
     {
@@ -54,7 +55,7 @@ namespace Elvizo.ESD.ApplicationShell
 
             eventHelper = new EventHelper(new IEventSubscription[]
             {
-                new EventSubscription(typeof(RefreshEvent), e => Reload())
+                new EventSubscription(typeof(RefreshEvent), e => { stageInfoMap.Load(); Reload(); })
             });
             eventHelper.EventMediator = eventMediator;
             Reload();

@@ -184,6 +184,56 @@ namespace Elvizo.Tests
         }
 
         [Fact]
+        public void DE8_StageBecomesAnExposedReusableSubflow()
+        {
+            DataflowEditingContext context = NewJob();
+            CanvasNode reader = Drop(context, "Read From File", 40, 40);
+            Link(context, reader, Drop(context, "Write To File", 300, 40));
+
+            using (new ModalAnswer(dialog => Name(dialog, "Writer")))
+            {
+                Menu(context, context.DataflowController.Canvas.CanvasObjects.OfType<CanvasNode>().Single(n => n.Text == "Write To File"), "ReusableStage");
+            }
+
+            Assert.True(ServiceFacade.Instance.DataFlowService.IsExposed("Writer"));
+            Stage subflowStage = context.DataflowController.Dataflow.Structure.Nodes.OfType<Stage>().Single(s => s.Name != "Read From File");
+            Assert.True(subflowStage.StageMetadata.IsSubflow);
+            Assert.Single(context.DataflowController.Dataflow.Structure.Channels);
+            Elvizo.ESD.SAL.DataTypes.DataflowDefinition subflow = ServiceFacade.Instance.DataFlowService.GetDataflow("Writer");
+            Assert.Equal("Write To File", Assert.Single(subflow.stages).label);
+            Assert.Single(subflow.inputs);
+        }
+
+        [Fact]
+        public void DE9_SubflowOpensAndAChangeSavedThereIsRefreshedIntoTheFlowUsingIt()
+        {
+            DataflowEditingContext job = NewJob();
+            Link(job, Drop(job, "Read From File", 40, 40), Drop(job, "Write To File", 300, 40));
+            using (new ModalAnswer(dialog => Name(dialog, "Writer")))
+            {
+                Menu(job, job.DataflowController.Canvas.CanvasObjects.OfType<CanvasNode>().Single(n => n.Text == "Write To File"), "ReusableStage");
+            }
+            Stage stage = job.DataflowController.Dataflow.Structure.Nodes.OfType<Stage>().Single(s => s.StageMetadata.IsSubflow);
+            int outputs = stage.OutputPorts.Count();
+
+            Menu(job, job.DataflowController.ModelViewAssociation.GetAssociatedCanvasObject(stage), "EditSubflow");
+            DataflowEditingContext subflow = Assert.IsType<DataflowEditingContext>(composition.Shell.ActiveEditingContext);
+            Drop(subflow, "Output", 300, 200);
+            composition.Shell.SaveActiveEditor();
+            List<string> shown;
+            using (ModalAnswer answer = new ModalAnswer(dialog => Press(dialog, "OK")))
+            {
+                composition.MainWindow.Editors.SelectedIndex = 0;
+                shown = answer.Seen;
+            }
+
+            Assert.Equal("Writer", subflow.FlowID);
+            Assert.Single(shown);
+            Assert.Equal(outputs + 1, stage.OutputPorts.Count());
+            Assert.True(job.Dirty);
+        }
+
+        [Fact]
         public void DE10_NewIteratorWrapsTheStageAndKeepsItsChannel()
         {
             DataflowEditingContext context = NewJob();
@@ -267,6 +317,29 @@ namespace Elvizo.Tests
             ListView results = Start.Descendants(composition.MainWindow.GetDockPane("ValidationDockPane").Control).OfType<ListView>().Single();
             Assert.NotEmpty(results.Items);
             Assert.True(results.Visible);
+        }
+
+        [Fact]
+        public void OT2_ExposeThenUnexposeOnceTheUserAcceptsTheDependents()
+        {
+            Start.AddDataflow("Lookup", Elvizo.ESD.SAL.DataTypes.DataflowType.SUBFLOW);
+            composition.EventMediator.FireEvent(new OpenDataflowEvent("Lookup"));
+            composition.EventMediator.FireEvent(new ExposeToggleEvent());
+            bool exposed = ServiceFacade.Instance.DataFlowService.IsExposed("Lookup");
+            ServiceFacade.Instance.DataFlowService.AddDataflow(new Elvizo.ESD.SAL.DataTypes.DataflowDefinition
+            {
+                ID = "Orders",
+                stages = new Elvizo.ESD.SAL.DataTypes.StageDefinitionCollection { new Elvizo.ESD.SAL.DataTypes.StageDefinition { stageName = "Lookup" } }
+            });
+
+            using (ModalAnswer answer = new ModalAnswer(dialog => Press(dialog, "OK")))
+            {
+                composition.EventMediator.FireEvent(new ExposeToggleEvent());
+                Assert.Single(answer.Seen);
+            }
+
+            Assert.True(exposed);
+            Assert.False(ServiceFacade.Instance.DataFlowService.IsExposed("Lookup"));
         }
 
         [Fact]
@@ -373,7 +446,12 @@ namespace Elvizo.Tests
         private static bool Name(Form dialog, string name)
         {
             Start.Descendants(dialog).OfType<TextBox>().First().Text = name;
-            Start.Descendants(dialog).OfType<Button>().First(button => button.Text == "OK").PerformClick();
+            return Press(dialog, "OK");
+        }
+
+        private static bool Press(Form dialog, string button)
+        {
+            Start.Descendants(dialog).OfType<Button>().First(candidate => candidate.Text == button).PerformClick();
             return true;
         }
     }

@@ -40,11 +40,13 @@ namespace Elvizo.ESD.EnterpriseServer
         public List<KeyValuePair<string, string>> Versions { get; private set; }
 
         /// <summary>
-        /// Records the XML as the flow's next version.
+        /// Records the XML as the flow's next version and returns the version's ID.
         /// </summary>
-        public void AddVersion(string flowId, string xml)
+        public string AddVersion(string flowId, string xml)
         {
-            Versions.Add(new KeyValuePair<string, string>(flowId + ";" + (Versions.Count + 1), xml));
+            string versionId = flowId + ";" + (Versions.Count + 1);
+            Versions.Add(new KeyValuePair<string, string>(versionId, xml));
+            return versionId;
         }
     }
 }

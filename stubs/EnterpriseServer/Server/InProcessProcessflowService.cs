@@ -5,6 +5,7 @@ using System.Linq;
 using log4net;
 using Elvizo.ESD.Common.Applications.Editing.Flows.Validation;
 using Elvizo.ESD.SAL.DataTypes;
+using Elvizo.ESD.SAL.DataTypes.Versioning;
 using Elvizo.ESD.SAL.Services;
 
 namespace Elvizo.ESD.EnterpriseServer
@@ -184,6 +185,24 @@ namespace Elvizo.ESD.EnterpriseServer
             lock (state.SyncRoot)
             {
                 return FlowXml.Write(Find(processFlowId).Definition);
+            }
+        }
+
+        public VersionHistory AddVersion(string flowId)
+        {
+            lock (state.SyncRoot)
+            {
+                FlowRecord<ProcessFlowDefinition> record = Find(flowId);
+                return new VersionHistory { FlowId = flowId, VersionId = record.AddVersion(flowId, FlowXml.Write(record.Definition)) };
+            }
+        }
+
+        public void Expose(string flowId, bool exposed)
+        {
+            lock (state.SyncRoot)
+            {
+                FlowRecord<ProcessFlowDefinition> record = Find(flowId);
+                record.Definition.Exposed = exposed;
             }
         }
 

@@ -1,3 +1,5 @@
+using Versioning = Elvizo.ESD.SAL.DataTypes.Versioning;
+
 namespace Elvizo.ESD.SAL.Services
 {
     /// <summary>
@@ -9,5 +11,15 @@ namespace Elvizo.ESD.SAL.Services
         /// The XML of the stored version of a flow, as an export file holds it.
         /// </summary>
         string ExportByVersionID(string versionId);
+
+        /// <summary>
+        /// Records the stored flow as a new version of it.
+        /// </summary>
+        Versioning.VersionHistory AddVersion(string flowId);
+
+        /// <summary>
+        /// Exposes (publishes) the stored flow, or takes it back.
+        /// </summary>
+        void Expose(string flowId, bool exposed);
     }
 }

@@ -14,5 +14,11 @@ namespace Elvizo.ESD.SAL.DataTypes.Versioning
         /// </summary>
         [XmlAttribute]
         public string VersionId { get; set; }
+
+        /// <summary>
+        /// The ID of the flow the version belongs to.
+        /// </summary>
+        [XmlAttribute]
+        public string FlowId { get; set; }
     }
 }
