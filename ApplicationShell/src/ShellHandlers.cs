@@ -25,6 +25,7 @@ using Elvizo.ESD.Common.Applications.ProcessFlows.Editing.ProcessFlowService;
 using Elvizo.ESD.Common.Applications.ProcessFlows.Editing.Saving;
 using Elvizo.ESD.Common.Applications.ProcessFlows.Events;
 using Elvizo.ESD.CM;
+using Elvizo.ESD.Dataflows.Stages;
 using Elvizo.ESD.Flows;
 using Elvizo.ESD.ProcessFlows;
 using Elvizo.ESD.SAL.DataTypes;
@@ -82,6 +83,7 @@ namespace Elvizo.ESD.ApplicationShell
                 new EventSubscription(typeof(EditNotificationEvent), e => ActiveEditor(c => c.EditNotifications())),
                 new EventSubscription(typeof(ShowJobManagerEvent), OnShowJobManager),
                 new EventSubscription(typeof(GetEmbeddedFlowEvent), OnGetEmbeddedFlow),
+                new EventSubscription(typeof(OpenEmbeddedFlowEvent), OnOpenEmbeddedFlow),
                 new EventSubscription(typeof(UngroupEmbeddedFlowEvent), OnUngroupEmbeddedFlow),
                 new EventSubscription(typeof(DockPaneInitializedEvent), OnDockPaneInitialized),
                 new EventSubscription(typeof(ShowInspectionResultsEvent), OnShowInspectionResults)
@@ -377,8 +379,35 @@ namespace Elvizo.ESD.ApplicationShell
             DataflowEditingContext context = FindDataflowEditor(embedded.ParentFlowId);
             if (context != null)
             {
-                composition.Get<DataflowOpenHelper>("DataflowOpenHelper").OpenEmbeddedFlow(context, embedded.DataflowNode);
+                OpenEmbeddedFlow(context, embedded.ParentFlowId, embedded.DataflowNode);
+                // The breadcrumb shows the path to the flow now on the canvas.
+                context.SetNavigationBarSelection(embedded.DataflowNode.Name);
             }
+        }
+
+        /// <summary>
+        /// A flow picked in an editor's breadcrumb that is not open yet is opened in that editor.
+        /// </summary>
+        private void OnOpenEmbeddedFlow(IApplicationEvent applicationEvent)
+        {
+            OpenEmbeddedFlowEvent embedded = (OpenEmbeddedFlowEvent)applicationEvent;
+            DataflowEditingContext context = contexts.Values.OfType<DataflowEditingContext>()
+                .FirstOrDefault(candidate => candidate.DataflowController.Canvas.ID == embedded.CanvasId);
+            if (context != null)
+            {
+                OpenEmbeddedFlow(context, embedded.ParentFlowId, embedded.DataflowNode);
+            }
+        }
+
+        /// <summary>
+        /// Opens the stage's embedded flow in the editor; the flow left and the one opened are kept
+        /// by name, for the breadcrumb to go back to.
+        /// </summary>
+        private void OpenEmbeddedFlow(DataflowEditingContext context, string parentFlowId, Stage stage)
+        {
+            context.CacheController(parentFlowId);
+            composition.Get<DataflowOpenHelper>("DataflowOpenHelper").OpenEmbeddedFlow(context, stage);
+            context.CacheController(stage.Name);
         }
 
         private void OnUngroupEmbeddedFlow(IApplicationEvent applicationEvent)

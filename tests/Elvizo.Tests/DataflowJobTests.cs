@@ -160,8 +160,7 @@ namespace Elvizo.Tests
 
             controller.Canvas.SetSelection(reader, false);
             controller.Canvas.SetSelection(writer, true);
-            // The name the ID dialog offers for the embedded flow is taken.
-            using (new ModalAnswer(form => ModalAnswer.Close(form, DialogResult.OK)))
+            using (new ModalAnswer(dialog => Name(dialog, "Lookup")))
             {
                 Run(composition.Get<ContextMenuProvider>("ContextMenuProvider").GetActionable(new ICanvasObject[] { reader, writer }, controller),
                     "Create Embedded Flow");
@@ -171,6 +170,10 @@ namespace Elvizo.Tests
             Menu(context, embeddedNode, "EditEmbeddedFlow");
             CanvasControl shown = Start.Descendants(composition.MainWindow.Editors.SelectedTab).OfType<CanvasControl>().Single();
             string[] inside = shown.CanvasObjects.OfType<CanvasNode>().Select(n => n.Text).OrderBy(n => n).ToArray();
+            // The breadcrumb's root goes back to the flow itself.
+            var breadcrumb = Start.Descendants(composition.MainWindow.Editors.SelectedTab).OfType<Infragistics.Win.Misc.UltraNavigationBar>().Single();
+            breadcrumb.SelectedLocation = breadcrumb.RootLocation;
+            Assert.Same(controller.Canvas, Start.Descendants(composition.MainWindow.Editors.SelectedTab).OfType<CanvasControl>().Single());
             Menu(context, embeddedNode, "UnGroupEmbeddedFlow");
 
             Assert.NotSame(controller.Canvas, shown);
