@@ -202,6 +202,16 @@ namespace Elvizo.Tests
             AddJob("Orders", "Read From File", "Write To File");
             DataflowDefinition orders = ServiceFacade.Instance.DataFlowService.GetDataflow("Orders");
             orders.reports = new[] { new ReportDefinition { id = "r1", label = "Listing", reportTemplateName = "Record Listing" } };
+            // The writer stands in an embedded flow, which the snapshot's breadcrumb opens.
+            orders.stages[1] = new StageDefinition
+            {
+                id = "s2", label = "Writing", stageName = "Embedded Flow",
+                childDataflowDefinition = new DataflowDefinition
+                {
+                    ID = "Writing",
+                    stages = new StageDefinitionCollection { new StageDefinition { id = "s3", label = "Write", stageName = "Write To File" } }
+                }
+            };
             ServiceFacade.Instance.DataFlowService.Update(orders);
             AddJob("Billing", "Read From File", "Write To File");
             Run(composition, "Orders");
@@ -232,6 +242,9 @@ namespace Elvizo.Tests
                 nodes.First(node => node.Key == "JobDefinition").Selected = true;
                 CanvasControl canvas = Start.Descendants(dialog).OfType<CanvasControl>().First();
                 shown.Add("snapshot " + canvas.CanvasObjects.Length + " objects" + (canvas.IsReadOnly ? " read-only" : " editable"));
+                var breadcrumb = Start.Descendants(dialog).OfType<Infragistics.Win.Misc.UltraNavigationBar>().Single();
+                breadcrumb.NavigateTo("Writing", true);
+                shown.Add("inside " + string.Join(", ", Start.Descendants(dialog).OfType<CanvasControl>().Single().CanvasObjects.OfType<Elvizo.ESD.Controls.Canvas.Objects.CanvasNode>().Select(node => node.Text)));
                 nodes.First(node => node.Text == "Listing").Selected = true;
                 string report = System.IO.Path.Combine(ApplicationPaths.Reports.FullName, nodes.Last().Key + ".html");
                 shown.Add("report " + Start.Descendants(dialog).OfType<ReportControl>().Count() + " " + System.IO.File.ReadAllText(report).Contains("Job: 1 (Orders)"));
@@ -246,6 +259,7 @@ namespace Elvizo.Tests
                 "Orders / Execution information / Job Definition / Report / Listing",
                 "status succeeded",
                 "snapshot 3 objects read-only",
+                "inside Write",
                 "report 1 True"
             }, shown);
         }
