@@ -225,14 +225,38 @@ namespace Elvizo.Tests
         }
 
         [Fact]
+        public void OP8_FieldOfAnEmbeddedFlowsInputReachesItsStagesPort()
+        {
+            Composition composition = Start.Compose();
+            DataflowEditingContext editor = OpenNew(composition, "Orders", DataflowType.JOB);
+            CanvasNode writer = Drop(editor, new StageSpec("Write To File"));
+            Link(composition, editor, Drop(editor, new StageSpec("Read From File")), writer);
+            DataflowController controller = editor.DataflowController;
+            Answer(() => composition.Get<ContextMenuProvider>("ContextMenuProvider").GetActionable(new ICanvasObject[] { writer }, controller)
+                    .Actions.First(action => action.Label == "Create Embedded Flow").ActionDelegate(),
+                Step(form => true, form =>
+                {
+                    Start.Descendants(form).OfType<TextBox>().First().Text = "Writing";
+                    Press(form, "OK");
+                }));
+            Stage embedded = controller.Dataflow.Structure.Nodes.OfType<Stage>().Single(stage => stage.IsEmbeddedFlow);
+            Menu(composition, controller, embedded, "EditEmbeddedFlow");
+
+            DataflowController inside = editor.GetCacheController("Writing");
+            DefineField(composition, inside, inside.Canvas.CanvasObjects.OfType<CanvasNode>().First(node => inside.ModelViewAssociation.GetAssociatedModelObject(node) is Input), "customerId");
+
+            Assert.Equal(new[] { "customerId" }, ((Port)embedded.InputPorts[0]).PortSchema.fields.Cast<IField>().Select(field => field.Name));
+        }
+
+        [Fact]
         public void OP7_ChannelFieldIsMappedToARenamedDownstreamFieldAndKept()
         {
             Composition composition = Start.Compose();
             DataflowEditingContext editor = OpenNew(composition, "Customers", DataflowType.SUBFLOW);
             CanvasNode input = Drop(editor, new BuiltInSpec(true));
             CanvasNode output = Drop(editor, new BuiltInSpec(false));
-            DefineField(composition, editor, input, "customerId");
-            DefineField(composition, editor, output, "custId");
+            DefineField(composition, editor.DataflowController, input, "customerId");
+            DefineField(composition, editor.DataflowController, output, "custId");
             ICanvasLink link = Link(composition, editor, input, output);
 
             List<string> seen = Answer(() => composition.EventMediator.FireEvent(new ObjectDoubleClickedEvent(editor.DataflowController.Canvas.ID, link)),
@@ -434,7 +458,7 @@ namespace Elvizo.Tests
             DataflowEditingContext editor = OpenNew(composition, "Customers", DataflowType.SUBFLOW);
             CanvasNode input = Drop(editor, new BuiltInSpec(true));
             CanvasNode output = Drop(editor, new BuiltInSpec(false));
-            DefineField(composition, editor, input, "customerId");
+            DefineField(composition, editor.DataflowController, input, "customerId");
             Link(composition, editor, input, output);
             string csv = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "elvizo-in2-" + Guid.NewGuid().ToString("N") + ".csv");
             System.IO.File.WriteAllLines(csv, new[] { "customerId,note", "17,first", "42,second" });
@@ -496,9 +520,9 @@ namespace Elvizo.Tests
         /// <summary>
         /// Adds a field to an Input or Output node through its dialog, as OP8 does.
         /// </summary>
-        private static void DefineField(Composition composition, DataflowEditingContext editor, CanvasNode node, string name)
+        private static void DefineField(Composition composition, DataflowController controller, CanvasNode node, string name)
         {
-            Answer(() => composition.EventMediator.FireEvent(new ObjectDoubleClickedEvent(editor.DataflowController.Canvas.ID, node)),
+            Answer(() => composition.EventMediator.FireEvent(new ObjectDoubleClickedEvent(controller.Canvas.ID, node)),
                 Step<DataflowNodeViewerControl>(dialog => Press(dialog, "Add...")),
                 Step<FieldEditControl>(dialog => Press(dialog, "Add...")),
                 Step<FieldControl>(dialog =>
