@@ -139,7 +139,7 @@ namespace Elvizo.ESD.ApplicationShell
             editors.TabPages.Add(page);
             editors.SelectedTab = page;
             // Selecting the first tab raises no selection change, so the focus is given here.
-            context.OnGainedFocus();
+            Focus(context);
             log.InfoFormat("Editor opened: {0}", context.FlowID);
         }
 
@@ -224,8 +224,18 @@ namespace Elvizo.ESD.ApplicationShell
             EditingContext context = ActiveEditingContext;
             if (context != null)
             {
-                context.OnGainedFocus();
+                Focus(context);
             }
+        }
+
+        /// <summary>
+        /// The editor gains the focus, and the outline shows its flow.
+        /// </summary>
+        private void Focus(EditingContext context)
+        {
+            context.OnGainedFocus();
+            DataflowEditingContext dataflowContext = context as DataflowEditingContext;
+            composition.EventMediator.FireEvent(dataflowContext != null ? new UpdateDocumentTreeEvent(dataflowContext) : (IApplicationEvent)new DocumentTreeClearEvent());
         }
 
         private void OnOpenDataflow(IApplicationEvent applicationEvent)

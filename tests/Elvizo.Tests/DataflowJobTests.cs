@@ -359,6 +359,12 @@ namespace Elvizo.Tests
             ICanvasObject[] selection = (ICanvasObject[])typeof(DiagramView)
                 .GetProperty("Selection", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(View(context), null);
             Assert.Equal(new ICanvasObject[] { writer }, selection);
+
+            // The outline follows the editor in front.
+            NewJob();
+            Assert.Empty(outline.Nodes);
+            composition.MainWindow.Editors.SelectedIndex = 0;
+            Assert.Equal(2, outline.Nodes.Count);
         }
 
         private DataflowEditingContext NewJob()
