@@ -15,6 +15,7 @@ namespace Elvizo.ESD.ApplicationShell
     {
         private readonly TreeView tree = new TreeView();
         private readonly EventHelper eventHelper;
+        private Common.Applications.Dataflows.Editing.DataflowController shown;
 
         public DocumentTreeControl(IEventMediator eventMediator)
         {
@@ -25,6 +26,7 @@ namespace Elvizo.ESD.ApplicationShell
             eventHelper = new EventHelper(new IEventSubscription[]
             {
                 new EventSubscription(typeof(UpdateDocumentTreeEvent), OnUpdateDocumentTree),
+                new EventSubscription(typeof(EmbeddedFlowConvertedEvent), OnEmbeddedFlowConverted),
                 new EventSubscription(typeof(DocumentNodeAddedEvent), OnDocumentNodeAdded),
                 new EventSubscription(typeof(DocumentNodeDeletedEvent), OnDocumentNodeDeleted),
                 new EventSubscription(typeof(DocumentNodeRenamedEvent), OnDocumentNodeRenamed),
@@ -46,10 +48,13 @@ namespace Elvizo.ESD.ApplicationShell
         {
             UpdateDocumentTreeEvent update = (UpdateDocumentTreeEvent)applicationEvent;
             var controller = update.Controller ?? (update.EditingContext != null ? update.EditingContext.DataflowController : null);
-            if (controller == null || controller.Dataflow == null)
+            // A flow that is not on screen, such as one being built for an embedded flow, leaves
+            // the outline as it is.
+            if (controller == null || controller.Dataflow == null || controller.Canvas == null || controller.Canvas.Parent == null)
             {
                 return;
             }
+            shown = controller;
             tree.BeginUpdate();
             tree.Nodes.Clear();
             foreach (IDataflowNode node in controller.Dataflow.Structure.Nodes)
@@ -57,6 +62,17 @@ namespace Elvizo.ESD.ApplicationShell
                 tree.Nodes.Add(node.Name, node.Name);
             }
             tree.EndUpdate();
+        }
+
+        /// <summary>
+        /// Stages grouped into an embedded flow or ungrouped out of one change the flow shown.
+        /// </summary>
+        private void OnEmbeddedFlowConverted(IApplicationEvent applicationEvent)
+        {
+            if (shown != null && shown.Canvas.ID == ((EmbeddedFlowConvertedEvent)applicationEvent).CanvasId)
+            {
+                OnUpdateDocumentTree(new UpdateDocumentTreeEvent(shown));
+            }
         }
 
         private void OnDocumentNodeAdded(IApplicationEvent applicationEvent)

@@ -47,8 +47,11 @@ namespace Elvizo.ESD.ApplicationShell
         private void OnVersionExposeToggle(IApplicationEvent applicationEvent)
         {
             VersionExposeToggleEvent toggle = (VersionExposeToggleEvent)applicationEvent;
-            // A save with Expose names no version: the flow is the active editor's, just saved.
-            string flowId = toggle.Version != null ? toggle.Version.FlowId : ActiveEditingContext?.FlowID;
+            // A save with Expose names no version: the flow is the active editor's, just saved
+            // under the ID its metadata now holds.
+            EditingContext context = toggle.Version != null ? FindEditorContext(toggle.Version.FlowId) : ActiveEditingContext;
+            IFlowMetadata metadata = OpenFlowMetadata(context);
+            string flowId = toggle.Version != null ? toggle.Version.FlowId : metadata?.ID;
             if (flowId == null)
             {
                 return;
@@ -61,7 +64,6 @@ namespace Elvizo.ESD.ApplicationShell
             if (results.Success)
             {
                 FlowManagerOf(flowId).Expose(flowId, true);
-                IFlowMetadata metadata = OpenFlowMetadata(FindEditorContext(flowId));
                 if (metadata != null)
                 {
                     metadata.Exposed = true;

@@ -212,6 +212,10 @@ namespace Elvizo.ESD.ApplicationShell
             editors.TabPages.Remove(page);
             context.Dispose();
             page.Dispose();
+            if (editors.TabCount == 0)
+            {
+                composition.EventMediator.FireEvent(new DocumentTreeClearEvent());
+            }
         }
 
         private TabPage FindEditor(string flowId)

@@ -166,6 +166,7 @@ namespace Elvizo.Tests
                     "Create Embedded Flow");
             }
             Stage embedded = Assert.Single(controller.Dataflow.Structure.Nodes.OfType<Stage>());
+            Assert.Equal(new[] { "Lookup" }, composition.DocumentTree.Tree.Nodes.Cast<TreeNode>().Select(n => n.Text));
             ICanvasObject embeddedNode = controller.ModelViewAssociation.GetAssociatedCanvasObject(embedded);
             Menu(context, embeddedNode, "EditEmbeddedFlow");
             CanvasControl shown = Start.Descendants(composition.MainWindow.Editors.SelectedTab).OfType<CanvasControl>().Single();
@@ -310,6 +311,29 @@ namespace Elvizo.Tests
         }
 
         [Fact]
+        public void DE12_AnEmbeddedFlowWhoseInputHasNoFieldsIsKeptAcrossASaveAndReopen()
+        {
+            DataflowEditingContext context = NewJob();
+            CanvasNode writer = Drop(context, "Write To File", 300, 40);
+            Link(context, Drop(context, "Read From File", 40, 40), writer);
+            using (new ModalAnswer(dialog => Name(dialog, "Writing")))
+            {
+                Menu(context, writer, "CreateEmbeddedFlow");
+            }
+
+            using (new ModalAnswer(dialog => Name(dialog, "Orders")))
+            {
+                composition.Shell.SaveActiveEditor();
+            }
+            composition.Shell.CloseActiveEditor();
+            composition.EventMediator.FireEvent(new OpenDataflowEvent("Orders"));
+
+            DataflowController reopened = ((DataflowEditingContext)composition.Shell.ActiveEditingContext).DataflowController;
+            Assert.Equal(new[] { "Read From File", "Writing" }, reopened.Dataflow.Structure.Nodes.Select(n => n.Name).OrderBy(n => n));
+            Assert.Single(reopened.Dataflow.Structure.Channels);
+        }
+
+        [Fact]
         public void DE13_ValidationResultsShowInTheValidationPane()
         {
             DataflowEditingContext context = NewJob();
@@ -325,9 +349,12 @@ namespace Elvizo.Tests
         [Fact]
         public void OT2_ExposeThenUnexposeOnceTheUserAcceptsTheDependents()
         {
-            Start.AddDataflow("Lookup", Elvizo.ESD.SAL.DataTypes.DataflowType.SUBFLOW);
-            composition.EventMediator.FireEvent(new OpenDataflowEvent("Lookup"));
-            composition.EventMediator.FireEvent(new ExposeToggleEvent());
+            composition.EventMediator.FireEvent(new NewSubflowEvent());
+            // A new flow is named first; the box to expose it is ticked.
+            using (new ModalAnswer(dialog => (Start.Descendants(dialog).OfType<CheckBox>().Single().Checked = true) && Name(dialog, "Lookup")))
+            {
+                composition.EventMediator.FireEvent(new ExposeToggleEvent());
+            }
             bool exposed = ServiceFacade.Instance.DataFlowService.IsExposed("Lookup");
             ServiceFacade.Instance.DataFlowService.AddDataflow(new Elvizo.ESD.SAL.DataTypes.DataflowDefinition
             {

@@ -300,6 +300,11 @@ namespace Elvizo.ESD.Dataflows.Conversion.Converters
 
         private void PopulateFields(DataflowInterfaceDefinition dataflowInterface, FieldCollection fields)
         {
+            // An interface without fields is saved with none (BuiltInConverter), so it adds nothing.
+            if (dataflowInterface.schema == null || dataflowInterface.schema.fields == null)
+            {
+                return;
+            }
             foreach (IField field in dataflowInterface.schema.fields)
             {
                 // Only new names are added: a field whose name already exists on the port is kept
