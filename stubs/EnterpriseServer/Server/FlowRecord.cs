@@ -1,6 +1,8 @@
 // Stands in for the enterprise server's record of a stored flow: the definition, its versions, who has it checked out and whether it is exposed.
 using System;
 using System.Collections.Generic;
+using Elvizo.ESD.SAL.DataTypes;
+using Elvizo.ESD.SAL.DataTypes.Versioning;
 
 namespace Elvizo.ESD.EnterpriseServer
 {
@@ -8,7 +10,7 @@ namespace Elvizo.ESD.EnterpriseServer
     /// A stored flow: its current definition, the export XML of each saved version (the version ID
     /// is "flow ID;number"), the user holding it checked out, and whether it is exposed.
     /// </summary>
-    public class FlowRecord<T> where T : class
+    public class FlowRecord<T> where T : class, IFlowDefinition
     {
         /// <summary>
         /// Creates the record of a flow.
@@ -40,13 +42,29 @@ namespace Elvizo.ESD.EnterpriseServer
         public List<KeyValuePair<string, string>> Versions { get; private set; }
 
         /// <summary>
-        /// Records the XML as the flow's next version and returns the version's ID.
+        /// Takes the definition as the stored one, stamped with who saved it and when (one that
+        /// replaces another keeps its creation), and records it as the next version in the XML the
+        /// writer makes of it.
         /// </summary>
-        public string AddVersion(string flowId, string xml)
+        public void Store(T stored, string userName, Func<T, string> write)
         {
-            string versionId = flowId + ";" + (Versions.Count + 1);
-            Versions.Add(new KeyValuePair<string, string>(versionId, xml));
-            return versionId;
+            DateTime now = DateTime.Now;
+            stored.CreatedBy = Definition == null ? userName : Definition.CreatedBy;
+            stored.CreatedDate = Definition == null ? now : Definition.CreatedDate;
+            stored.LastModifiedBy = userName;
+            stored.LastModifiedDate = now;
+            Definition = stored;
+            AddVersion(write);
+        }
+
+        /// <summary>
+        /// Records the stored definition as the flow's next version.
+        /// </summary>
+        public VersionHistory AddVersion(Func<T, string> write)
+        {
+            string versionId = Definition.ID + ";" + (Versions.Count + 1);
+            Versions.Add(new KeyValuePair<string, string>(versionId, write(Definition)));
+            return new VersionHistory { FlowId = Definition.ID, VersionId = versionId };
         }
     }
 }

@@ -43,7 +43,7 @@ namespace Elvizo.ESD.EnterpriseServer
                 {
                     throw new DataflowServiceException(string.Format("A dataflow with the ID '{0}' already exists.", dataflow.ID));
                 }
-                Store(new FlowRecord<DataflowDefinition>(null), dataflow, true);
+                Store(new FlowRecord<DataflowDefinition>(null), dataflow);
             }
         }
 
@@ -57,7 +57,7 @@ namespace Elvizo.ESD.EnterpriseServer
                 {
                     throw new DataflowServiceException(string.Format("The dataflow '{0}' is checked out by {1}.", dataflow.ID, record.CheckedOutBy));
                 }
-                Store(record, dataflow, false);
+                Store(record, dataflow);
             }
         }
 
@@ -319,8 +319,7 @@ namespace Elvizo.ESD.EnterpriseServer
         {
             lock (state.SyncRoot)
             {
-                FlowRecord<DataflowDefinition> record = Find(flowId);
-                return new VersionHistory { FlowId = flowId, VersionId = record.AddVersion(flowId, FlowXml.Write(record.Definition)) };
+                return Find(flowId).AddVersion(FlowXml.Write);
             }
         }
 
@@ -379,12 +378,12 @@ namespace Elvizo.ESD.EnterpriseServer
                     {
                         throw new DataflowServiceException(string.Format("The dataflow '{0}' is checked out by {1}.", dataflow.ID, record.CheckedOutBy));
                     }
-                    Store(record, dataflow, false);
+                    Store(record, dataflow);
                 }
                 else
                 {
                     record = new FlowRecord<DataflowDefinition>(null);
-                    Store(record, dataflow, true);
+                    Store(record, dataflow);
                 }
                 log.InfoFormat("Imported dataflow {0}", dataflow.ID);
                 return Copy(record);
@@ -523,25 +522,10 @@ namespace Elvizo.ESD.EnterpriseServer
         /// Stores a copy of the definition in the record, stamped with who saved it and when, and
         /// records it as a version.
         /// </summary>
-        private void Store(FlowRecord<DataflowDefinition> record, DataflowDefinition dataflow, bool isNew)
+        private void Store(FlowRecord<DataflowDefinition> record, DataflowDefinition dataflow)
         {
-            DataflowDefinition stored = FlowXml.Copy(dataflow);
-            DateTime now = DateTime.Now;
-            if (isNew)
-            {
-                stored.CreatedBy = state.UserName;
-                stored.CreatedDate = now;
-            }
-            else
-            {
-                stored.CreatedBy = record.Definition.CreatedBy;
-                stored.CreatedDate = record.Definition.CreatedDate;
-            }
-            stored.LastModifiedBy = state.UserName;
-            stored.LastModifiedDate = now;
-            record.Definition = stored;
-            record.AddVersion(stored.ID, FlowXml.Write(stored));
-            state.Dataflows[stored.ID] = record;
+            record.Store(FlowXml.Copy(dataflow), state.UserName, FlowXml.Write);
+            state.Dataflows[record.Definition.ID] = record;
         }
 
         private DataflowDefinition Copy(FlowRecord<DataflowDefinition> record)

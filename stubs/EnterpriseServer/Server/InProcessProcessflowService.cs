@@ -41,7 +41,7 @@ namespace Elvizo.ESD.EnterpriseServer
                 {
                     throw new DataflowServiceException(string.Format("A process flow with the ID '{0}' already exists.", processFlow.ID));
                 }
-                Store(new FlowRecord<ProcessFlowDefinition>(null), processFlow, true);
+                Store(new FlowRecord<ProcessFlowDefinition>(null), processFlow);
             }
         }
 
@@ -52,7 +52,7 @@ namespace Elvizo.ESD.EnterpriseServer
             {
                 FlowRecord<ProcessFlowDefinition> record = Find(processFlow.ID);
                 CheckNotHeldByOthers(record);
-                Store(record, processFlow, false);
+                Store(record, processFlow);
             }
         }
 
@@ -192,8 +192,7 @@ namespace Elvizo.ESD.EnterpriseServer
         {
             lock (state.SyncRoot)
             {
-                FlowRecord<ProcessFlowDefinition> record = Find(flowId);
-                return new VersionHistory { FlowId = flowId, VersionId = record.AddVersion(flowId, FlowXml.Write(record.Definition)) };
+                return Find(flowId).AddVersion(FlowXml.Write);
             }
         }
 
@@ -243,12 +242,12 @@ namespace Elvizo.ESD.EnterpriseServer
                         throw new DataflowServiceException(string.Format("A process flow with the ID '{0}' already exists.", processFlow.ID));
                     }
                     CheckNotHeldByOthers(record);
-                    Store(record, processFlow, false);
+                    Store(record, processFlow);
                 }
                 else
                 {
                     record = new FlowRecord<ProcessFlowDefinition>(null);
-                    Store(record, processFlow, true);
+                    Store(record, processFlow);
                 }
                 log.InfoFormat("Imported process flow {0}", processFlow.ID);
                 return Copy(record);
@@ -444,28 +443,14 @@ namespace Elvizo.ESD.EnterpriseServer
         }
 
         /// <summary>
-        /// Stores a copy of the definition in the record, stamped with who saved it and when, and
-        /// records it as a version.
+        /// Stores a copy of the definition, held by nobody, in the record, stamped with who saved
+        /// it and when, and records it as a version.
         /// </summary>
-        private void Store(FlowRecord<ProcessFlowDefinition> record, ProcessFlowDefinition processFlow, bool isNew)
+        private void Store(FlowRecord<ProcessFlowDefinition> record, ProcessFlowDefinition processFlow)
         {
             ProcessFlowDefinition stored = FlowXml.Copy(processFlow);
-            DateTime now = DateTime.Now;
-            if (isNew)
-            {
-                stored.CreatedBy = state.UserName;
-                stored.CreatedDate = now;
-            }
-            else
-            {
-                stored.CreatedBy = record.Definition.CreatedBy;
-                stored.CreatedDate = record.Definition.CreatedDate;
-            }
-            stored.LastModifiedBy = state.UserName;
-            stored.LastModifiedDate = now;
             stored.CheckedOutUser = null;
-            record.Definition = stored;
-            record.AddVersion(stored.ID, FlowXml.Write(stored));
+            record.Store(stored, state.UserName, FlowXml.Write);
             state.ProcessFlows[stored.ID] = record;
         }
 

@@ -1,3 +1,5 @@
+using System;
+
 namespace Elvizo.ESD.SAL.DataTypes
 {
     /// <summary>
@@ -9,5 +11,19 @@ namespace Elvizo.ESD.SAL.DataTypes
         /// The flow's ID on the server.
         /// </summary>
         string ID { get; set; }
+
+        /// <summary>
+        /// Who created the flow, and when.
+        /// </summary>
+        string CreatedBy { get; set; }
+
+        DateTime CreatedDate { get; set; }
+
+        /// <summary>
+        /// Who saved the flow last, and when.
+        /// </summary>
+        string LastModifiedBy { get; set; }
+
+        DateTime LastModifiedDate { get; set; }
     }
 }

@@ -47,27 +47,8 @@ namespace Elvizo.ESD.Controls.Canvas.Objects
             text = descriptor.Name ?? string.Empty;
             AllowDynamicInputPorts = descriptor.AllowDynamicInputPorts;
             AllowDynamicOutputPorts = descriptor.AllowDynamicOutputPorts;
-            AddPorts(descriptor.InputPortSpecifications, true);
-            AddPorts(descriptor.OutputPortSpecifications, false);
-        }
-
-        private void AddPorts(CanvasPortDescriptor[] specifications, bool input)
-        {
-            if (specifications == null)
-            {
-                return;
-            }
-            foreach (CanvasPortDescriptor specification in specifications)
-            {
-                CanvasPort port = new CanvasPort(input);
-                if (specification != null)
-                {
-                    port.Name = specification.Label ?? string.Empty;
-                    port.Optional = specification.Optional;
-                    port.Report = specification.Report;
-                }
-                ports.Add(port, input);
-            }
+            ports.Add(descriptor.InputPortSpecifications, true);
+            ports.Add(descriptor.OutputPortSpecifications, false);
         }
 
         #region Properties

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using Elvizo.ESD.Controls.Canvas.DragDrop;
+using Elvizo.ESD.Controls.Canvas.Objects.Descriptors;
 using Northwoods.Go;
 
 namespace Elvizo.ESD.Controls.Canvas.Objects
@@ -240,6 +241,28 @@ namespace Elvizo.ESD.Controls.Canvas.Objects
             port.Owner = owner;
             (input ? inputs : outputs).Add(port);
             Changed();
+        }
+
+        /// <summary>
+        /// Adds a port for each specification (its label, optional and report flags) on the side.
+        /// </summary>
+        internal void Add(CanvasPortDescriptor[] specifications, bool input)
+        {
+            if (specifications == null)
+            {
+                return;
+            }
+            foreach (CanvasPortDescriptor specification in specifications)
+            {
+                CanvasPort port = new CanvasPort(input);
+                if (specification != null)
+                {
+                    port.Name = specification.Label ?? string.Empty;
+                    port.Optional = specification.Optional;
+                    port.Report = specification.Report;
+                }
+                Add(port, input);
+            }
         }
 
         /// <summary>
