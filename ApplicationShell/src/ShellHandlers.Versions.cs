@@ -57,13 +57,14 @@ namespace Elvizo.ESD.ApplicationShell
                 return;
             }
             IServiceFacade services = ServiceFacade.Instance;
-            ValidationResults results = services.DataFlowService.DataflowExists(flowId)
+            IFlowManager manager = FlowManagerOf(flowId);
+            ValidationResults results = manager == services.DataFlowService
                 ? services.DataFlowService.ValidateDataflowDefinition(services.DataFlowService.GetDataflow(flowId))
                 : services.ProcessflowService.ValidateProcessFlowDefinition(services.ProcessflowService.GetDefinition(flowId));
             toggle.Exposed = results.Success;
             if (results.Success)
             {
-                FlowManagerOf(flowId).Expose(flowId, true);
+                manager.Expose(flowId, true);
                 if (metadata != null)
                 {
                     metadata.Exposed = true;

@@ -28,6 +28,7 @@ using Elvizo.ESD.CM;
 using Elvizo.ESD.Dataflows.Stages;
 using Elvizo.ESD.Flows;
 using Elvizo.ESD.ProcessFlows;
+using Elvizo.ESD.SAL;
 using Elvizo.ESD.SAL.DataTypes;
 using Elvizo.ESDCommonUI;
 
@@ -157,6 +158,7 @@ namespace Elvizo.ESD.ApplicationShell
                 // Changes to an exposed flow reach the flows using it: they are told, and where
                 // there are any the user confirms first.
                 if (!dataflowContext.NewFlow && dataflowContext.Dirty
+                    && ServiceFacade.Instance.DataFlowService.IsExposed(dataflowContext.FlowID)
                     && !saveHelper.CanExpose(dataflowContext, (DataflowDefinition)dataflowContext.ToFlowDefinition(), dataflowContext.DirtyType))
                 {
                     return;
