@@ -18,8 +18,9 @@ namespace Elvizo.ESD.ApplicationShell
 {
     /// <summary>
     /// Versions and exposure, which the parts leave to the shell: AddVersionEvent records the
-    /// stored flow as a version on the server; VersionExposeToggleEvent exposes the version's flow
-    /// when the server finds it valid; ExposeToggleEvent exposes the active editor's flow by saving
+    /// stored flow as a version with its comment on the server; VersionExposeToggleEvent exposes the
+    /// version's flow when the server finds it valid, or takes an exposed one back;
+    /// ExposeToggleEvent exposes the active editor's flow by saving
     /// it with Expose, or takes an exposed one back once its dependents allow it.
     /// </summary>
     public partial class ShellHandlers
@@ -41,7 +42,7 @@ namespace Elvizo.ESD.ApplicationShell
         {
             AddVersionEvent addVersion = (AddVersionEvent)applicationEvent;
             string flowId = addVersion.FlowDefinition.ID;
-            addVersion.Version = FlowManagerOf(flowId).AddVersion(flowId);
+            addVersion.Version = FlowManagerOf(flowId).AddVersion(flowId, addVersion.Comment);
         }
 
         private void OnVersionExposeToggle(IApplicationEvent applicationEvent)
@@ -58,16 +59,20 @@ namespace Elvizo.ESD.ApplicationShell
             }
             IServiceFacade services = ServiceFacade.Instance;
             IFlowManager manager = FlowManagerOf(flowId);
-            ValidationResults results = manager == services.DataFlowService
-                ? services.DataFlowService.ValidateDataflowDefinition(services.DataFlowService.GetDataflow(flowId))
+            bool dataflow = manager == services.DataFlowService;
+            // A save with Expose asks for exposure; a version's toggle takes an exposed flow back.
+            bool expose = toggle.Version == null
+                || !(dataflow ? services.DataFlowService.IsExposed(flowId) : services.ProcessflowService.GetDefinition(flowId).Exposed);
+            ValidationResults results = !expose ? new ValidationResults { Success = true }
+                : dataflow ? services.DataFlowService.ValidateDataflowDefinition(services.DataFlowService.GetDataflow(flowId))
                 : services.ProcessflowService.ValidateProcessFlowDefinition(services.ProcessflowService.GetDefinition(flowId));
-            toggle.Exposed = results.Success;
+            toggle.Exposed = results.Success && expose;
             if (results.Success)
             {
-                manager.Expose(flowId, true);
+                manager.Expose(flowId, expose);
                 if (metadata != null)
                 {
-                    metadata.Exposed = true;
+                    metadata.Exposed = expose;
                 }
             }
             else if (toggle.ShowError)

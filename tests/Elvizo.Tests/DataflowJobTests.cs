@@ -18,10 +18,12 @@ using Elvizo.ESD.Controls.Canvas.DragDrop;
 using Elvizo.ESD.Controls.Canvas.Events;
 using Elvizo.ESD.Controls.Canvas.Objects;
 using Elvizo.ESD.Dataflows;
+using Elvizo.ESD.Dataflows.Events.Versioning;
 using Elvizo.ESD.Dataflows.Stages;
 using Elvizo.ESD.Managers.Views;
 using Elvizo.ESD.SAL;
 using Elvizo.ESDCommonUI;
+using Infragistics.Win.UltraWinGrid;
 
 using DataflowType = Elvizo.ESD.Dataflows.DataflowType;
 
@@ -337,13 +339,34 @@ namespace Elvizo.Tests
         public void DE13_ValidationResultsShowInTheValidationPane()
         {
             DataflowEditingContext context = NewJob();
-            Drop(context, "Read From File", 40, 40);
+            Link(context, Drop(context, "Read From File", 40, 40), Drop(context, "Write To File", 300, 40));
+            ListView results = Start.Descendants(composition.MainWindow.GetDockPane("ValidationDockPane").Control).OfType<ListView>().Single();
+            Func<string[]> rows = () => results.Items.Cast<ListViewItem>().Select(row => row.SubItems[0].Text + " " + row.SubItems[2].Text).ToArray();
 
             composition.EventMediator.FireEvent(new ValidateEvent());
+            string[] good = rows();
+            CanvasNode loose = Drop(context, "Write To File", 300, 200);
+            composition.EventMediator.FireEvent(new ValidateEvent());
 
-            ListView results = Start.Descendants(composition.MainWindow.GetDockPane("ValidationDockPane").Control).OfType<ListView>().Single();
-            Assert.NotEmpty(results.Items);
+            Assert.Equal(new[] { " No errors found." }, good);
+            Assert.Equal(new[] { "ERROR Input port 'Input' of stage '" + loose.Text + "' is not connected." }, rows());
             Assert.True(results.Visible);
+        }
+
+        [Fact]
+        public void OT1_AVersionKeepsItsCommentAndASecondToggleTakesTheExposureBack()
+        {
+            Start.AddDataflow("Customers", Elvizo.ESD.SAL.DataTypes.DataflowType.SUBFLOW);
+            AddVersionEvent add = new AddVersionEvent(ServiceFacade.Instance.DataFlowService.GetDataflow("Customers"), "Before the split");
+
+            composition.EventMediator.FireEvent(add);
+            composition.EventMediator.FireEvent(new VersionExposeToggleEvent(add.Version, true));
+            bool exposed = ServiceFacade.Instance.DataFlowService.IsExposed("Customers");
+            composition.EventMediator.FireEvent(new VersionExposeToggleEvent(add.Version, true));
+
+            Assert.Equal("Before the split", add.Version.Comment);
+            Assert.True(exposed);
+            Assert.False(ServiceFacade.Instance.DataFlowService.IsExposed("Customers"));
         }
 
         [Fact]
@@ -361,6 +384,14 @@ namespace Elvizo.Tests
                 ID = "Orders",
                 stages = new Elvizo.ESD.SAL.DataTypes.StageDefinitionCollection { new Elvizo.ESD.SAL.DataTypes.StageDefinition { stageName = "Lookup" } }
             });
+            // Saving an added Output lists it, with the warning, before the flows using it are told.
+            Drop(Assert.IsType<DataflowEditingContext>(composition.Shell.ActiveEditingContext), "Output", 300, 200);
+            string[] changes = null;
+            using (new ModalAnswer(dialog => (changes = Start.Descendants(dialog).OfType<Elvizo.ESD.Controls.ListBox>().Single().Rows.Cast<UltraGridRow>()
+                .Select(row => (string)row.Cells["Item"].Value).Concat(Start.Descendants(dialog).OfType<Label>().Select(label => label.Text)).ToArray()) != null && Press(dialog, "OK")))
+            {
+                composition.Shell.SaveActiveEditor();
+            }
 
             using (ModalAnswer answer = new ModalAnswer(dialog => Press(dialog, "OK")))
             {
@@ -369,6 +400,8 @@ namespace Elvizo.Tests
             }
 
             Assert.True(exposed);
+            Assert.Contains("({0}) Label Added/Removed", changes);
+            Assert.Contains("The change will result in the following incompatible break(s) or isolation(s):", changes);
             Assert.False(ServiceFacade.Instance.DataFlowService.IsExposed("Lookup"));
         }
 

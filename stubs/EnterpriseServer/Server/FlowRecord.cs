@@ -7,8 +7,8 @@ using Elvizo.ESD.SAL.DataTypes.Versioning;
 namespace Elvizo.ESD.EnterpriseServer
 {
     /// <summary>
-    /// A stored flow: its current definition, the export XML of each saved version (the version ID
-    /// is "flow ID;number"), the user holding it checked out, and whether it is exposed.
+    /// A stored flow: its current definition, the export XML and comment of each saved version (the
+    /// version ID is "flow ID;number"), the user holding it checked out, and whether it is exposed.
     /// </summary>
     public class FlowRecord<T> where T : class, IFlowDefinition
     {
@@ -18,7 +18,7 @@ namespace Elvizo.ESD.EnterpriseServer
         public FlowRecord(T definition)
         {
             Definition = definition;
-            Versions = new List<KeyValuePair<string, string>>();
+            Versions = new List<KeyValuePair<VersionHistory, string>>();
         }
 
         /// <summary>
@@ -37,9 +37,9 @@ namespace Elvizo.ESD.EnterpriseServer
         public bool Exposed { get; set; }
 
         /// <summary>
-        /// The saved versions, oldest first: version ID and export XML.
+        /// The saved versions, oldest first: the version (its ID and comment) and export XML.
         /// </summary>
-        public List<KeyValuePair<string, string>> Versions { get; private set; }
+        public List<KeyValuePair<VersionHistory, string>> Versions { get; private set; }
 
         /// <summary>
         /// Takes the definition as the stored one, stamped with who saved it and when (one that
@@ -54,17 +54,17 @@ namespace Elvizo.ESD.EnterpriseServer
             stored.LastModifiedBy = userName;
             stored.LastModifiedDate = now;
             Definition = stored;
-            AddVersion(write);
+            AddVersion(write, null);
         }
 
         /// <summary>
-        /// Records the stored definition as the flow's next version.
+        /// Records the stored definition as the flow's next version, with the comment given.
         /// </summary>
-        public VersionHistory AddVersion(Func<T, string> write)
+        public VersionHistory AddVersion(Func<T, string> write, string comment)
         {
-            string versionId = Definition.ID + ";" + (Versions.Count + 1);
-            Versions.Add(new KeyValuePair<string, string>(versionId, write(Definition)));
-            return new VersionHistory { FlowId = Definition.ID, VersionId = versionId };
+            VersionHistory version = new VersionHistory { FlowId = Definition.ID, VersionId = Definition.ID + ";" + (Versions.Count + 1), Comment = comment };
+            Versions.Add(new KeyValuePair<VersionHistory, string>(version, write(Definition)));
+            return new VersionHistory { FlowId = version.FlowId, VersionId = version.VersionId, Comment = comment };
         }
     }
 }

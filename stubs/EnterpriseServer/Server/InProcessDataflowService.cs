@@ -211,10 +211,6 @@ namespace Elvizo.ESD.EnterpriseServer
         private void Validate(DataflowDefinition dataflow, string path, List<ValidationError> errors)
         {
             StageDefinitionCollection stages = dataflow.stages ?? new StageDefinitionCollection();
-            if (string.IsNullOrEmpty(dataflow.ID) && path == "/")
-            {
-                errors.Add(NewError(Error, "The dataflow has no ID.", path, string.Empty));
-            }
             if (stages.Count == 0)
             {
                 errors.Add(NewError(Warning, "The dataflow has no stages.", path, dataflow.ID ?? string.Empty));
@@ -315,11 +311,11 @@ namespace Elvizo.ESD.EnterpriseServer
             }
         }
 
-        public VersionHistory AddVersion(string flowId)
+        public VersionHistory AddVersion(string flowId, string comment)
         {
             lock (state.SyncRoot)
             {
-                return Find(flowId).AddVersion(FlowXml.Write);
+                return Find(flowId).AddVersion(FlowXml.Write, comment);
             }
         }
 
@@ -338,7 +334,7 @@ namespace Elvizo.ESD.EnterpriseServer
             {
                 foreach (FlowRecord<DataflowDefinition> record in state.Dataflows.Values)
                 {
-                    foreach (KeyValuePair<string, string> version in record.Versions.Where(version => version.Key == versionId))
+                    foreach (KeyValuePair<VersionHistory, string> version in record.Versions.Where(version => version.Key.VersionId == versionId))
                     {
                         return version.Value;
                     }

@@ -188,11 +188,11 @@ namespace Elvizo.ESD.EnterpriseServer
             }
         }
 
-        public VersionHistory AddVersion(string flowId)
+        public VersionHistory AddVersion(string flowId, string comment)
         {
             lock (state.SyncRoot)
             {
-                return Find(flowId).AddVersion(FlowXml.Write);
+                return Find(flowId).AddVersion(FlowXml.Write, comment);
             }
         }
 
@@ -211,7 +211,7 @@ namespace Elvizo.ESD.EnterpriseServer
             {
                 foreach (FlowRecord<ProcessFlowDefinition> record in state.ProcessFlows.Values)
                 {
-                    foreach (KeyValuePair<string, string> version in record.Versions.Where(version => version.Key == versionId))
+                    foreach (KeyValuePair<VersionHistory, string> version in record.Versions.Where(version => version.Key.VersionId == versionId))
                     {
                         return version.Value;
                     }

@@ -13,9 +13,9 @@ namespace Elvizo.ESD.SAL.Services
         string ExportByVersionID(string versionId);
 
         /// <summary>
-        /// Records the stored flow as a new version of it.
+        /// Records the stored flow as a new version of it, with the comment given.
         /// </summary>
-        Versioning.VersionHistory AddVersion(string flowId);
+        Versioning.VersionHistory AddVersion(string flowId, string comment);
 
         /// <summary>
         /// Exposes (publishes) the stored flow, or takes it back.

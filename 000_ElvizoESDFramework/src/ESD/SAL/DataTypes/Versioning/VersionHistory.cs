@@ -20,5 +20,11 @@ namespace Elvizo.ESD.SAL.DataTypes.Versioning
         /// </summary>
         [XmlAttribute]
         public string FlowId { get; set; }
+
+        /// <summary>
+        /// The comment the version was added with.
+        /// </summary>
+        [XmlAttribute]
+        public string Comment { get; set; }
     }
 }
