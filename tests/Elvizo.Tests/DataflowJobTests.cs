@@ -38,7 +38,17 @@ namespace Elvizo.Tests
         [Fact]
         public void DE1_NewJobAndAnExistingFlowOpenInEditorTabs()
         {
-            Start.AddDataflow("Customers", Elvizo.ESD.SAL.DataTypes.DataflowType.SUBFLOW);
+            // A flow with no view data: the canvas generator lays its two sources out in rows.
+            ServiceFacade.Instance.DataFlowService.AddDataflow(new Elvizo.ESD.SAL.DataTypes.DataflowDefinition
+            {
+                ID = "Customers",
+                type = Elvizo.ESD.SAL.DataTypes.DataflowType.SUBFLOW,
+                stages = new Elvizo.ESD.SAL.DataTypes.StageDefinitionCollection
+                {
+                    new Elvizo.ESD.SAL.DataTypes.StageDefinition { id = "a", label = "Orders", stageName = "Read From File" },
+                    new Elvizo.ESD.SAL.DataTypes.StageDefinition { id = "b", label = "Lines", stageName = "Read From File" }
+                }
+            });
 
             DataflowEditingContext created = NewJob();
             composition.EventMediator.FireEvent(new OpenDataflowEvent("Customers"));
@@ -49,6 +59,10 @@ namespace Elvizo.Tests
             Assert.Equal("Customers", opened.FlowID);
             Assert.Equal(DataflowType.Subflow, opened.DataflowType);
             Assert.Equal(2, composition.MainWindow.Editors.TabCount);
+            // The upper node's label ends above the node of the next row.
+            CanvasNode[] rows = opened.DataflowController.Canvas.CanvasObjects.OfType<CanvasNode>().OrderBy(n => n.Location.Y).ToArray();
+            Assert.Equal(2, rows.Length);
+            Assert.True(Internal(rows[0], "LabelBounds").Bottom <= Internal(rows[1], "Body").Top);
         }
 
         [Fact]
@@ -85,6 +99,8 @@ namespace Elvizo.Tests
             Assert.Single(shown);
             Assert.False(context.DataflowController.Canvas.Contains(back));
             Assert.Equal(2, context.DataflowController.Dataflow.Structure.Channels.Length);
+            // A deployed report takes its stage from its options: no link can end on it.
+            Assert.Empty(Drop(context, "Record Listing", 200, 200).InputCanvasPorts);
         }
 
         [Fact]
@@ -116,14 +132,17 @@ namespace Elvizo.Tests
             CanvasNode reader = Drop(context, "Read From File", 40, 40);
             CanvasNode writer = Drop(context, "Write To File", 300, 40);
             Link(context, reader, writer);
+            CanvasNode report = Drop(context, "Record Listing", 300, 200);
 
             context.DataflowController.Canvas.SetSelection(reader, false);
+            context.DataflowController.Canvas.SetSelection(report, true);
             RuleTestDialogs.Answer(() => Key(context, Keys.Delete));
             RuleTestDialogs.Answer(() => Menu(context, writer, "Delete"));
 
             Assert.Empty(context.DataflowController.Dataflow.Structure.Nodes);
             Assert.Empty(context.DataflowController.Dataflow.Structure.Channels);
             Assert.Empty(context.DataflowController.Canvas.CanvasObjects);
+            Assert.Empty(context.DataflowController.Dataflow.Reports.Nodes);
             Assert.Empty(composition.DocumentTree.Controls.OfType<TreeView>().Single().Nodes);
         }
 
@@ -238,20 +257,23 @@ namespace Elvizo.Tests
         }
 
         [Fact]
-        public void DE10_NewIteratorWrapsTheStageAndKeepsItsChannel()
+        public void DE10_NewIteratorWrapsTheStageAndKeepsItsChannels()
         {
             DataflowEditingContext context = NewJob();
             CanvasNode reader = Drop(context, "Read From File", 40, 40);
-            CanvasNode writer = Drop(context, "Write To File", 300, 40);
-            Link(context, reader, writer);
+            CanvasNode table = Drop(context, "dbsink", 200, 40);
+            Link(context, reader, table);
+            Link(context, table, Drop(context, "Write To File", 360, 40));
 
-            Menu(context, writer, "CreateProcessList");
+            Menu(context, table, "CreateProcessList");
 
             CanvasControl canvas = context.DataflowController.Canvas;
             CanvasSubGraph iterator = Assert.Single(canvas.CanvasObjects.OfType<CanvasSubGraph>());
             Stage iteratorStage = Assert.IsType<Stage>(Model(context, iterator));
-            Assert.Contains("Write To File", iteratorStage.ChildDataflow.Structure.Nodes.Cast<IDataflowNode>().Select(n => n.Name));
-            Assert.Single(context.DataflowController.Dataflow.Structure.Channels);
+            Assert.Contains(table.Text, iteratorStage.ChildDataflow.Structure.Nodes.Cast<IDataflowNode>().Select(n => n.Name));
+            Assert.Equal(2, context.DataflowController.Dataflow.Structure.Channels.Length);
+            // Inside the iterator, its input feeds the stage and the stage feeds its output.
+            Assert.Equal(2, iteratorStage.ChildDataflow.Structure.Channels.Length);
         }
 
         [Fact]
@@ -259,7 +281,7 @@ namespace Elvizo.Tests
         {
             DataflowEditingContext context = NewJob();
             Link(context, Drop(context, "Read From File", 40, 40), Drop(context, "Write To File", 300, 40));
-            Drop(context, "Record Listing", 300, 200);
+            CanvasNode report = Drop(context, "Record Listing", 300, 200);
 
             using (ModalAnswer answer = new ModalAnswer(box => ModalAnswer.Close(box, DialogResult.OK)))
             {
@@ -269,6 +291,8 @@ namespace Elvizo.Tests
 
             Assert.Equal(DataflowType.Service, context.DataflowType);
             Assert.Empty(context.DataflowController.Canvas.CanvasObjects.OfType<CanvasNode>().Where(n => n.Text == "Record_Listing"));
+            Assert.Empty(context.DataflowController.Dataflow.Reports.Nodes);
+            Assert.DoesNotContain(report.Text, composition.DocumentTree.Tree.Nodes.Cast<TreeNode>().Select(n => n.Text));
             Assert.True(context.Dirty);
         }
 
@@ -469,6 +493,11 @@ namespace Elvizo.Tests
         private static object Model(DataflowEditingContext context, ICanvasObject canvasObject)
         {
             return context.DataflowController.ModelViewAssociation.GetAssociatedModelObject(canvasObject);
+        }
+
+        private static RectangleF Internal(CanvasNode node, string property)
+        {
+            return (RectangleF)typeof(CanvasNode).GetProperty(property, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(node, null);
         }
 
         private static void Protected(Control control, string method, EventArgs args)

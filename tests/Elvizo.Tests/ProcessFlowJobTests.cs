@@ -158,9 +158,12 @@ namespace Elvizo.Tests
                 composition.EventMediator.FireEvent(taken);
                 Assert.Single(answer.Seen);
             }
+            ObjectRenamedEvent blank = new ObjectRenamedEvent(controller.Canvas.ID, load, load.Text, string.Empty);
+            composition.EventMediator.FireEvent(blank);
             ObjectRenamedEvent renamed = new ObjectRenamedEvent(controller.Canvas.ID, load, load.Text, "Load");
             composition.EventMediator.FireEvent(renamed);
             Assert.True(taken.Cancel);
+            Assert.True(blank.Cancel);
             Assert.False(renamed.Cancel);
             Assert.Equal("Load", loadActivity.Name);
 

@@ -22,6 +22,12 @@ namespace Elvizo.ESD.Controls.Canvas.Objects
         internal const float BodyWidth = 48f;
 
         /// <summary>
+        /// Least height of the icon box: with its label under it, a node with up to two ports a
+        /// side fits in the 50 the canvas generator steps its rows by.
+        /// </summary>
+        internal const float BodyHeight = 34f;
+
+        /// <summary>
         /// Largest size the painter's image is drawn at.
         /// </summary>
         internal const float ImageSize = 32f;
@@ -218,7 +224,7 @@ namespace Elvizo.ESD.Controls.Canvas.Objects
         {
             get
             {
-                float height = Math.Max(BodyWidth, PortList.PortSpacing * ports.MaxCount + 6);
+                float height = Math.Max(BodyHeight, PortList.PortSpacing * ports.MaxCount + 6);
                 return new RectangleF(location.X, location.Y, BodyWidth, height);
             }
         }

@@ -1050,7 +1050,7 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing
 				});
 		}
 
-		public void FireDocumentNodeDeletedEvent(AbstractDataflowNode node)
+		public void FireDocumentNodeDeletedEvent(IViewable node)
 		{
 			if (node == null)
 			{

@@ -615,10 +615,9 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing
                 }
                 else
                 {
-                    // The count is taken from the nested node's outputs but used to index the
-                    // sub-graph stage's outputs. With differing counts the index may be wrong or
-                    // out of range.
-                    int outputPortsCount = dataflowNode.OutputPorts.Length;
+                    // Inside the sub-graph, the nested stage's first open output feeds the last
+                    // outer output port.
+                    int outputPortsCount = subGraphStage.OutputPorts.Length;
                     if(outputPortsCount > 0)
                     {
                         dataflowFromPort = GetOpenPort(dataflowNode.OutputPorts);

@@ -1,5 +1,5 @@
 using Elvizo.ESD.ApplicationShell.Events;
-using Elvizo.ESD.Dataflows;
+using Elvizo.ESD.Managers.Views;
 
 namespace Elvizo.ESD.Common.Applications.Dataflows.Events
 {
@@ -8,7 +8,7 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Events
     /// </summary>
     public class DocumentNodeDeletedEvent : AbstractEvent
     {
-        public AbstractDataflowNode ActiveNode { get; set; }
+        public IViewable ActiveNode { get; set; }
         public string Path { get; set; }
     }
 }

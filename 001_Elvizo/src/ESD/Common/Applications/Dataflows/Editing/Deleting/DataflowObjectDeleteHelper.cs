@@ -93,7 +93,13 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.Deleting
 			{
 				foreach (Object o in nodes)
 				{
-					if (o is IDataflowNode)
+                    // A report is also a node, so it is tested first.
+                    if (o is Report)
+                    {
+                        Report report = o as Report;
+                        Delete(report, controller);
+                    }
+					else if (o is IDataflowNode)
 					{
                         IDataflowNode node = o as IDataflowNode;
 						// Channels on both sides are deleted before the node, while the node's
@@ -102,11 +108,6 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.Deleting
 						DeleteChannels(node.OutputPorts, controller);
                         Delete(node, controller);
 					}
-                    else if (o is Report)
-                    {
-                        Report report = o as Report;
-                        Delete(report, controller);
-                    }
 				}
 			}
 		}
@@ -368,6 +369,10 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.Deleting
 			ICanvasNode canvasNode = controller.ModelViewAssociation.GetAssociatedCanvasObject(node) as ICanvasNode;
 			// take it out of the structure
 			controller.Dataflow.Reports.Remove(node);
+            if (!controller.IsDisposing)
+            {
+                controller.FireDocumentNodeDeletedEvent(node);
+            }
             // Unlike nodes and channels, a report assumes its canvas object exists, and the
             // association and canvas check are done without a null guard.
             controller.ModelViewAssociation.RemoveAssociation(canvasNode, node);

@@ -58,6 +58,16 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.Operators
                 // The association and node are added before the painter is set, so the canvas node
                 // is linked to the report before it is drawn.
                 controller.ModelViewAssociation.AddAssociation(reportSpecDroppedEvent.CanvasNode, report);
+                // A canvas port with no report port behind it (a deployed report has none; it
+                // takes its stage from its options) is taken off, as the reopened flow shows it,
+                // so no link can end on it.
+                foreach (var port in reportSpecDroppedEvent.CanvasNode.InputCanvasPorts)
+                {
+                    if (!controller.ModelViewAssociation.IsAssociatedCanvasObject(port))
+                    {
+                        reportSpecDroppedEvent.CanvasNode.RemoveInputPort(port);
+                    }
+                }
                 controller.Dataflow.AddNode(report);
                 report.ReportPainter.Initialize(report.Model);
 

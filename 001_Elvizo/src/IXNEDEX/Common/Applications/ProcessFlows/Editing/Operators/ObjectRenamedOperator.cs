@@ -38,8 +38,11 @@ namespace Elvizo.ESD.Common.Applications.ProcessFlows.Editing.Operators
 				{
 					var activity = controller.ModelViewAssociation.GetAssociatedModelObject(renamedEvent.CanvasObject) as Activity;
 					// The controller's label bookkeeping is updated even when no activity is
-					// associated; only the label write needs one.
+					// associated; only the label write needs one. A name it refuses (it throws on a
+					// blank one) leaves the event cancelled, so the canvas keeps the model's label.
+					renamedEvent.Cancel = true;
 					controller.RenameActivitylabel(BaseName, renamedEvent.OldName, renamedEvent.NewName);
+					renamedEvent.Cancel = false;
 					if (activity != null) activity.Metadata.Label = renamedEvent.NewName;
 				}
 			}
