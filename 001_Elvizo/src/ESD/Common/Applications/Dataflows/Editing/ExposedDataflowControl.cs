@@ -23,6 +23,8 @@ using UserControl = Elvizo.ESD.Controls.UserControl;
 
 namespace Elvizo.ESD.Common.Applications.Dataflows.Editing
 {
+	using Resources = Elvizo.ESD.Common.Applications.Dataflows.Properties.Resources;
+
 	/// <summary>
 	/// UI control for exposed dataflow operator.
 	/// </summary>
@@ -204,7 +206,7 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing
 			// here without a check.
 			CommonEditorDialog dialog = factory.CreateCommonEditorDialog(
 				usedByView, 
-				Properties.Resources.UsedByTitle, 
+				Resources.UsedByTitle, 
 				EditorButtons.OK);
 			// The dialog is modal and offers only OK, so the result is not examined.
 			dialog.ShowDialog();

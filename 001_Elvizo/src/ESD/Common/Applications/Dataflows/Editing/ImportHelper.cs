@@ -18,6 +18,8 @@ using Elvizo.ESDCommonUI;
 
 namespace Elvizo.ESD.Common.Applications.Dataflows.Editing
 {
+	using Resources = Elvizo.ESD.Common.Applications.Dataflows.Properties.Resources;
+
 	/// <summary>
 	/// A utility class that provides helper functions for importing flows
 	/// </summary>
@@ -60,7 +62,7 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing
 			// between conflicts.
 			ImportMultipleControl control = new ImportMultipleControl();
 
-			CommonEditorDialog dialog = this.CommonEditorDialogFactory.CreateCommonEditorDialog(control, Properties.Resources.OverwriteDataflow, EditorButtons.Yes | EditorButtons.Yes | EditorButtons.No);
+			CommonEditorDialog dialog = this.CommonEditorDialogFactory.CreateCommonEditorDialog(control, Resources.OverwriteDataflow, EditorButtons.Yes | EditorButtons.Yes | EditorButtons.No);
 			// With no conflicts every file is imported without prompting and without overwrite.
 			if (existing.Count > 0)
 			{

@@ -8,6 +8,8 @@ using Elvizo.ESD.ProcessFlows.Conversion;
 
 namespace Elvizo.ESD.Common.Applications.Dataflows.Editing
 {
+    using Resources = Elvizo.ESD.Common.Applications.Dataflows.Properties.Resources;
+
     public class EditingContextFactory : IApplicationContextAware
     {
         #region constants
@@ -167,11 +169,11 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing
         {
             // This formatted default is used only when NamingManager is null; otherwise the
             // generated name replaces it, with no dataflow type in it.
-            string name = string.Format(Properties.Resources.DefaultTitleFormat, dataflowType);
+            string name = string.Format(Resources.DefaultTitleFormat, dataflowType);
 
             if (NamingManager != null)
             {
-                name = NamingManager.GetName("AngleFormat", Properties.Resources.DataflowType);
+                name = NamingManager.GetName("AngleFormat", Resources.DataflowType);
             }
 
             return name;
@@ -180,11 +182,11 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing
         private string GenerateNameForWindow()
         {
             // Fallback title for when NamingManager is null.
-            string name = string.Format(Properties.Resources.DefaultTitleFormat, Properties.Resources.ProcessFlowType);
+            string name = string.Format(Resources.DefaultTitleFormat, Resources.ProcessFlowType);
 
             if (NamingManager != null)
             {
-                name = NamingManager.GetName("AngleFormat", Properties.Resources.ProcessFlowType);
+                name = NamingManager.GetName("AngleFormat", Resources.ProcessFlowType);
             }
 
             return name;

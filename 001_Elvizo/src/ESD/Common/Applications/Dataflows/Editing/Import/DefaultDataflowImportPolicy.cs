@@ -6,6 +6,8 @@ using Elvizo.ESD.SAL.DataTypes;
 
 namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.Import
 {
+	using Properties = Elvizo.ESD.Common.Applications.Dataflows.Properties;
+
 	/// <summary>
 	/// general dataflow import policy that allows all dataflows
 	/// to be used for import during a substitution manage operation.

@@ -5,6 +5,8 @@ using Elvizo.ESD.SAL.DataTypes;
 
 namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.Import
 {
+	using Properties = Elvizo.ESD.Common.Applications.Dataflows.Properties;
+
 	/// <summary>
 	/// this is a policy that verifies that its only suppose to allow 
 	/// exposed jobs,services, and dataflows to be used during a substitution

@@ -16,6 +16,8 @@ using log4net;
 
 namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.Inspection
 {
+	using Properties = Elvizo.ESD.Common.Applications.Dataflows.Properties;
+
 	/// <summary>
 	/// Manages adding, deleting and editing of the inspection points on a dataflow diagram.
 	/// </summary>

@@ -17,6 +17,8 @@ using Elvizo.ESD.EnterpriseServer.PlugInSDK.Interfaces;
 
 namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.Operators
 {
+    using Properties = Elvizo.ESD.Common.Applications.Dataflows.Properties;
+
     /// <summary>
     /// Handles a newly drawn canvas link: rejects it if it closes a cycle, otherwise creates the
     /// matching channel, associates it with the link and tells both end stages about the

@@ -17,6 +17,8 @@ using Elvizo.ESD.ClientInterfaces;
 
 namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.Operators
 {
+    using Properties = Elvizo.ESD.Common.Applications.Dataflows.Properties;
+
     /// <summary>
     /// Applies a canvas rename to the model, handling embedded flows and built-in input and output
     /// nodes separately.

@@ -9,6 +9,8 @@ using Elvizo.ESD.Dataflows.Events;
 
 namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.ContextMenu.Actions
 {
+    using Properties = Elvizo.ESD.Common.Applications.Dataflows.Properties;
+
     /// <summary>
     /// Context menu actions for a channel
     /// </summary>

@@ -10,6 +10,8 @@ using log4net;
 
 namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.ContextMenu.Actions
 {
+    using Properties = Elvizo.ESD.Common.Applications.Dataflows.Properties;
+
     /// <summary>
     /// Context menu actions for node
     /// </summary>
