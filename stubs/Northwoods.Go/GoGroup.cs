@@ -36,14 +36,6 @@ namespace Northwoods.Go
             }
         }
 
-        /// <summary>
-        /// The number of children.
-        /// </summary>
-        public int Count
-        {
-            get { return children.Count; }
-        }
-
         public IEnumerator<GoObject> GetEnumerator()
         {
             return children.GetEnumerator();

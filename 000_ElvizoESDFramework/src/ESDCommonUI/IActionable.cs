@@ -6,11 +6,6 @@ namespace Elvizo.ESDCommonUI
     public interface IActionable
     {
         /// <summary>
-        /// The entry run on a double-click.
-        /// </summary>
-        ActionItem DefaultAction { get; }
-
-        /// <summary>
         /// The entries of the context menu, in order.
         /// </summary>
         ActionItem[] Actions { get; }

@@ -43,10 +43,6 @@ namespace Infragistics.Win.Misc
             }
         }
 
-        public DefaultableBoolean UseFlatMode { get; set; }
-
-        public DefaultableBoolean UseOsThemes { get; set; }
-
         protected override void OnClick(EventArgs e)
         {
             base.OnClick(e);

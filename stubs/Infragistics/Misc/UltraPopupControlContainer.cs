@@ -13,10 +13,6 @@ namespace Infragistics.Win.Misc
         private Control popupControl;
         private ToolStripDropDown dropDown;
 
-        public UltraPopupControlContainer()
-        {
-        }
-
         public UltraPopupControlContainer(IContainer container)
         {
             if (container != null)
@@ -39,14 +35,6 @@ namespace Infragistics.Win.Misc
                     popupControl.Visible = false;
                 }
             }
-        }
-
-        /// <summary>
-        /// Opens the popup under <paramref name="owner"/>.
-        /// </summary>
-        public void Show(Control owner)
-        {
-            Show(owner, new Point(0, owner.Height));
         }
 
         public void Show(Control owner, Point location)

@@ -40,11 +40,6 @@ namespace Infragistics.Shared
             return items.ToArray().GetEnumerator();
         }
 
-        protected IKeyedSubObject GetItem(int index)
-        {
-            return items[index];
-        }
-
         protected IKeyedSubObject GetItem(string key)
         {
             int index = IndexOf(key);
@@ -61,12 +56,6 @@ namespace Infragistics.Shared
             OnChanged();
         }
 
-        protected virtual void InternalInsert(int index, IKeyedSubObject item)
-        {
-            items.Insert(index, item);
-            OnChanged();
-        }
-
         protected virtual void InternalRemove(IKeyedSubObject item)
         {
             items.Remove(item);
@@ -77,11 +66,6 @@ namespace Infragistics.Shared
         {
             items.Clear();
             OnChanged();
-        }
-
-        protected bool InternalContains(IKeyedSubObject item)
-        {
-            return items.Contains(item);
         }
 
         /// <summary>

@@ -195,26 +195,9 @@ namespace Infragistics.Win.UltraWinDataSource
             this.owner = owner;
         }
 
-        public int Count
-        {
-            get { return bands.Count; }
-        }
-
-        public UltraDataBand this[int index]
-        {
-            get { return bands[index]; }
-        }
-
         public UltraDataBand this[string key]
         {
             get { return bands.Find(b => b.Key == key); }
-        }
-
-        public UltraDataBand Add(string key)
-        {
-            UltraDataBand band = new UltraDataBand(key);
-            Add(band);
-            return band;
         }
 
         public void AddRange(object[] newBands)

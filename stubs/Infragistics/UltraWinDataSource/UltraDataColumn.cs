@@ -48,36 +48,9 @@ namespace Infragistics.Win.UltraWinDataSource
             this.band = band;
         }
 
-        public int Count
-        {
-            get { return columns.Count; }
-        }
-
-        public UltraDataColumn this[int index]
-        {
-            get { return columns[index]; }
-        }
-
         public UltraDataColumn this[string key]
         {
             get { return columns.Find(c => c.Key == key); }
-        }
-
-        public bool Exists(string key)
-        {
-            return this[key] != null;
-        }
-
-        public UltraDataColumn Add(string key)
-        {
-            return Add(key, typeof(string));
-        }
-
-        public UltraDataColumn Add(string key, Type dataType)
-        {
-            UltraDataColumn column = new UltraDataColumn(key) { DataType = dataType };
-            Add(column);
-            return column;
         }
 
         public void AddRange(object[] newColumns)

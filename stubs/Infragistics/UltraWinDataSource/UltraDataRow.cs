@@ -22,11 +22,6 @@ namespace Infragistics.Win.UltraWinDataSource
 
         internal UltraDataRowsCollection ParentCollection { get; set; }
 
-        public UltraDataRow ParentRow
-        {
-            get { return ParentCollection == null ? null : ParentCollection.ParentRow; }
-        }
-
         /// <summary>
         /// The row's position in its rows collection.
         /// </summary>
@@ -73,18 +68,6 @@ namespace Infragistics.Win.UltraWinDataSource
                     Band.Source.OnDataChanged(this, false);
                 }
             }
-        }
-
-        public object this[int columnIndex]
-        {
-            get { return this[Band.Columns[columnIndex].Key]; }
-            set { this[Band.Columns[columnIndex].Key] = value; }
-        }
-
-        public object this[UltraDataColumn column]
-        {
-            get { return this[column.Key]; }
-            set { this[column.Key] = value; }
         }
 
         /// <summary>

@@ -20,11 +20,6 @@ namespace Infragistics.Win.UltraWinDataSource
             ParentRow = parentRow;
         }
 
-        public UltraDataBand Band
-        {
-            get { return band; }
-        }
-
         public UltraDataRow ParentRow { get; private set; }
 
         public int Count
@@ -52,14 +47,6 @@ namespace Infragistics.Win.UltraWinDataSource
         {
             UltraDataRow row = new UltraDataRow(band, this);
             rows.Add(row);
-            Changed();
-            return row;
-        }
-
-        public UltraDataRow Insert(int index)
-        {
-            UltraDataRow row = new UltraDataRow(band, this);
-            rows.Insert(index, row);
             Changed();
             return row;
         }

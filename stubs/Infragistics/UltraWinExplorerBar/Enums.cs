@@ -1,13 +1,13 @@
 // Stand-in for the Infragistics.Win.UltraWinExplorerBar style enums.
 namespace Infragistics.Win.UltraWinExplorerBar
 {
-    public enum ItemStyle { Default, Button, Hyperlink, Label, Separator, StateButton }
+    public enum ItemStyle { Default, Hyperlink, Separator }
 
-    public enum GroupStyle { Default, SmallImagesWithText, LargeImagesWithText, LargeImagesOnly, ControlContainer }
+    public enum GroupStyle { Default, LargeImagesWithText }
 
-    public enum ScrollbarStyle { Default, Always, Never }
+    public enum ScrollbarStyle { Default }
 
-    public enum UltraExplorerBarStyle { ExplorerBar, Listbar, OutlookNavigationPane, Toolbox, VisualStudio2005Toolbox }
+    public enum UltraExplorerBarStyle { ExplorerBar, VisualStudio2005Toolbox }
 
-    public enum UltraExplorerBarViewStyle { Default, Standard, XP, XPExplorerBar, Office2000, Office2003, Office2007, VisualStudio2005 }
+    public enum UltraExplorerBarViewStyle { Default, XPExplorerBar, Office2003 }
 }

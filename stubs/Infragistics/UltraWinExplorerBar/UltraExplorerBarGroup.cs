@@ -20,12 +20,6 @@ namespace Infragistics.Win.UltraWinExplorerBar
             items = new UltraExplorerBarItemsCollection(this);
         }
 
-        public UltraExplorerBarGroup(string key)
-            : this()
-        {
-            Key = key;
-        }
-
         public string Key { get; set; }
 
         public string Text
@@ -33,8 +27,6 @@ namespace Infragistics.Win.UltraWinExplorerBar
             get { return text ?? Key ?? string.Empty; }
             set { text = value; Changed(); }
         }
-
-        public object Tag { get; set; }
 
         public UltraExplorerBarItemsCollection Items
         {
@@ -83,51 +75,12 @@ namespace Infragistics.Win.UltraWinExplorerBar
             this.bar = bar;
         }
 
-        public int Count
-        {
-            get { return groups.Count; }
-        }
-
-        public UltraExplorerBarGroup this[int index]
-        {
-            get { return groups[index]; }
-        }
-
-        public UltraExplorerBarGroup this[string key]
-        {
-            get { return groups.Find(g => g.Key == key); }
-        }
-
         public UltraExplorerBarGroup Add(UltraExplorerBarGroup group)
         {
             group.ExplorerBar = bar;
             groups.Add(group);
             bar.Rebuild();
             return group;
-        }
-
-        public UltraExplorerBarGroup Add(string key, string text)
-        {
-            return Add(new UltraExplorerBarGroup(key) { Text = text });
-        }
-
-        public void Remove(UltraExplorerBarGroup group)
-        {
-            if (groups.Remove(group))
-            {
-                group.ExplorerBar = null;
-                bar.Rebuild();
-            }
-        }
-
-        public void Clear()
-        {
-            foreach (UltraExplorerBarGroup group in groups)
-            {
-                group.ExplorerBar = null;
-            }
-            groups.Clear();
-            bar.Rebuild();
         }
 
         public IEnumerator<UltraExplorerBarGroup> GetEnumerator()

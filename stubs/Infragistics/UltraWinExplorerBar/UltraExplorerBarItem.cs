@@ -80,8 +80,6 @@ namespace Infragistics.Win.UltraWinExplorerBar
         public DefaultableBoolean UseDefaultImage { get; set; }
 
         public ExplorerBarAppearances AppearancesSmall { get; private set; } = new ExplorerBarAppearances();
-
-        public ExplorerBarAppearances AppearancesLarge { get; private set; } = new ExplorerBarAppearances();
     }
 
     /// <summary>
@@ -109,16 +107,6 @@ namespace Infragistics.Win.UltraWinExplorerBar
             this.group = group;
         }
 
-        public int Count
-        {
-            get { return items.Count; }
-        }
-
-        public UltraExplorerBarItem this[int index]
-        {
-            get { return items[index]; }
-        }
-
         /// <summary>
         /// The item with <paramref name="key"/>, or null.
         /// </summary>
@@ -127,19 +115,9 @@ namespace Infragistics.Win.UltraWinExplorerBar
             get { return items.Find(i => i.Key == key); }
         }
 
-        public bool Exists(string key)
-        {
-            return this[key] != null;
-        }
-
         public UltraExplorerBarItem Add(string key)
         {
             return Add(new UltraExplorerBarItem(key));
-        }
-
-        public UltraExplorerBarItem Add(string key, string text)
-        {
-            return Add(new UltraExplorerBarItem(key) { Text = text });
         }
 
         public UltraExplorerBarItem Add(UltraExplorerBarItem item)

@@ -3,72 +3,72 @@ using System;
 
 namespace Infragistics.Win.UltraWinGrid
 {
-    public enum Activation { AllowEdit, ActivateOnly, NoEdit, Disabled }
+    public enum Activation { AllowEdit, NoEdit, Disabled }
 
-    public enum AllowAddNew { Default, No, Yes, TemplateOnBottom, TemplateOnTop, TemplateOnTopWithTabRepeat, FixedAddRowOnTop, FixedAddRowOnBottom }
+    public enum AllowAddNew { Default, No, TemplateOnBottom, TemplateOnTop, TemplateOnTopWithTabRepeat, FixedAddRowOnTop }
 
-    public enum AllowColMoving { Default, NotAllowed, WithinBand, WithinGroup }
+    public enum AllowColMoving { Default, NotAllowed }
 
-    public enum AllowColSwapping { Default, NotAllowed, WithinBand, WithinGroup }
+    public enum AllowColSwapping { Default, NotAllowed }
 
     [Flags]
-    public enum AllowMultiCellOperation { Default = 0, None = 1, Copy = 2, CopyWithHeaders = 4, Cut = 8, Delete = 16, Paste = 32, Undo = 64, Redo = 128 }
+    public enum AllowMultiCellOperation { Default = 0, Copy = 2, Cut = 8, Paste = 32 }
 
-    public enum AutoFitStyle { None, ResizeAllColumns, ExtendLastColumn }
+    public enum AutoFitStyle { None, ResizeAllColumns }
 
     public enum BandOrigin { PreRowArea, RowSelector, RowCellArea }
 
-    public enum ButtonDisplayStyle { Always, OnMouseEnter, OnMouseEnterOrFocus, OnCellActivate, OnRowActivate }
+    public enum ButtonDisplayStyle { Always, OnMouseEnter }
 
     public enum CellClickAction { Default, Edit, RowSelect, CellSelect, EditAndSelectText }
 
-    public enum ColumnAutoSizeMode { Default, None, VisibleRows, SiblingRowsOnly, AllRowsInBand }
+    public enum ColumnAutoSizeMode { Default, AllRowsInBand }
 
-    public enum ColumnStyle { Default, Edit, EditButton, CheckBox, TriStateCheckBox, DropDown, DropDownList, DropDownValidate, Button, DropDownCalendar, Date, DateTime, Time, Integer, Double, URL }
+    public enum ColumnStyle { Default, Edit, EditButton, CheckBox, TriStateCheckBox, DropDownList, Button, DropDownCalendar }
 
-    public enum EmptyRowStyle { AlignWithDataRows, ExtendFirstCell, ExtendRowSelector, HideRowSelector, PrefixWithEmptyCell }
+    public enum EmptyRowStyle { AlignWithDataRows }
 
-    public enum ExcludeFromColumnChooser { Default, True, False }
+    public enum ExcludeFromColumnChooser { Default, True }
 
-    public enum GridRowType { DataRow, GroupByRow }
+    public enum GridRowType { DataRow }
 
-    public enum GroupByRowInitialExpansionState { Default, Collapsed, Expanded }
+    public enum GroupByRowInitialExpansionState { Default, Expanded }
 
     public enum HeaderClickAction { Default, Select, SortSingle, SortMulti, ExternalSortSingle, ExternalSortMulti }
 
-    public enum InvalidValueBehavior { Default, RevertValue, RevertValueAndRetainFocus, RetainValueAndFocus }
+    public enum InvalidValueBehavior { Default, RetainValueAndFocus }
 
-    public enum RowConnectorStyle { Default, None, Dotted, Dashed, Solid, Inset, Raised }
+    public enum RowConnectorStyle { Default, None }
 
-    public enum RowSelectorHeaderStyle { Default, None, ExtendFirstColumn, SeparateElement, ColumnChooserButton, ColumnChooserButtonFixedSize }
+    public enum RowSelectorHeaderStyle { Default, None, ColumnChooserButton }
 
-    public enum RowSizing { Default, Fixed, Free, Sychronized, AutoFixed, AutoFree }
+    public enum RowSizing { Default, Fixed }
 
     public enum ScrollBounds { Scroll, ScrollToLastItem, ScrollToFill }
 
     public enum ScrollStyle { Deferred, Immediate }
 
-    public enum SelectType { Default, None, Single, Extended, SingleAutoDrag, ExtendedAutoDrag }
+    public enum SelectType { Default, None, Single, Extended, SingleAutoDrag }
 
-    public enum ShowExpansionIndicator { Default, Always, Never, CheckOnExpand, CheckOnDisplay }
+    public enum ShowExpansionIndicator { Default, CheckOnExpand }
 
     public enum SortIndicator { None, Ascending, Descending, Disabled }
 
-    public enum SupportDataErrorInfo { Default, None, RowsOnly, CellsOnly, RowsAndCells }
+    public enum SupportDataErrorInfo { Default, RowsAndCells }
 
     public enum TabNavigation { NextCell, NextControl, NextControlOnLastCell }
 
-    public enum TipStyle { Default, Show, Hide }
+    public enum TipStyle { Default, Hide }
 
     public enum UltraComboStyle { DropDown, DropDownList }
 
-    public enum UltraGridAction { None, EnterEditMode, ExitEditMode, CopyCells, CutCells, PasteCells, DeleteCells, Undo, Redo, NextRow, PrevRow }
+    public enum UltraGridAction { None, EnterEditMode, ExitEditMode, CopyCells, CutCells, PasteCells, NextRow, PrevRow }
 
-    public enum UpdateMode { OnRowChange, OnCellChange, OnUpdate, OnRowChangeOrLostFocus, OnCellChangeOrLostFocus }
+    public enum UpdateMode { OnRowChange, OnCellChangeOrLostFocus }
 
     public enum ViewStyle { SingleBand, MultiBand }
 
-    public enum ViewStyleBand { Vertical, Horizontal, OutlookGroupBy }
+    public enum ViewStyleBand { Vertical, OutlookGroupBy }
 
-    public enum VisibleRelation { First, Last, Next, Previous }
+    public enum VisibleRelation { First, Last, Next }
 }

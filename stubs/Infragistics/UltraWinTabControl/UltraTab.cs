@@ -17,12 +17,6 @@ namespace Infragistics.Win.UltraWinTabControl
         {
         }
 
-        public UltraTab(string key, string text)
-        {
-            Key = key;
-            this.text = text;
-        }
-
         public string Key { get; set; }
 
         public string Text
@@ -36,12 +30,6 @@ namespace Infragistics.Win.UltraWinTabControl
             get { return visible; }
             set { visible = value; Changed(); }
         }
-
-        public bool Enabled { get; set; } = true;
-
-        public object Tag { get; set; }
-
-        public string ToolTipText { get; set; }
 
         /// <summary>
         /// Designer hint naming properties to take from resources; kept only.
@@ -62,23 +50,6 @@ namespace Infragistics.Win.UltraWinTabControl
         }
 
         public UltraTabControl TabControl { get; internal set; }
-
-        public int Index
-        {
-            get { return TabControl == null ? -1 : TabControl.Tabs.IndexOf(this); }
-        }
-
-        public bool Selected
-        {
-            get { return TabControl != null && TabControl.SelectedTab == this; }
-            set
-            {
-                if (value && TabControl != null)
-                {
-                    TabControl.SelectedTab = this;
-                }
-            }
-        }
 
         private void Changed()
         {
@@ -107,11 +78,6 @@ namespace Infragistics.Win.UltraWinTabControl
             this.owner = owner;
         }
 
-        public int Count
-        {
-            get { return tabs.Count; }
-        }
-
         public UltraTab this[int index]
         {
             get { return tabs[index]; }
@@ -120,23 +86,6 @@ namespace Infragistics.Win.UltraWinTabControl
         public UltraTab this[string key]
         {
             get { return tabs.Find(t => t.Key == key); }
-        }
-
-        public bool Exists(string key)
-        {
-            return this[key] != null;
-        }
-
-        public int IndexOf(UltraTab tab)
-        {
-            return tabs.IndexOf(tab);
-        }
-
-        public UltraTab Add(string key, string text)
-        {
-            UltraTab tab = new UltraTab(key, text);
-            AddRange(new[] { tab });
-            return tab;
         }
 
         public void AddRange(UltraTab[] newTabs)

@@ -59,8 +59,6 @@ namespace Infragistics.Win.UltraWinTabControl
 
         public DefaultableBoolean UseOsThemes { get; set; }
 
-        public Appearance Appearance { get; set; } = new Appearance();
-
         public void BeginInit()
         {
             syncing = true;

@@ -128,7 +128,7 @@ namespace Infragistics.Win.UltraWinToolbars
     /// <summary>
     /// How a tool shows in toolbars and menus.
     /// </summary>
-    public enum ToolDisplayStyle { DefaultForToolType, ImageOnlyOnToolbars, TextOnlyAlways, TextOnlyInMenus, ImageAndText }
+    public enum ToolDisplayStyle { DefaultForToolType, TextOnlyAlways, ImageAndText }
 
     /// <summary>
     /// A tool that runs a command when clicked.

@@ -47,5 +47,5 @@ namespace Infragistics.Win.UltraWinToolbars
     /// <summary>
     /// The side of the form a dock area holds toolbars on.
     /// </summary>
-    public enum DockedPosition { Top, Bottom, Left, Right, Floating }
+    public enum DockedPosition { Top, Bottom, Left, Right }
 }

@@ -39,11 +39,6 @@ namespace Infragistics.Win.UltraWinToolbars
             }
         }
 
-        public ToolBase this[int index]
-        {
-            get { return (ToolBase)GetItem(index); }
-        }
-
         public ToolBase this[string key]
         {
             get { return (ToolBase)GetItem(key); }
@@ -69,25 +64,6 @@ namespace Infragistics.Win.UltraWinToolbars
             {
                 Add(tool);
             }
-        }
-
-        public void Insert(int index, ToolBase tool)
-        {
-            if (Manager != null)
-            {
-                tool.ToolbarsManager = Manager;
-            }
-            InternalInsert(index, tool);
-        }
-
-        public void Remove(ToolBase tool)
-        {
-            InternalRemove(tool);
-        }
-
-        public bool Contains(ToolBase tool)
-        {
-            return InternalContains(tool);
         }
 
         public void Clear()

@@ -115,24 +115,9 @@ namespace Infragistics.Win.UltraWinToolbars
             this.manager = manager;
         }
 
-        public int Count
-        {
-            get { return toolbars.Count; }
-        }
-
-        public UltraToolbar this[int index]
-        {
-            get { return toolbars[index]; }
-        }
-
         public UltraToolbar this[string key]
         {
             get { return toolbars.Find(t => t.Key == key); }
-        }
-
-        public bool Exists(string key)
-        {
-            return this[key] != null;
         }
 
         /// <summary>

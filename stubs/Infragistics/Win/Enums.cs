@@ -1,29 +1,29 @@
 // Stand-in for the Infragistics.Win drawing enums (gradients, alignment, borders, header and button styles).
 namespace Infragistics.Win
 {
-    public enum GradientStyle { Default, None, Vertical, Horizontal, Elliptical, Circular, Rectangular }
+    public enum GradientStyle { Default, Vertical, Horizontal, Elliptical }
 
-    public enum GradientAlignment { Default, Element, Client, Form, Container }
+    public enum GradientAlignment { Default, Element, Form }
 
     public enum HAlign { Default, Left, Center, Right }
 
-    public enum TextTrimming { Default, None, Character, Word, EllipsisCharacter, EllipsisWord, EllipsisPath }
+    public enum TextTrimming { Default, EllipsisCharacter }
 
-    public enum UIElementBorderStyle { Default, None, Dotted, Dashed, Solid, Inset, Raised, InsetSoft, RaisedSoft, Etched, Rounded1, Rounded4, TwoColor, WindowsVista }
+    public enum UIElementBorderStyle { Default, None, Dotted, Solid }
 
-    public enum UIElementButtonStyle { Default, Button, Button3D, Borderless, Flat, Popup, PopupBorderless, ButtonSoft, WindowsXPCommandButton, Office2003ToolbarButton }
+    public enum UIElementButtonStyle { Default, Popup }
 
-    public enum HeaderStyle { Default, Standard, XPThemed, WindowsXPCommand, Office2007, WindowsVista }
+    public enum HeaderStyle { Default, WindowsXPCommand }
 
-    public enum DropDownArrowStyle { Default, None, Standard, Segmented }
+    public enum DropDownArrowStyle { Default, None, Standard }
 
     public enum DropDownStyle { Default, DropDown, DropDownList }
 
-    public enum ButtonDisplayStyle { Always, OnMouseEnter, OnMouseEnterOrFocus, OnFocus, Never }
+    public enum ButtonDisplayStyle { Always, OnMouseEnter }
 
-    public enum ValueListDisplayStyle { Default, DisplayText, DataValue, DisplayTextAndPicture, Picture }
+    public enum ValueListDisplayStyle { Default, DisplayText }
 
-    public enum ValueListSortStyle { None, Ascending, Descending }
+    public enum ValueListSortStyle { None, Ascending }
 
-    public enum ConversionDirection { EditorToOwner, OwnerToEditor, DisplayToEditor, EditorToDisplay }
+    public enum ConversionDirection { EditorToOwner, OwnerToEditor }
 }

@@ -82,9 +82,6 @@ namespace Infragistics.Win
     /// </summary>
     public interface IUIElementCreationFilter
     {
-        void AfterCreateChildElements(UIElement parent);
-
-        bool BeforeCreateChildElements(UIElement parent);
     }
 
     /// <summary>

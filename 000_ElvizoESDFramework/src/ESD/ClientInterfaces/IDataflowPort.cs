@@ -48,16 +48,6 @@ namespace Elvizo.ESD.ClientInterfaces
         bool IsReport { get; set; }
 
         /// <summary>
-        /// Gets a value indicating whether the port is one of its node's input ports.
-        /// </summary>
-        bool IsInputPort { get; }
-
-        /// <summary>
-        /// Gets a value indicating whether the port is one of its node's output ports.
-        /// </summary>
-        bool IsOutputPort { get; }
-
-        /// <summary>
         /// Returns the node at the other end of the port's channel, or null.
         /// </summary>
         IDataflowNode GetOtherNode();

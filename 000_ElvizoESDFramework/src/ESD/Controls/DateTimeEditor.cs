@@ -15,10 +15,5 @@ namespace Elvizo.ESD.Controls
             Format = DateTimePickerFormat.Custom;
             CustomFormat = format.ShortDatePattern + " " + format.LongTimePattern;
         }
-
-        /// <summary>
-        /// Converts the owner's values to and from the editor's DateTime.
-        /// </summary>
-        public IEditorDataFilter DataFilter { get; set; }
     }
 }

@@ -5,8 +5,5 @@ namespace Elvizo.ESD.Controls
     /// </summary>
     public interface IOptionControl
     {
-        UserControl GetUserControl();
-
-        string GetTitle();
     }
 }

@@ -16,14 +16,6 @@ namespace Elvizo.ESD.Controls
         }
 
         /// <summary>
-        /// The row clicked.
-        /// </summary>
-        public UltraGridRow Row
-        {
-            get { return row; }
-        }
-
-        /// <summary>
         /// The index of the row's item in the grid's data source.
         /// </summary>
         public int RowIndex

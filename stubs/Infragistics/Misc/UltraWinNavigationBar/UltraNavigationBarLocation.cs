@@ -54,8 +54,6 @@ namespace Infragistics.Win.Misc.UltraWinNavigationBar
 
         public NavigationBarLocationSettings Settings { get; private set; }
 
-        public object Tag { get; set; }
-
         internal UltraNavigationBar Owner { get; set; }
 
         internal UltraNavigationBar Bar
@@ -95,31 +93,11 @@ namespace Infragistics.Win.Misc.UltraWinNavigationBar
         /// </summary>
         internal bool Initialized { get; set; }
 
-        public int Count
-        {
-            get { return locations.Count; }
-        }
-
-        public UltraNavigationBarLocation this[int index]
-        {
-            get { return locations[index]; }
-        }
-
-        public UltraNavigationBarLocation this[string key]
-        {
-            get { return locations.Find(l => l.Key == key); }
-        }
-
         public UltraNavigationBarLocation Add(UltraNavigationBarLocation location)
         {
             location.Parent = owner;
             locations.Add(location);
             return location;
-        }
-
-        public UltraNavigationBarLocation Add(string key, string displayText)
-        {
-            return Add(new UltraNavigationBarLocation { Key = key, DisplayText = displayText });
         }
 
         /// <summary>
@@ -133,11 +111,6 @@ namespace Infragistics.Win.Misc.UltraWinNavigationBar
             }
             locations.Clear();
             Initialized = !reinitialize;
-        }
-
-        public void Clear()
-        {
-            Reset(false);
         }
 
         public IEnumerator<UltraNavigationBarLocation> GetEnumerator()

@@ -15,10 +15,6 @@ namespace Infragistics.Win.UltraWinGrid.ExcelExport
     /// </summary>
     public class UltraGridExcelExporter : Component
     {
-        public UltraGridExcelExporter()
-        {
-        }
-
         public UltraGridExcelExporter(IContainer container)
         {
             if (container != null)

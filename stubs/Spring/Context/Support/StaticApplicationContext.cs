@@ -21,23 +21,6 @@ namespace Spring.Context.Support
         #region Registration
 
         /// <summary>
-        /// Registers a ready instance under the name; it is handed this container if it is aware of it.
-        /// </summary>
-        public void RegisterSingleton(string name, object instance)
-        {
-            if (instance == null)
-            {
-                throw new ArgumentNullException("instance");
-            }
-            lock (sync)
-            {
-                definitions.Remove(name);
-                singletons[name] = instance;
-            }
-            InjectContext(instance);
-        }
-
-        /// <summary>
         /// Registers a singleton made by the factory on first request and set up by the configurer
         /// (which may be null).
         /// </summary>

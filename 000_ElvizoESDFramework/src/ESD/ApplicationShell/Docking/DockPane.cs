@@ -49,11 +49,6 @@ namespace Elvizo.ESD.ApplicationShell.Docking
             get { return dockStyle; }
         }
 
-        public Image Image
-        {
-            get { return image; }
-        }
-
         public Control Control
         {
             get { return control; }

@@ -21,10 +21,5 @@ namespace Elvizo.ESD.Managers.Naming
         /// Marks a name no longer in use (once for each time it was marked in use).
         /// </summary>
         void RemoveExistingName(string name);
-
-        /// <summary>
-        /// True when the name is in use.
-        /// </summary>
-        bool IsNameExisting(string name);
     }
 }

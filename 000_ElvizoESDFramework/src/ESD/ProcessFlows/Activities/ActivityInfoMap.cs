@@ -86,12 +86,6 @@ namespace Elvizo.ESD.ProcessFlows.Activities
             InnerHashtable[activityInfo.Name] = activityInfo;
         }
 
-        public bool Contains(string name)
-        {
-            EnsureLoaded();
-            return name != null && InnerHashtable.ContainsKey(name);
-        }
-
         /// <summary>
         /// Fills the catalog again: the end activity, then the jobs the server holds.
         /// </summary>

@@ -24,13 +24,5 @@ namespace Elvizo.ESD.SAL.Services
             : base(message, innerException)
         {
         }
-
-        /// <summary>
-        /// Creates the exception from serialized data.
-        /// </summary>
-        protected DataflowServiceException(SerializationInfo info, StreamingContext context)
-            : base(info, context)
-        {
-        }
     }
 }

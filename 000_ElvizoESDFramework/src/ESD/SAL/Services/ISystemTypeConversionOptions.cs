@@ -36,25 +36,5 @@ namespace Elvizo.ESD.SAL.Services
         /// The float and double pattern.
         /// </summary>
         string DecimalsPattern { get; }
-
-        /// <summary>
-        /// What a null string does.
-        /// </summary>
-        string NullActionString { get; }
-
-        /// <summary>
-        /// What a null boolean does.
-        /// </summary>
-        string NullActionBoolean { get; }
-
-        /// <summary>
-        /// What a null number does.
-        /// </summary>
-        string NullActionNumeric { get; }
-
-        /// <summary>
-        /// What a null date does.
-        /// </summary>
-        string NullActionDates { get; }
     }
 }

@@ -16,21 +16,5 @@ namespace Elvizo.ESD.SAL.Services
             : base(message)
         {
         }
-
-        /// <summary>
-        /// Creates the exception with the message and its cause.
-        /// </summary>
-        public StageServiceException(string message, Exception innerException)
-            : base(message, innerException)
-        {
-        }
-
-        /// <summary>
-        /// Creates the exception from serialized data.
-        /// </summary>
-        protected StageServiceException(SerializationInfo info, StreamingContext context)
-            : base(info, context)
-        {
-        }
     }
 }

@@ -12,7 +12,6 @@ namespace Elvizo.ESD.Common.Applications.Editing
         {
             Dataflow,
             ProcessFlow,
-            DATAFLOW = Dataflow,
             PROCESSFLOW = ProcessFlow
         }
     }

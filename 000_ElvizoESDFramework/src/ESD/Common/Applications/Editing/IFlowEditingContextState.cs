@@ -5,8 +5,6 @@ namespace Elvizo.ESD.Common.Applications.Editing
     /// </summary>
     public interface IFlowEditingContextState
     {
-        bool Dirty { get; set; }
-
         /// <summary>
         /// The kinds of change made since the last save, as flags.
         /// </summary>

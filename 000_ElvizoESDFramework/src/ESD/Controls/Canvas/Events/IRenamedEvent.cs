@@ -10,14 +10,5 @@ namespace Elvizo.ESD.Controls.Canvas.Events
     /// </summary>
     public interface IRenamedEvent
     {
-        /// <summary>
-        /// The name before the change.
-        /// </summary>
-        string OldName { get; }
-
-        /// <summary>
-        /// The name after the change.
-        /// </summary>
-        string NewName { get; }
     }
 }

@@ -134,11 +134,6 @@ namespace Elvizo.ESD.Controls.Canvas.Objects
 
         internal DiagramView View { get; set; }
 
-        internal ICanvasLink Link
-        {
-            get { return link; }
-        }
-
         internal RectangleF Lens
         {
             get { return new RectangleF(location.X - Radius, location.Y - Radius, 2 * Radius, 2 * Radius); }

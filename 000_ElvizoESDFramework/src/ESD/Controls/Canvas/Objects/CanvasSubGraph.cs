@@ -209,11 +209,6 @@ namespace Elvizo.ESD.Controls.Canvas.Objects
             get { return view; }
         }
 
-        internal PortList Ports
-        {
-            get { return ports; }
-        }
-
         PortList IPortOwner.Ports
         {
             get { return ports; }

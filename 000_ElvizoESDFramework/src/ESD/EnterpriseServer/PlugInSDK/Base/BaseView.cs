@@ -67,14 +67,6 @@ namespace Elvizo.ESD.EnterpriseServer.PlugInSDK.Base
         }
 
         /// <summary>
-        /// Ends the view: it stops following the view state.
-        /// </summary>
-        public void Terminate()
-        {
-            OnTerminate();
-        }
-
-        /// <summary>
         /// Called when the view state's read-only flag changed; the sender is the view state.
         /// </summary>
         protected abstract void OnReadOnlyChanged(object sender, EventArgs e);

@@ -9,8 +9,6 @@ namespace Elvizo.ESD.EnterpriseServer.PlugInSDK.Interfaces
     [Flags]
     public enum FieldChangeType
     {
-        /// <summary>Nothing changed.</summary>
-        None = 0,
 
         /// <summary>The field was added.</summary>
         Added = 1,

@@ -25,17 +25,5 @@ namespace Elvizo.ESD.EnterpriseServer.PlugInSDK.Interfaces
 
         /// <summary>Gets the locale the patterns apply in.</summary>
         Locale Locale { get; }
-
-        /// <summary>Gets what a null string converts to.</summary>
-        string NullActionString { get; }
-
-        /// <summary>Gets what a null boolean converts to.</summary>
-        string NullActionBoolean { get; }
-
-        /// <summary>Gets what a null number converts to.</summary>
-        string NullActionNumeric { get; }
-
-        /// <summary>Gets what a null date, time or date-time converts to.</summary>
-        string NullActionDates { get; }
     }
 }

@@ -5,9 +5,5 @@ namespace Elvizo.ESD.Managers.Views.Events
     /// </summary>
     public interface IHasIView
     {
-        /// <summary>
-        /// The view shown, or null.
-        /// </summary>
-        IView View { get; }
     }
 }

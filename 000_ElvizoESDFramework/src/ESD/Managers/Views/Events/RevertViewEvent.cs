@@ -7,11 +7,6 @@ namespace Elvizo.ESD.Managers.Views.Events
     /// </summary>
     public class RevertViewEvent : AbstractEvent
     {
-        public RevertViewEvent(string viewID)
-        {
-            ViewID = viewID;
-        }
-
         /// <summary>
         /// The ID of the view the event is about.
         /// </summary>

@@ -47,14 +47,6 @@ namespace Elvizo.ESD.Options.OptionsView.ErrorView
             log.DebugFormat("Error view {0}: {1}", id, message);
         }
 
-        /// <summary>
-        /// The text the view shows.
-        /// </summary>
-        public string Message
-        {
-            get { return message; }
-        }
-
         private static string GetFormat(MessageId messageId)
         {
             switch (messageId)
@@ -67,8 +59,6 @@ namespace Elvizo.ESD.Options.OptionsView.ErrorView
         }
 
         #region IView Members
-
-        public IEventMediator EventMediator { get; set; }
 
         public string ID
         {

@@ -7,6 +7,5 @@ namespace Elvizo.ESD.Common.Applications.Editing.Events
     /// </summary>
     public interface IFlowSavedEvent : IApplicationEvent
     {
-        string FlowID { get; }
     }
 }

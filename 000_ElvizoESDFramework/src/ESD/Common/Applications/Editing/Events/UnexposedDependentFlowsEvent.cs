@@ -13,15 +13,7 @@ namespace Elvizo.ESD.Common.Applications.Editing.Events
         private readonly ArrayList flows;
 
         /// <summary>
-        /// The descriptors (FlowDescriptor) of the flows that were unexposed.
-        /// </summary>
-        public ArrayList Flows
-        {
-            get { return flows; }
-        }
-
-        /// <summary>
-        /// A null list throws, so Flows is never null.
+        /// A null list throws.
         /// </summary>
         public UnexposedDependentFlowsEvent(ArrayList unexposedFlows)
         {

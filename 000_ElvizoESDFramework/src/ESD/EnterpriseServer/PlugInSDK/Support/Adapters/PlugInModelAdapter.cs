@@ -8,14 +8,6 @@ namespace Elvizo.ESD.EnterpriseServer.PlugInSDK.Support.Adapters
     public class PlugInModelAdapter
     {
         /// <summary>
-        /// Wraps a plug-in model.
-        /// </summary>
-        public PlugInModelAdapter(IPlugInModel plugInModel)
-        {
-            PlugInModel = plugInModel;
-        }
-
-        /// <summary>
         /// Gets the plug-in's model.
         /// </summary>
         public IPlugInModel PlugInModel { get; private set; }

@@ -14,24 +14,6 @@ namespace Elvizo.ESD.EnterpriseServer.PlugInSDK.Support.Adapters
         private readonly BaseView runtimeOptionsView;
 
         /// <summary>
-        /// Wraps a plug-in's settings view.
-        /// </summary>
-        /// <param name="settingsView">The plug-in's view of the stage settings.</param>
-        /// <param name="stageSettingModel">The model the settings view shows.</param>
-        /// <param name="runtimeOptionsView">The view of the stage's run-time options; null when the stage has none.</param>
-        public PlugInViewAdapter(BaseView settingsView, PlugInModelAdapter stageSettingModel, BaseView runtimeOptionsView)
-        {
-            if (settingsView == null)
-            {
-                throw new ArgumentNullException("settingsView");
-            }
-
-            this.settingsView = settingsView;
-            this.runtimeOptionsView = runtimeOptionsView;
-            StageSettingModel = stageSettingModel;
-        }
-
-        /// <summary>
         /// Gets the model the settings view shows.
         /// </summary>
         public PlugInModelAdapter StageSettingModel { get; private set; }
