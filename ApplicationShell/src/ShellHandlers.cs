@@ -75,6 +75,8 @@ namespace Elvizo.ESD.ApplicationShell
                 new EventSubscription(typeof(NewFolderEvent), OnNewFolder),
                 new EventSubscription(typeof(ExportEvent), OnExport),
                 new EventSubscription(typeof(CloseFlowsEvent), OnCloseFlows),
+                new EventSubscription(typeof(DeleteDataflowEvent), e => CloseDeletedFlow(((DeleteDataflowEvent)e).DataflowID)),
+                new EventSubscription(typeof(DeleteProcessFlowEvent), e => CloseDeletedFlow(((DeleteProcessFlowEvent)e).ProcessFlowID)),
                 new EventSubscription(typeof(ValidateEvent), OnValidate),
                 new EventSubscription(typeof(RunCurrentJobEvent), OnRun),
                 new EventSubscription(typeof(EditDataflowOptionsEvent), e => ActiveDataflowEditor(c => c.EditOptions())),
@@ -360,6 +362,18 @@ namespace Elvizo.ESD.ApplicationShell
                 {
                     CloseEditor(page);
                 }
+            }
+        }
+
+        /// <summary>
+        /// The editor of a flow being deleted is closed, with no offer to save it.
+        /// </summary>
+        private void CloseDeletedFlow(string flowId)
+        {
+            TabPage page = FindEditor(flowId);
+            if (page != null)
+            {
+                CloseEditor(page);
             }
         }
 

@@ -9,6 +9,7 @@ using Elvizo.ESD.ApplicationShell.Events.Framework;
 using Elvizo.ESD.Common.Applications.Dataflows.Editing.UsedBy.UI;
 using Elvizo.ESD.SAL;
 using Elvizo.ESD.SAL.DataTypes;
+using Elvizo.ESDCommonUI;
 
 namespace Elvizo.Tests
 {
@@ -44,6 +45,13 @@ namespace Elvizo.Tests
 
             Assert.True(ServiceFacade.Instance.DataFlowService.DataflowExists("Orders"));
             Assert.Equal("Orders", composition.Shell.ActiveEditingContext.FlowID);
+
+            // Imported again over the flow now on the server, overwriting it: no error, and the tree shows it once.
+            using (new ModalAnswer(dialog => dialog is CommonEditorDialog ? Press(dialog, "Yes") : ChooseFile(dialog, file)))
+            {
+                Start.Act(Start.Node(composition, "Flows"), "FolderImportDataflow");
+            }
+            Assert.Single(Start.Nodes(composition), node => node.Text == "Orders");
         }
 
         [Fact]
@@ -96,6 +104,15 @@ namespace Elvizo.Tests
             Assert.NotNull(viewer);
             Assert.False(viewer.IsEditable);
             Assert.Equal("3", viewer.Version);
+        }
+
+        /// <summary>
+        /// Presses the dialog's button with the caption.
+        /// </summary>
+        private static bool Press(Form dialog, string caption)
+        {
+            Start.Descendants(dialog).OfType<Button>().First(button => button.Text.Replace("&", "") == caption).PerformClick();
+            return true;
         }
 
         /// <summary>

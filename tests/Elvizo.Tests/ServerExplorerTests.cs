@@ -1,6 +1,7 @@
+using System;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
+using System.Windows.Forms.Integration;
 
 using Xunit;
 
@@ -8,7 +9,6 @@ using Elvizo.ESD.ApplicationShell;
 using Elvizo.ESD.ApplicationShell.Events.Framework;
 using Elvizo.ESD.Common.Applications.Dataflows.Editing.Saving;
 using Elvizo.ESD.Common.Applications.Dataflows.ServerExplorer;
-using Elvizo.ESD.EnterpriseServer.PlugInSDK.Controls.Wpf.SearchTextBox;
 using Elvizo.ESD.SAL;
 using Elvizo.ESD.SAL.DataTypes;
 
@@ -33,8 +33,7 @@ namespace Elvizo.Tests
             Assert.Equal(new[] { "Flows", "Customers", "Orders" }, server.Nodes.Cast<AbstractExplorerItem>().Select(node => node.Text).ToArray());
 
             // Typing in the search box hides the flows that don't match.
-            SearchTextBox search = (SearchTextBox)typeof(ServerExplorerTreeControl)
-                .GetField("searchTextBox", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(composition.ServerExplorer);
+            TextBox search = Start.Descendants(composition.ServerExplorer).OfType<ElementHost>().Single().Controls.OfType<TextBox>().Single();
             search.Text = "Ord";
             Assert.True(Start.Node(composition, "Orders").Visible);
             Assert.False(Start.Node(composition, "Customers").Visible);
@@ -49,6 +48,19 @@ namespace Elvizo.Tests
             Start.Act(root, "FolderNewFolder");
             Start.Act(root, "FolderNewFolder");
             AbstractExplorerItem second = Start.Node(composition, "New Folder1");
+
+            // A name already taken is refused and the edit goes on; Escape ends it, and another node
+            // can be selected again.
+            using (new ModalAnswer(form => ModalAnswer.Close(form, DialogResult.OK)))
+            {
+                LabelEditor(composition).Text = "New Folder";
+                Press(LabelEditor(composition), Keys.Enter);
+            }
+            Application.DoEvents();
+            Press(LabelEditor(composition), Keys.Escape);
+            Start.Node(composition, "New Folder").Selected = true;
+            Assert.True(Start.Node(composition, "New Folder").Selected);
+
             second.Label = "Archive";
 
             Folder stored = ServiceFacade.Instance.FolderServices.GetRootFolders()[0];
@@ -93,16 +105,36 @@ namespace Elvizo.Tests
             Start.AddDataflow("Orders", DataflowType.JOB);
             Start.AddDataflow("Customers", DataflowType.JOB);
             composition.EventMediator.FireEvent(new RefreshEvent());
+            Start.Act(Start.Node(composition, "Orders"), "DataflowOpen");
 
             using (ModalAnswer answer = new ModalAnswer(form => ModalAnswer.Close(form, DialogResult.Yes)))
             {
                 Start.Act(Start.Node(composition, "Orders"), "DataflowDelete");
                 Assert.NotEmpty(answer.Seen);
             }
+            // The deleted flow's editor is closed.
+            Assert.Empty(composition.Shell.EditingContexts);
 
             Assert.False(ServiceFacade.Instance.DataFlowService.DataflowExists("Orders"));
             Assert.True(ServiceFacade.Instance.DataFlowService.DataflowExists("Customers"));
             Assert.DoesNotContain(Start.Nodes(composition), node => node.Text == "Orders");
+        }
+
+        /// <summary>
+        /// The text box of the explorer tree's open label edit.
+        /// </summary>
+        private static TextBox LabelEditor(Composition composition)
+        {
+            return Start.Descendants(Start.Tree(composition.ServerExplorer)).OfType<TextBox>().First(box => box.Visible);
+        }
+
+        /// <summary>
+        /// Presses the key in the control, as the keyboard does (WM_KEYDOWN).
+        /// </summary>
+        private static void Press(Control control, Keys key)
+        {
+            Message keyDown = Message.Create(control.Handle, 0x100, (IntPtr)key, IntPtr.Zero);
+            control.WindowTarget.OnMessage(ref keyDown);
         }
 
         /// <summary>

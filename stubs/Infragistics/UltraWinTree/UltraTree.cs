@@ -601,20 +601,20 @@ namespace Infragistics.Win.UltraWinTree
         }
 
         /// <summary>
-        /// Checks the edited text through ValidateLabelEdit; the node takes the text unless the handler keeps
-        /// editing or cancels.
+        /// Checks the edited text through ValidateLabelEdit, the node's own text when the edit ended with no new
+        /// label (Escape, or no change); the node takes the text unless the handler keeps editing or cancels.
         /// </summary>
         private void OnViewAfterLabelEdit(object sender, NodeLabelEditEventArgs e)
         {
             UltraTreeNode node = e.Node.Tag as UltraTreeNode;
             // The view never keeps the text itself; the node sets it so both stay the same.
             e.CancelEdit = true;
-            if (node == null || e.Label == null)
+            if (node == null)
             {
                 return;
             }
             string original = node.Text;
-            ValidateLabelEditEventArgs args = new ValidateLabelEditEventArgs(node, e.Label, original);
+            ValidateLabelEditEventArgs args = new ValidateLabelEditEventArgs(node, e.Label ?? original, original);
             ValidateLabelEdit?.Invoke(this, args);
             if (args.StayInEditMode)
             {

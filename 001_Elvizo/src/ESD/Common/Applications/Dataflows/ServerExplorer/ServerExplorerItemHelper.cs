@@ -224,9 +224,10 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.ServerExplorer
                     // Each imported flow is filed under its definition ID as the label; a flow
                     // whose node cannot be built is left out of the returned list.
                     FolderItem folderItem = CreateDataflowFolderItem(definition.ID, parent);
-                    if (folderItem != null)
+                    AbstractExplorerItem item = CreateNewNodeItem(folderItem);
+                    if (item != null)
                     {
-                        importedItems.Add(CreateNewNodeItem(folderItem));
+                        importedItems.Add(item);
                     }
                 }
                 eventMediator.FireEvent(new RefreshEvent());
@@ -256,9 +257,10 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.ServerExplorer
                 foreach (IFlowDefinition definition in definitions)
                 {
                     FolderItem folderItem = CreateProcessflowFolderItem(definition.ID, parent);
-                    if (folderItem != null)
+                    AbstractExplorerItem item = CreateNewNodeItem(folderItem);
+                    if (item != null)
                     {
-                        importedItems.Add(CreateNewNodeItem(folderItem));
+                        importedItems.Add(item);
                     }
                 }
                 eventMediator.FireEvent(new RefreshEvent());
@@ -445,8 +447,8 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.ServerExplorer
         }
 
         /// <summary>
-        /// Label and key both hold the flow ID, and the item gets its own GUID; the parent must not
-        /// be null because its ID is read here.
+        /// Label and key both hold the flow ID, and the item gets its own GUID; a null parent files
+        /// the item at the root.
         /// </summary>
         private FolderItem CreateFolderItem(string label, Folder parent, string folderType)
         {

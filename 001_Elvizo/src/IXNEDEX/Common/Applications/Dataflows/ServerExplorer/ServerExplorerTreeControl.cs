@@ -683,7 +683,7 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.ServerExplorer
                 message = Resources.BlankLabel;
                 showMessage = true;
             }
-            else if (builder.FolderExists(e.LabelEditText, parent))
+            else if (e.LabelEditText != e.OriginalText && builder.FolderExists(e.LabelEditText, parent))
             {
                 message = Resources.ExistsLabel;
                 showMessage = true;

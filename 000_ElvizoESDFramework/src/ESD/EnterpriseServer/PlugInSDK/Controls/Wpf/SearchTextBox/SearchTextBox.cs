@@ -1,37 +1,27 @@
 using System;
-using System.Windows;
+using System.Windows.Controls;
 
 namespace Elvizo.ESD.EnterpriseServer.PlugInSDK.Controls.Wpf.SearchTextBox
 {
     /// <summary>
-    /// The search box of the server explorer, a WPF element hosted in an ElementHost. WPF does not
-    /// run under Mono, so it derives from the plain UIElement stand-in: it keeps its text and
-    /// announces a search whenever the text changes.
+    /// The search box of the server explorer, a WPF text box hosted in an ElementHost. WPF does not
+    /// run under Mono, so it derives from the plain TextBox stand-in: it announces a search whenever
+    /// the text changes.
     /// </summary>
-    public class SearchTextBox : UIElement
+    public class SearchTextBox : TextBox
     {
-        private string text = string.Empty;
-
         /// <summary>
         /// Raised when a search for the current text is asked for.
         /// </summary>
         public event EventHandler Search;
 
         /// <summary>
-        /// Gets or sets the text searched for; a change raises <see cref="Search"/>.
+        /// Raises <see cref="Search"/> for the changed text.
         /// </summary>
-        public string Text
+        protected override void OnTextChanged(EventArgs e)
         {
-            get { return text; }
-            set
-            {
-                string newText = value ?? string.Empty;
-                if (newText != text)
-                {
-                    text = newText;
-                    Search?.Invoke(this, EventArgs.Empty);
-                }
-            }
+            base.OnTextChanged(e);
+            Search?.Invoke(this, EventArgs.Empty);
         }
     }
 }
