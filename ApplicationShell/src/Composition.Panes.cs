@@ -32,14 +32,6 @@ namespace Elvizo.ESD.ApplicationShell
         }
 
         /// <summary>
-        /// The task list of the task pane.
-        /// </summary>
-        public TaskListControl TaskList
-        {
-            get { return (TaskListControl)taskPane.Control; }
-        }
-
-        /// <summary>
         /// The toolbox of the toolbox pane.
         /// </summary>
         public ToolboxControl Toolbox

@@ -69,14 +69,6 @@ namespace Elvizo.ESD.ApplicationShell
         public MainWindow MainWindow { get; private set; }
 
         /// <summary>
-        /// The context holding the named objects.
-        /// </summary>
-        public IApplicationContext ApplicationContext
-        {
-            get { return context; }
-        }
-
-        /// <summary>
         /// The handlers of the events the parts raise and leave to the shell.
         /// </summary>
         public ShellHandlers Shell { get; private set; }

@@ -115,14 +115,6 @@ namespace Elvizo.ESD.ApplicationShell
         }
 
         /// <summary>
-        /// The editing contexts of the open editors, in tab order.
-        /// </summary>
-        public IList<EditingContext> EditingContexts
-        {
-            get { return editors.TabPages.Cast<TabPage>().Select(page => contexts[page]).ToList(); }
-        }
-
-        /// <summary>
         /// Shows the editing context in a new editor tab and gives it the focus.
         /// </summary>
         public void AddEditor(EditingContext context)

@@ -23,7 +23,7 @@ namespace Elvizo.Tests
             StageInfoMap stages = composition.Get<StageInfoMap>("StageInfoMap");
             Assert.Contains("Read From File", stages.Keys.Cast<string>());
             Assert.Equal("DefaultStageModel", stages["Read From File"].ConsoleItem.ModelDefinition);
-            Assert.True(composition.ApplicationContext.ContainsObjectDefinition("EmptyRead From File"));
+            Assert.NotNull(composition.Get<object>("EmptyRead From File"));
             Assert.NotEmpty(composition.Get<ReportInfoMap>("ReportInfoMap").Keys);
 
             TreeNode listed = composition.Toolbox.Tree.Nodes[ToolboxControl.StagesGroup];

@@ -440,15 +440,15 @@ namespace Elvizo.Tests
             TreeView outline = composition.DocumentTree.Tree;
             outline.SelectedNode = outline.Nodes[writer.Text];
 
-            ICanvasObject[] selection = (ICanvasObject[])typeof(DiagramView)
-                .GetProperty("Selection", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(View(context), null);
-            Assert.Equal(new ICanvasObject[] { writer }, selection);
+            // The node picked is the one the Delete key takes.
+            RuleTestDialogs.Answer(() => Key(context, Keys.Delete));
+            Assert.Equal(new ICanvasObject[] { reader }, context.DataflowController.Canvas.CanvasObjects.ToArray());
 
             // The outline follows the editor in front.
             NewJob();
             Assert.Empty(outline.Nodes);
             composition.MainWindow.Editors.SelectedIndex = 0;
-            Assert.Equal(2, outline.Nodes.Count);
+            Assert.Single(outline.Nodes);
         }
 
         private DataflowEditingContext NewJob()

@@ -95,7 +95,8 @@ namespace Elvizo.Tests
             Assert.Equal(DataflowType.JOB, ServiceFacade.Instance.DataFlowService.GetDataflow("NightlyLoad").type);
             Assert.Contains(Start.Nodes(composition), node => node.Text == "NightlyLoad");
             // The folder's New Job opens the new flow in an editor.
-            Assert.Equal("NightlyLoad", composition.Shell.EditingContexts.Single().FlowID);
+            Assert.Single(composition.MainWindow.Editors.TabPages);
+            Assert.Equal("NightlyLoad", composition.Shell.ActiveEditingContext.FlowID);
         }
 
         [Fact]
@@ -113,7 +114,7 @@ namespace Elvizo.Tests
                 Assert.NotEmpty(answer.Seen);
             }
             // The deleted flow's editor is closed.
-            Assert.Empty(composition.Shell.EditingContexts);
+            Assert.Empty(composition.MainWindow.Editors.TabPages);
 
             Assert.False(ServiceFacade.Instance.DataFlowService.DataflowExists("Orders"));
             Assert.True(ServiceFacade.Instance.DataFlowService.DataflowExists("Customers"));

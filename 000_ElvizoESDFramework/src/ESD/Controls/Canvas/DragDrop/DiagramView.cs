@@ -429,11 +429,6 @@ namespace Elvizo.ESD.Controls.Canvas.DragDrop
 
         #region Selection and scrolling
 
-        internal ICanvasObject[] Selection
-        {
-            get { return selection.ToArray(); }
-        }
-
         internal void SetSelection(ICanvasObject canvasObject, bool addToSelection)
         {
             if (!addToSelection)
