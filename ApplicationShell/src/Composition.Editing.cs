@@ -107,6 +107,7 @@ namespace Elvizo.ESD.ApplicationShell
 
             // Model and view definitions the managers make by name.
             Prototype("DefaultStageModel", () => new DefaultStageModel());
+            Prototype("DefaultSettingsStageModel", () => new DefaultSettingsStageModel());
             Prototype("GenericOptionsView", () => new GenericOptionsView());
             Prototype("DataflowInterfaceModel", () => new DataflowInterfaceModel());
             Prototype("DataflowInterfaceView", () => new DataflowInterfaceView());

@@ -22,7 +22,7 @@ namespace Elvizo.Tests
 
             StageInfoMap stages = composition.Get<StageInfoMap>("StageInfoMap");
             Assert.Contains("Read From File", stages.Keys.Cast<string>());
-            Assert.Equal("DefaultStageModel", stages["Read From File"].ConsoleItem.ModelDefinition);
+            Assert.Equal("DefaultSettingsStageModel", stages["Read From File"].ConsoleItem.ModelDefinition);
             Assert.True(composition.ApplicationContext.ContainsObjectDefinition("EmptyRead From File"));
             Assert.NotEmpty(composition.Get<ReportInfoMap>("ReportInfoMap").Keys);
 

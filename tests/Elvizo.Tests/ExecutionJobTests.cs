@@ -10,10 +10,12 @@ using Infragistics.Win.UltraWinGrid;
 
 using Elvizo.ESD.ApplicationShell;
 using Elvizo.ESD.ApplicationShell.Events.Framework;
+using Elvizo.ESD.Common.Applications.Dataflows.Editing;
 using Elvizo.ESD.Common.Applications.Dataflows.Events;
 using Elvizo.ESD.Common.Applications.Execution.Details;
 using Elvizo.ESD.Common.Applications.Execution.History;
 using Elvizo.ESD.Controls.Canvas;
+using Elvizo.ESD.Controls.Canvas.Events;
 using Elvizo.ESD.Core;
 using Elvizo.ESD.EnterpriseServer;
 using Elvizo.ESD.Common.Applications.ProcessFlows.Events;
@@ -49,6 +51,28 @@ namespace Elvizo.Tests
             Assert.Equal(new[] { "Orders", "Billing" }, Jobs().Select(job => job.name));
             // The analysis tool follows the submitted jobs in its pane, newest first.
             Assert.Equal(new[] { "Billing", "Orders" }, composition.AnalysisJobList.Items.Cast<ListViewItem>().Select(row => row.SubItems[1].Text));
+
+            // Its source and sink configured in their dialogs, the open job runs.
+            CanvasControl canvas = ((DataflowEditingContext)composition.Shell.ActiveEditingContext).DataflowController.Canvas;
+            using (new ModalAnswer(dialog =>
+            {
+                DataGridView options = Start.Descendants(dialog).OfType<DataGridView>().FirstOrDefault();
+                if (options == null)
+                {
+                    return ModalAnswer.Close(dialog, DialogResult.OK);
+                }
+                options.Rows.Cast<DataGridViewRow>().First(row => (string)row.Tag == "file").Cells[1].Value = "orders.csv";
+                Start.Descendants(dialog).OfType<Button>().First(button => button.Text == "OK").PerformClick();
+                return true;
+            }))
+            {
+                foreach (Elvizo.ESD.Controls.Canvas.Objects.CanvasNode stage in canvas.CanvasObjects.OfType<Elvizo.ESD.Controls.Canvas.Objects.CanvasNode>().ToList())
+                {
+                    composition.EventMediator.FireEvent(new ObjectDoubleClickedEvent(canvas.ID, stage));
+                }
+                composition.EventMediator.FireEvent(new RunCurrentJobEvent());
+            }
+            Assert.Equal(new[] { "Orders", "Billing", "Unset" }, Jobs().Select(job => job.name));
         }
 
         [Fact]
@@ -94,11 +118,16 @@ namespace Elvizo.Tests
             {
                 if (!(dialog is Elvizo.ESDCommonUI.CommonEditorDialog))
                 {
-                    return ChooseFile(dialog, file);
+                    // An error box is closed; its steps below are not taken again meanwhile.
+                    return ChooseFile(dialog, file) || dialog.GetType().Name == "MessageBoxForm" && ModalAnswer.Close(dialog, DialogResult.OK);
                 }
                 if (exported)
                 {
                     return System.IO.File.Exists(file) && ModalAnswer.Close(dialog, DialogResult.Cancel);
+                }
+                if (shown.Count > 0)
+                {
+                    return false;
                 }
                 UltraGrid jobs = Grid(dialog, "jobGrid");
                 shown.Add("jobs " + Names(jobs, "Name"));
@@ -117,6 +146,13 @@ namespace Elvizo.Tests
                 filter.FilterControlText = "Billing";
                 Start.Descendants(dialog).OfType<Button>().First(button => button.Text == "Refresh").PerformClick();
                 shown.Add("filtered " + Names(jobs, "Name"));
+                // Between two dates on the Started column (picked again after Name).
+                filter.ColumnComboSelectedItem = "Started";
+                filter.FilterLogicComboEditorValue = FilterControl.IsBetweenOp;
+                filter.FilterValue = DateTime.Now.AddHours(-1);
+                filter.FilterValue2 = DateTime.Now.AddHours(1);
+                Start.Descendants(dialog).OfType<Button>().First(button => button.Text == "Refresh").PerformClick();
+                shown.Add("between " + Names(jobs, "Name"));
                 exported = true;
                 Button export = Start.Descendants(dialog).OfType<Button>().First(button => button.Name == "exportButton");
                 dialog.BeginInvoke(new Action(export.PerformClick));
@@ -132,7 +168,8 @@ namespace Elvizo.Tests
                 "runs Nightly",
                 "page 1 Billing Billing Billing Orders Orders",
                 "page 2 Orders",
-                "filtered Billing Billing Billing"
+                "filtered Billing Billing Billing",
+                "between Billing Billing Billing Orders Orders"
             }, shown);
             Assert.Contains("Billing", System.IO.File.ReadAllText(file));
         }
@@ -297,12 +334,20 @@ namespace Elvizo.Tests
             return flowId + " " + status + ": " + string.Join(" ", enabled);
         }
 
+        /// <summary>
+        /// Clicks the row selector of the flow's row, as a user selecting it does.
+        /// </summary>
         private static void Select(UltraGrid grid, string flowId)
         {
-            UltraGridRow row = grid.Rows.Cast<UltraGridRow>()
-                .First(candidate => candidate.Cells.Cast<UltraGridCell>().Any(cell => Convert.ToString(cell.Value) == flowId));
-            grid.ActiveRow = row;
-            row.Selected = true;
+            DataGridView view = Start.Descendants(grid).OfType<DataGridView>().First();
+            DataGridViewRow row = view.Rows.Cast<DataGridViewRow>()
+                .First(candidate => candidate.Tag is UltraGridRow shown && shown.Cells.Cast<UltraGridCell>().Any(cell => Convert.ToString(cell.Value) == flowId));
+            System.Drawing.Rectangle selector = view.GetCellDisplayRectangle(-1, row.Index, false);
+            MouseEventArgs click = new MouseEventArgs(MouseButtons.Left, 1, selector.X + 2, selector.Y + 2, 0);
+            foreach (string handler in new[] { "OnMouseDown", "OnMouseUp" })
+            {
+                typeof(DataGridView).GetMethod(handler, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(view, new object[] { click });
+            }
         }
 
         /// <summary>
@@ -376,8 +421,9 @@ namespace Elvizo.Tests
                 type = DataflowType.JOB,
                 stages = new StageDefinitionCollection
                 {
-                    new StageDefinition { id = "s1", label = "Read", stageName = source },
-                    new StageDefinition { id = "s2", label = "Write", stageName = sink }
+                    // One runtime instance and batches of 10000, as the program makes a stage.
+                    new StageDefinition { id = "s1", label = "Read", stageName = source, numInstances = 1, batchSize = 10000 },
+                    new StageDefinition { id = "s2", label = "Write", stageName = sink, numInstances = 1, batchSize = 10000 }
                 }
             });
         }

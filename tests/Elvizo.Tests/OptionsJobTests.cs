@@ -28,6 +28,7 @@ using Elvizo.ESD.Dataflows.Options.Notification;
 using Elvizo.ESD.Dataflows.Options.TypeConversion;
 using Elvizo.ESD.Dataflows.Options.WebServices;
 using Elvizo.ESD.Dataflows.Stages;
+using Elvizo.ESD.Dataflows.Stages.Views.Runtime;
 using Elvizo.ESD.EnterpriseServer.PlugInSDK.Interfaces;
 using Elvizo.ESD.SAL;
 using Elvizo.ESD.SAL.DataTypes;
@@ -179,6 +180,7 @@ namespace Elvizo.Tests
             CanvasNode reader = Drop(editor, new StageSpec("Read From File"));
             Drop(editor, new StageSpec("Write To File"));
             string tabs = null;
+            bool remote = false;
 
             List<string> seen = Answer(() => composition.EventMediator.FireEvent(new ObjectDoubleClickedEvent(editor.DataflowController.Canvas.ID, reader)),
                 Step<DataflowNodeViewerControl>(dialog =>
@@ -187,13 +189,22 @@ namespace Elvizo.Tests
                     DataGridView grid = Start.Descendants(dialog).OfType<DataGridView>().First();
                     DataGridViewRow file = grid.Rows.Cast<DataGridViewRow>().First(row => (string)row.Tag == "file");
                     file.Cells[1].Value = "orders.csv";
+                    // The stage's routing: the server's remote server is offered.
+                    Press(dialog, "Options");
                     Press(dialog, "OK");
+                }),
+                Step<RuntimeOptionsControl>(dialog =>
+                {
+                    remote = Find<RadioButton>(dialog, "radioButtonRemote").Enabled;
+                    Press(dialog, "Cancel");
                 }));
 
-            Assert.Single(seen);
+            Assert.Equal(2, seen.Count);
+            Assert.True(remote);
             Assert.True(editor.Dirty, tabs);
             Stage stage = SaveAndReopen(composition).DataflowController.Dataflow.Structure.Nodes.OfType<Stage>().First(node => node.Name == "Read From File");
             Assert.Contains(stage.Options.Cast<DefinitionProperty>(), option => option.Name == "file" && option.Value == "orders.csv");
+            Assert.Contains("file=orders.csv", stage.Settings);
         }
 
         [Fact]

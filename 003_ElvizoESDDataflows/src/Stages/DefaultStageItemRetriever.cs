@@ -8,8 +8,8 @@ namespace Elvizo.ESD.Dataflows.Stages
 {
     /// <summary>
     /// Makes one console item for each stage descriptor the server offers: the default stage
-    /// model, the generic options view and a painter of its own, as <see cref="StageInfoHelper"/>
-    /// makes them.
+    /// model (with settings where the stage kind has them), the generic options view and a painter
+    /// of its own, as <see cref="StageInfoHelper"/> makes them.
     /// </summary>
     public class DefaultStageItemRetriever : IStageItemRetriever
     {
@@ -45,6 +45,10 @@ namespace Elvizo.ESD.Dataflows.Stages
                 {
                     ConsoleItem item = StageInfoHelper.CreateEmptyStageConsoleItem(descriptor.name);
                     item.DescriptorName = descriptor.name;
+                    if (descriptor.hasSettings)
+                    {
+                        item.ModelDefinition = "DefaultSettingsStageModel";
+                    }
                     items.Add(item);
                 }
             }

@@ -527,7 +527,7 @@ namespace Elvizo.ESD.Dataflows.Stages
 			{
 				viewID = SetMissingStageErrorView(stageMetadata, stageInfo);
 			}
-			else if (model != null && stageInfo.ConsoleItem.ModelDefinition == "DefaultStageModel")
+			else if (model != null && (stageInfo.ConsoleItem.ModelDefinition == "DefaultStageModel" || stageInfo.ConsoleItem.ModelDefinition == "DefaultSettingsStageModel"))
 			{
 				viewID = SetDataflowNodeOptionsView(stageInfo);
 			}

@@ -71,6 +71,7 @@ namespace Infragistics.Win.UltraWinGrid
             view.CellContentClick += OnViewCellContentClick;
             view.CellBeginEdit += OnViewCellBeginEdit;
             view.CellEndEdit += (s, e) => OnAfterExitEditMode(EventArgs.Empty);
+            view.MouseDown += OnViewRowHeaderMouseDown;
             view.RowHeaderMouseClick += OnViewRowHeaderMouseClick;
             view.ColumnHeaderMouseClick += OnViewColumnHeaderMouseClick;
             view.CellMouseClick += OnViewCellMouseClick;
@@ -1686,6 +1687,25 @@ namespace Infragistics.Win.UltraWinGrid
             if (cell != null && viewCell is DataGridViewButtonCell)
             {
                 OnClickCellButton(new CellEventArgs(cell));
+            }
+        }
+
+        /// <summary>
+        /// A plain click on a row selector activates its row before the row is selected, as a click
+        /// on one of its cells does; Ctrl and Shift clicks only add to the selection.
+        /// </summary>
+        private void OnViewRowHeaderMouseDown(object sender, MouseEventArgs e)
+        {
+            DataGridView.HitTestInfo hit = view.HitTest(e.X, e.Y);
+            if (e.Button != MouseButtons.Left || hit.Type != DataGridViewHitTestType.RowHeader || hit.RowIndex < 0
+                || hit.RowIndex >= displayed.Count || (ModifierKeys & (Keys.Control | Keys.Shift)) != Keys.None)
+            {
+                return;
+            }
+            UltraGridRow row = displayed[hit.RowIndex];
+            if (row != null)
+            {
+                ActiveRow = row;
             }
         }
 

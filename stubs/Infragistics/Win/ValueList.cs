@@ -115,6 +115,15 @@ namespace Infragistics.Win
     /// </summary>
     public class ValueListItemsCollection : BindingList<ValueListItem>
     {
+        /// <summary>
+        /// Adds the item itself, with its data value and display text.
+        /// </summary>
+        public new ValueListItem Add(ValueListItem item)
+        {
+            base.Add(item);
+            return item;
+        }
+
         public ValueListItem Add(object dataValue)
         {
             ValueListItem item = new ValueListItem(dataValue);

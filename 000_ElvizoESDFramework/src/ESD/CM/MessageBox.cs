@@ -57,11 +57,16 @@ namespace Elvizo.ESD.CM
         }
 
         /// <summary>
-        /// Shows an error message followed by the exception's message.
+        /// Shows an error message with the exception's message in its "{0}", or on a line of its own
+        /// where the text has none.
         /// </summary>
         public static MessageResult ShowError(string text, Exception exception)
         {
             log.Error(text, exception);
+            if (exception != null && text != null && text.Contains("{0}"))
+            {
+                return ShowError(text.Replace("{0}", exception.Message));
+            }
             return ShowError(exception == null ? text : text + Environment.NewLine + exception.Message);
         }
 

@@ -113,7 +113,8 @@ namespace Elvizo.ESD.Dataflows.Stages.Views.Options
         }
 
         /// <summary>
-        /// Writes the edited values into the model's option values.
+        /// Writes the edited values into the model's option values and, for a stage with settings,
+        /// into its settings text: one "name=value" line an option.
         /// </summary>
         public void SaveChanges()
         {
@@ -126,12 +127,22 @@ namespace Elvizo.ESD.Dataflows.Stages.Views.Options
                 object value = row.Cells[VALUE_COLUMN].Value;
                 model.OptionValues[(string)row.Tag] = value == null ? string.Empty : value.ToString();
             }
+
+            IStageSettingsModel settingsModel = model as IStageSettingsModel;
+            if (settingsModel != null)
+            {
+                settingsModel.Settings = string.Join(Environment.NewLine,
+                    grid.Rows.Cast<DataGridViewRow>().Select(row => (string)row.Tag + "=" + model.OptionValues[(string)row.Tag]).ToArray());
+            }
         }
 
+        /// <summary>
+        /// Lets go of the model; the grid stays, since the view is shown again when the stage's
+        /// dialog opens again.
+        /// </summary>
         public void Shutdown()
         {
             model = null;
-            grid.Dispose();
         }
     }
 }
