@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using Elvizo.ESD.ApplicationShell.Events.Framework;
 
 using DataflowToolboxFilterEvent = Elvizo.ESD.Common.Applications.Dataflows.Events.ToolboxControlFilterEvent;
+using ToolboxFilterEvent = Elvizo.ESD.Common.Applications.Dataflows.Events.ToolboxFilterEvent;
 using ProcessFlowToolboxFilterEvent = Elvizo.ESD.Common.Applications.ProcessFlows.Events.ToolboxControlFilterEvent;
 
 namespace Elvizo.ESD.ApplicationShell
@@ -11,7 +12,7 @@ namespace Elvizo.ESD.ApplicationShell
     /// The toolbox follows the focused editor: a process-flow editor asks for its activities
     /// (ProcessFlows ToolboxControlFilterEvent), a dataflow editor for the stages, interface and
     /// reports (Dataflows ToolboxControlFilterEvent); the groups that fit are opened, the others
-    /// folded away.
+    /// folded away. A dataflow editor's ToolboxFilterEvent names the items its flow type leaves out.
     /// </summary>
     public partial class ShellHandlers
     {
@@ -22,9 +23,21 @@ namespace Elvizo.ESD.ApplicationShell
             processFlowEventHelper = new EventHelper(new IEventSubscription[]
             {
                 new EventSubscription(typeof(ProcessFlowToolboxFilterEvent), e => ShowToolboxGroups(true)),
-                new EventSubscription(typeof(DataflowToolboxFilterEvent), e => ShowToolboxGroups(false))
+                new EventSubscription(typeof(DataflowToolboxFilterEvent), e => ShowToolboxGroups(false)),
+                new EventSubscription(typeof(ToolboxFilterEvent), OnToolboxFilter)
             });
             processFlowEventHelper.EventMediator = composition.EventMediator;
+        }
+
+        /// <summary>
+        /// The toolbox leaves out the items the filter names.
+        /// </summary>
+        private void OnToolboxFilter(IApplicationEvent applicationEvent)
+        {
+            if (composition.Toolbox != null)
+            {
+                composition.Toolbox.Filter(((ToolboxFilterEvent)applicationEvent).FilterNames);
+            }
         }
 
         /// <summary>

@@ -417,13 +417,17 @@ namespace Elvizo.ESD.ApplicationShell
 
         /// <summary>
         /// Opens the stage's embedded flow in the editor; the flow left and the one opened are kept
-        /// by name, for the breadcrumb to go back to.
+        /// by name, for the breadcrumb to go back to. A flow the editor keeps already is not opened
+        /// again: the breadcrumb goes to it.
         /// </summary>
         private void OpenEmbeddedFlow(DataflowEditingContext context, string parentFlowId, Stage stage)
         {
             context.CacheController(parentFlowId);
-            composition.Get<DataflowOpenHelper>("DataflowOpenHelper").OpenEmbeddedFlow(context, stage);
-            context.CacheController(stage.Name);
+            if (context.GetCacheController(stage.Name) == null)
+            {
+                composition.Get<DataflowOpenHelper>("DataflowOpenHelper").OpenEmbeddedFlow(context, stage);
+                context.CacheController(stage.Name);
+            }
         }
 
         private void OnUngroupEmbeddedFlow(IApplicationEvent applicationEvent)
@@ -437,14 +441,15 @@ namespace Elvizo.ESD.ApplicationShell
         }
 
         /// <summary>
-        /// The dataflow editor whose top flow has the given ID, else the active dataflow editor.
+        /// The active dataflow editor, whose menu gave the command, else the dataflow editor whose
+        /// top flow has the given ID (new flows have no ID yet, so an ID may name several editors).
         /// </summary>
         private DataflowEditingContext FindDataflowEditor(string flowId)
         {
-            DataflowEditingContext found = contexts.Values.OfType<DataflowEditingContext>()
-                .FirstOrDefault(context => context.DataflowController != null
-                                           && context.DataflowController.Dataflow.Metadata.ID == flowId);
-            return found ?? ActiveEditingContext as DataflowEditingContext;
+            return ActiveEditingContext as DataflowEditingContext
+                   ?? contexts.Values.OfType<DataflowEditingContext>()
+                       .FirstOrDefault(context => context.DataflowController != null
+                                                  && context.DataflowController.Dataflow.Metadata.ID == flowId);
         }
 
         private void OnDockPaneInitialized(IApplicationEvent applicationEvent)

@@ -1,3 +1,4 @@
+using System.Collections.Specialized;
 using System.Windows.Forms;
 
 using log4net;
@@ -16,7 +17,8 @@ namespace Elvizo.ESD.ApplicationShell
     /// Output of a flow's interface, and the report templates, each dragged onto a canvas as the
     /// node spec its drop strategy takes; and the activities of the activity catalog, dropped onto a
     /// process-flow canvas. On a refresh the stage catalog is loaded from the server again, so
-    /// newly exposed subflows join it, and the toolbox is rebuilt.
+    /// newly exposed subflows join it, and the toolbox is rebuilt. The items and groups a toolbox
+    /// filter names (the Input and Output group is named InputsOutputs there) are left out.
     /// </summary>
     public class ToolboxControl : UserControl
     {
@@ -32,6 +34,7 @@ namespace Elvizo.ESD.ApplicationShell
         private readonly ReportInfoMap reportInfoMap;
         private readonly ActivityInfoMap activityInfoMap;
         private readonly EventHelper eventHelper;
+        private StringCollection hiddenNames = new StringCollection();
 
         public ToolboxControl(StageInfoMap stageInfoMap, ReportInfoMap reportInfoMap, IEventMediator eventMediator)
             : this(stageInfoMap, reportInfoMap, null, eventMediator)
@@ -70,6 +73,16 @@ namespace Elvizo.ESD.ApplicationShell
         }
 
         /// <summary>
+        /// Lists the catalogs' items again, and from now on leaves out the items and groups with
+        /// these names.
+        /// </summary>
+        public void Filter(StringCollection names)
+        {
+            hiddenNames = names;
+            Reload();
+        }
+
+        /// <summary>
         /// Lists the catalogs' items again.
         /// </summary>
         public void Reload()
@@ -86,7 +99,7 @@ namespace Elvizo.ESD.ApplicationShell
                 }
             }
 
-            TreeNode flowInterface = tree.Nodes.Add(InterfaceGroup, InterfaceGroup);
+            TreeNode flowInterface = tree.Nodes.Add("InputsOutputs", InterfaceGroup);
             flowInterface.Nodes.Add("Input", "Input").Tag = new BuiltInSpec(true);
             flowInterface.Nodes.Add("Output", "Output").Tag = new BuiltInSpec(false);
 
@@ -102,6 +115,14 @@ namespace Elvizo.ESD.ApplicationShell
                 foreach (ActivityInfo activityInfo in activityInfoMap.Values)
                 {
                     activities.Nodes.Add(activityInfo.Name, activityInfo.Name).Tag = new ActivitySpec(activityInfo.Name);
+                }
+            }
+
+            foreach (string name in hiddenNames)
+            {
+                foreach (TreeNode hidden in tree.Nodes.Find(name, true))
+                {
+                    hidden.Remove();
                 }
             }
 

@@ -54,7 +54,12 @@ namespace Elvizo.Tests
         [Fact]
         public void DE2_StageInputAndReportDroppedFromTheToolboxJoinTheFlow()
         {
-            DataflowEditingContext context = NewJob();
+            // A job has no interface: its toolbox leaves out the Input and Output.
+            NewJob();
+            Assert.Empty(composition.Toolbox.Tree.Nodes.Find("Input", true));
+            composition.EventMediator.FireEvent(new NewSubflowEvent());
+            Application.DoEvents();
+            DataflowEditingContext context = Assert.IsType<DataflowEditingContext>(composition.Shell.ActiveEditingContext);
 
             CanvasNode stage = Drop(context, "Read From File", 40, 40);
             CanvasNode input = Drop(context, "Input", 40, 200);
@@ -152,6 +157,8 @@ namespace Elvizo.Tests
         [Fact]
         public void DE7_SelectedStagesBecomeAnEmbeddedFlowThatOpensAndUngroups()
         {
+            // Another new flow, with no ID yet either, is open beside it.
+            NewJob();
             DataflowEditingContext context = NewJob();
             CanvasNode reader = Drop(context, "Read From File", 40, 40);
             CanvasNode writer = Drop(context, "Write To File", 300, 40);
@@ -328,9 +335,17 @@ namespace Elvizo.Tests
             composition.Shell.CloseActiveEditor();
             composition.EventMediator.FireEvent(new OpenDataflowEvent("Orders"));
 
-            DataflowController reopened = ((DataflowEditingContext)composition.Shell.ActiveEditingContext).DataflowController;
+            DataflowEditingContext reopenedContext = (DataflowEditingContext)composition.Shell.ActiveEditingContext;
+            DataflowController reopened = reopenedContext.DataflowController;
             Assert.Equal(new[] { "Read From File", "Writing" }, reopened.Dataflow.Structure.Nodes.Select(n => n.Name).OrderBy(n => n));
             Assert.Single(reopened.Dataflow.Structure.Channels);
+            // Opened, scrolled to its top left, it shows where each node begins, the Input put
+            // left of the stage too.
+            Menu(reopenedContext, reopened.ModelViewAssociation.GetAssociatedCanvasObject(reopened.Dataflow.Structure.FindStageByName("Writing")), "EditEmbeddedFlow");
+            CanvasControl inside = Start.Descendants(composition.MainWindow.Editors.SelectedTab).OfType<CanvasControl>().Single();
+            DiagramView view = inside.Controls.OfType<DiagramView>().Single();
+            view.AutoScrollPosition = Point.Empty;
+            Assert.Equal(2, inside.CanvasObjects.OfType<CanvasNode>().Count(node => view.ConvertDocToView(node.Location).X >= 0));
         }
 
         [Fact]

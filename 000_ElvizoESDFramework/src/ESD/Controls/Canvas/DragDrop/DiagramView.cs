@@ -46,6 +46,12 @@ namespace Elvizo.ESD.Controls.Canvas.DragDrop
         private readonly WinForms.ToolTip toolTip = new WinForms.ToolTip();
         private string toolTipText = string.Empty;
 
+        /// <summary>
+        /// The document point at the top left of the scroll area: the origin, or further up or
+        /// left where an object lies there.
+        /// </summary>
+        private PointF docOrigin;
+
         private DragMode dragMode = DragMode.None;
         private bool dragStarted;
         private PointF dragStart;
@@ -102,7 +108,7 @@ namespace Elvizo.ESD.Controls.Canvas.DragDrop
         /// </summary>
         public PointF ConvertViewToDoc(Point viewPoint)
         {
-            return new PointF(viewPoint.X - AutoScrollPosition.X, viewPoint.Y - AutoScrollPosition.Y);
+            return new PointF(viewPoint.X - AutoScrollPosition.X + docOrigin.X, viewPoint.Y - AutoScrollPosition.Y + docOrigin.Y);
         }
 
         /// <summary>
@@ -110,7 +116,7 @@ namespace Elvizo.ESD.Controls.Canvas.DragDrop
         /// </summary>
         public Point ConvertDocToView(PointF docPoint)
         {
-            return new Point((int)Math.Round(docPoint.X) + AutoScrollPosition.X, (int)Math.Round(docPoint.Y) + AutoScrollPosition.Y);
+            return new Point((int)Math.Round(docPoint.X - docOrigin.X) + AutoScrollPosition.X, (int)Math.Round(docPoint.Y - docOrigin.Y) + AutoScrollPosition.Y);
         }
 
         public ICanvasNode CreateNode(CanvasNodeDescriptor descriptor)
@@ -293,6 +299,7 @@ namespace Elvizo.ESD.Controls.Canvas.DragDrop
             objects.Clear();
             selection.Clear();
             AutoScrollPosition = Point.Empty;
+            docOrigin = PointF.Empty;
             DocumentChanged();
         }
 
@@ -396,12 +403,34 @@ namespace Elvizo.ESD.Controls.Canvas.DragDrop
                 RectangleF bounds = BoundsOf(canvasObject);
                 extent = extent.IsEmpty ? bounds : RectangleF.Union(extent, bounds);
             }
-            Size minimum = new Size((int)Math.Max(0, extent.Right) + ScrollMargin, (int)Math.Max(0, extent.Bottom) + ScrollMargin);
+            // The scroll area takes in objects up or left of the origin too. The view keeps showing
+            // the same part of the document, so the area takes in what it shows there as well.
+            PointF shown = ConvertViewToDoc(Point.Empty);
+            PointF origin = new PointF((float)Math.Floor(Math.Min(Math.Min(0, extent.Left), shown.X)),
+                                       (float)Math.Floor(Math.Min(Math.Min(0, extent.Top), shown.Y)));
+            Size minimum = new Size(ScrollLength(origin.X, extent.Right, shown.X, ClientSize.Width),
+                                    ScrollLength(origin.Y, extent.Bottom, shown.Y, ClientSize.Height));
             if (AutoScrollMinSize != minimum)
             {
                 AutoScrollMinSize = minimum;
             }
+            if (origin != docOrigin)
+            {
+                docOrigin = origin;
+                AutoScrollPosition = new Point((int)(shown.X - origin.X), (int)(shown.Y - origin.Y));
+            }
             Invalidate();
+        }
+
+        /// <summary>
+        /// The length of the scroll area along one axis, from its start to the end of the objects
+        /// and a margin; a view scrolled along the axis keeps its place, so then the area reaches
+        /// the far side of what it shows too.
+        /// </summary>
+        private static int ScrollLength(float start, float objectsEnd, float shown, int viewLength)
+        {
+            float end = Math.Max(0, objectsEnd) + ScrollMargin;
+            return (int)((shown > start ? Math.Max(end, shown + viewLength) : end) - start);
         }
 
         private static RectangleF BoundsOf(ICanvasObject canvasObject)
@@ -467,7 +496,7 @@ namespace Elvizo.ESD.Controls.Canvas.DragDrop
             Point bottomRight = ConvertDocToView(new PointF(bounds.Right, bounds.Bottom));
             if (!ClientRectangle.Contains(topLeft) || !ClientRectangle.Contains(bottomRight))
             {
-                AutoScrollPosition = new Point(Math.Max(0, (int)bounds.Left - ScrollMargin), Math.Max(0, (int)bounds.Top - ScrollMargin));
+                AutoScrollPosition = new Point(Math.Max(0, (int)(bounds.Left - docOrigin.X) - ScrollMargin), Math.Max(0, (int)(bounds.Top - docOrigin.Y) - ScrollMargin));
             }
             SetSelection(canvasObject, false);
         }
@@ -512,7 +541,7 @@ namespace Elvizo.ESD.Controls.Canvas.DragDrop
             base.OnPaint(e);
             Graphics g = e.Graphics;
             g.SmoothingMode = SmoothingMode.AntiAlias;
-            g.TranslateTransform(AutoScrollPosition.X, AutoScrollPosition.Y);
+            g.TranslateTransform(AutoScrollPosition.X - docOrigin.X, AutoScrollPosition.Y - docOrigin.Y);
             try
             {
                 foreach (CanvasSubGraph subGraph in objects.OfType<CanvasSubGraph>())

@@ -977,13 +977,17 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.EmbeddedFlow
             _eventHelper = null;
             EditContextControl.DataflowNodes = null;
             EditContextControl.SelectedFlow = null;
-            // The dictionary is cleared before DataflowController is read. This makes the getter
-            // fall back to the root controller, which is then disposed. Cached child controllers
-            // are not disposed here.
+            // The cached child controllers go with the editor, and then the root controller, kept
+            // as the working copy.
+            foreach (var controller in _controllerDictionary.Values) {
+                if (controller != DataflowControllerWorkingCopy) {
+                    controller.Dispose();
+                }
+            }
             ClearControllerDictionary();
             DataflowContextState = null;
-            if (DataflowController != null) {
-                DataflowController.Dispose();
+            if (DataflowControllerWorkingCopy != null) {
+                DataflowControllerWorkingCopy.Dispose();
             }
             DataflowController = null;
             DataflowControllerWorkingCopy = null;
