@@ -27,6 +27,7 @@ using Elvizo.ESD.Dataflows.Options;
 using Elvizo.ESD.Dataflows.Options.Notification;
 using Elvizo.ESD.Dataflows.Options.TypeConversion;
 using Elvizo.ESD.Dataflows.Options.WebServices;
+using Elvizo.ESD.Dataflows.Reports.Models;
 using Elvizo.ESD.Dataflows.Stages;
 using Elvizo.ESD.EnterpriseServer.PlugInSDK.Interfaces;
 using Elvizo.ESD.SAL;
@@ -63,18 +64,27 @@ namespace Elvizo.Tests
                 {
                     Type(dialog, "optionNameTextEditor", "inputFile");
                     Type(dialog, "optionLabelTextEditor", "Input file");
-                    Find<RadioButton>(dialog, "allStagesRadioButton").Checked = true;
+                    // Write To File is ticked under "Selected stages".
+                    View(dialog, "stageOptionsListGrid").Rows[1].Cells[0].Value = true;
+                    Click(dialog, "legalValuesEditButton");
+                    Type(dialog, "defaultValueComboBox", "orders.csv");
                     Press(dialog, "OK");
                 }),
+                // A legal value is typed into the add row, with no label.
+                Step<LegalValuesEditorControl>(dialog => View(dialog, "legalValuesGrid").Rows[0].Cells[0].Value = "orders.csv"),
+                Step<LegalValuesEditorControl>(dialog => Press(dialog, "OK")),
                 Step<DataflowOptionsControl>(dialog => Press(dialog, "OK")));
 
-            Assert.Equal(5, seen.Count);
+            Assert.True(seen.Count == 7, string.Join(" | ", seen));
             Assert.True(editor.Dirty);
             DataflowEditingContext reopened = SaveAndReopen(composition);
             OptionItems options = new DataflowOptionsModel(reopened.DataflowController.Dataflow).Options;
             OptionItem option = Assert.Single(options.Cast<OptionItem>());
             Assert.Equal("inputFile", option.Option.name);
-            Assert.Equal(OptionItem.ApplysTo.AllStages, option.OptionTarget);
+            Assert.Equal("orders.csv", Assert.Single(option.Option.legalValues).value);
+            Assert.Equal(OptionItem.ApplysTo.SelectedStages, option.OptionTarget);
+            StageTarget target = Assert.IsType<StageTarget>(Assert.Single(option.Targets));
+            Assert.Equal("", target.OptionName);
         }
 
         [Fact]
@@ -140,6 +150,14 @@ namespace Elvizo.Tests
             return Find<Infragistics.Win.UltraWinGrid.UltraGrid>(dialog, "optionListGrid");
         }
 
+        /// <summary>
+        /// The rows of the named grid as they are shown.
+        /// </summary>
+        private static DataGridView View(Form dialog, string gridName)
+        {
+            return Start.Descendants(Find<Control>(dialog, gridName)).OfType<DataGridView>().Single();
+        }
+
         [Fact]
         public void OP2_JobOptionsKeepTheMalformedRecordLimitAndOwnReportOptions()
         {
@@ -157,14 +175,23 @@ namespace Elvizo.Tests
                     Press(dialog, "OK");
                 }),
                 Message(DialogResult.OK),
+                // So is an archive folder that does not exist; the dialog stays open for correction.
                 Step<JobOptionsControl>(dialog =>
                 {
                     Find<NumericUpDown>(dialog, "maxMalformedRecordsEditor").Value = 50;
                     Find<CheckBox>(dialog, "reportingGlobalOptionsCheckBox").Checked = false;
+                    Find<CheckBox>(dialog, "archiveReportsCheckBox").Checked = true;
+                    Type(dialog, "locationTextEditor", "no-such-folder");
+                    Press(dialog, "OK");
+                }),
+                Message(DialogResult.OK),
+                Step<JobOptionsControl>(dialog =>
+                {
+                    Find<CheckBox>(dialog, "archiveReportsCheckBox").Checked = false;
                     Press(dialog, "OK");
                 }));
 
-            Assert.Equal(3, seen.Count);
+            Assert.Equal(5, seen.Count);
             Assert.True(editor.Dirty);
             DataflowMetadata metadata = (DataflowMetadata)SaveAndReopen(composition).DataflowController.Dataflow.Metadata;
             Assert.Equal(50, metadata.MaximumMalformedRecords);
@@ -256,7 +283,9 @@ namespace Elvizo.Tests
             CanvasNode input = Drop(editor, new BuiltInSpec(true));
             CanvasNode output = Drop(editor, new BuiltInSpec(false));
             DefineField(composition, editor.DataflowController, input, "customerId");
+            DefineField(composition, editor.DataflowController, input, "note");
             DefineField(composition, editor.DataflowController, output, "custId");
+            DefineField(composition, editor.DataflowController, output, "note");
             ICanvasLink link = Link(composition, editor, input, output);
 
             List<string> seen = Answer(() => composition.EventMediator.FireEvent(new ObjectDoubleClickedEvent(editor.DataflowController.Canvas.ID, link)),
@@ -413,12 +442,19 @@ namespace Elvizo.Tests
                 Step<DataflowNodeViewerControl>(dialog =>
                 {
                     Find<CheckedListBox>(dialog, "stageCheckedListBox").SetItemChecked(0, true);
+                    // The title is given a value of its own once "use default" is unticked.
+                    Infragistics.Win.UltraWinTabControl.UltraTabControl tabs = Find<Infragistics.Win.UltraWinTabControl.UltraTabControl>(dialog, "tabControl1");
+                    tabs.SelectedTab = tabs.Tabs[2];
+                    Click(dialog, "uncheckAllBtn");
+                    View(dialog, "parameterGrid").Rows[0].Cells[1].Value = "Orders";
                     Press(dialog, "OK");
                 }));
 
             Assert.Equal(3, seen.Count);
             Assert.True(editor.Dirty);
             Dataflow reopened = SaveAndReopen(composition).DataflowController.Dataflow;
+            DefinitionProperty title = Assert.Single(((ReportModel)reopened.Reports.Nodes.Single().Model).Parameters);
+            Assert.Equal("Orders", title.value);
             Stage sink = reopened.Structure.Nodes.OfType<Stage>().Single(stage => stage.Name == "dbsink");
             Assert.False(string.IsNullOrEmpty(sink.TablespaceId));
             Assert.Null(reopened.Structure.Nodes.OfType<Stage>().Single(stage => stage.Name == "Read From File").TablespaceId);
@@ -484,6 +520,19 @@ namespace Elvizo.Tests
             string[] shown = results.Rows.Cast<DataGridViewRow>()
                 .Select(row => string.Join(",", row.Cells.Cast<DataGridViewCell>().Select(cell => Convert.ToString(cell.Value)))).ToArray();
             Assert.True(shown.Length == 2 && shown[0].Contains("17") && shown[1].Contains("42"), string.Join(" | ", shown));
+
+            // Reopened, the Input shows the imported rows.
+            string[] reshown = null;
+            Answer(() => composition.EventMediator.FireEvent(new ObjectDoubleClickedEvent(editor.DataflowController.Canvas.ID, input)),
+                Step<DataflowNodeViewerControl>(dialog =>
+                {
+                    TabControl tabs = Find<TabControl>(dialog, "tabControl1");
+                    tabs.SelectedTab = tabs.TabPages["tabPageInspectionInput"];
+                    reshown = Start.Descendants(tabs.SelectedTab).OfType<DataGridView>().Single(grid => grid.Visible).Rows
+                        .Cast<DataGridViewRow>().Select(row => Convert.ToString(row.Cells[0].Value)).ToArray();
+                    Press(dialog, "Cancel");
+                }));
+            Assert.True(reshown != null && reshown.Contains("17") && reshown.Contains("42"), string.Join(" | ", reshown ?? new string[0]));
         }
 
         #region The user's moves

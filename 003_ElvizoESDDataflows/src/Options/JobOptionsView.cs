@@ -81,7 +81,7 @@ namespace Elvizo.ESD.Dataflows.Options
 					this.MalformedRecordsUpdate();
 
 					// Update report options.
-					this.ReportOptionsUpdate();
+					this.ReportOptionsUpdate(e);
 				}
 			}
 			
@@ -107,7 +107,8 @@ namespace Elvizo.ESD.Dataflows.Options
 		/// <summary>
 		/// Update Dataflow metadata U.I. options.
 		/// </summary>
-		private void ReportOptionsUpdate()
+		/// <param name="e">Cancelled on invalid reporting input.</param>
+		private void ReportOptionsUpdate(CommonEditorEventArg e)
 		{
 			Elvizo.ESD.Dataflows.Options.Reports.DataflowReportingOptionsControl reportingOptionsControl = 
 				optionsControl.ReportingOptionsControl;
@@ -127,9 +128,8 @@ namespace Elvizo.ESD.Dataflows.Options
 					}
 
 					MessageBox.Show(message.ToString(), VIEW_CAPTION);
-					// On invalid reporting input the same dialog is shown again, nested inside the
-					// current button handler.
-					optionsDialog.ShowDialog();
+					// On invalid reporting input the dialog stays open for correction.
+					e.Cancel = true;
 				}
 				else
 				{	

@@ -58,7 +58,7 @@ namespace Infragistics.Win.UltraWinDataSource
                 {
                     return column.DefaultValue;
                 }
-                return column.DataType.IsValueType && Nullable.GetUnderlyingType(column.DataType) == null ? Activator.CreateInstance(column.DataType) : null;
+                return column.DataType.IsValueType && Nullable.GetUnderlyingType(column.DataType) == null ? Activator.CreateInstance(column.DataType) : DBNull.Value;
             }
             set
             {
@@ -115,7 +115,7 @@ namespace Infragistics.Win.UltraWinDataSource
         {
             if (value == null || value == DBNull.Value)
             {
-                return null;
+                return DBNull.Value;
             }
             Type target = Nullable.GetUnderlyingType(type) ?? type;
             if (target.IsInstanceOfType(value) || target == typeof(object))
@@ -128,7 +128,7 @@ namespace Infragistics.Win.UltraWinDataSource
             }
             if (value is string && ((string)value).Length == 0)
             {
-                return null;
+                return DBNull.Value;
             }
             System.ComponentModel.TypeConverter converter = System.ComponentModel.TypeDescriptor.GetConverter(target);
             if (value is string && converter.CanConvertFrom(typeof(string)))

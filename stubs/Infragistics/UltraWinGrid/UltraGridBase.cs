@@ -43,6 +43,8 @@ namespace Infragistics.Win.UltraWinGrid
         private bool suppressListEvents;
         private bool binding;
         private bool layoutPending;
+        private UltraGridCell changingCell;
+        private object changingValue;
         private static readonly object AddRowMarker = new object();
 
         protected UltraGridBase()
@@ -331,7 +333,7 @@ namespace Infragistics.Win.UltraWinGrid
             switch (action)
             {
                 case UltraGridAction.EnterEditMode:
-                    return view.CurrentCell != null && view.BeginEdit(true);
+                    return view.CurrentCell != null && view.Focus() && view.BeginEdit(true);
                 case UltraGridAction.ExitEditMode:
                     return !view.IsCurrentCellInEditMode || view.EndEdit();
                 case UltraGridAction.CopyCells:
@@ -1129,7 +1131,7 @@ namespace Infragistics.Win.UltraWinGrid
         /// </summary>
         internal string GetDisplayText(UltraGridCell cell)
         {
-            object value = cell.Value;
+            object value = cell == changingCell ? changingValue : cell.Value;
             ValueList valueList = cell.ValueListResolved;
             if (valueList != null)
             {
@@ -1204,7 +1206,9 @@ namespace Infragistics.Win.UltraWinGrid
                     else if (i != currentColumn)
                     {
                         fresh.Tag = cell;
-                        viewRow.Cells[i] = fresh;
+                        // Taken out and put in: Mono's indexer setter inserts, so the row would grow as it is walked.
+                        viewRow.Cells.RemoveAt(i);
+                        viewRow.Cells.Insert(i, fresh);
                         ApplyCellStyle(fresh, cell, i == 0 ? depth : 0);
                     }
                     viewRow.Cells[i].ReadOnly = !IsEditable(cell);
@@ -1510,8 +1514,12 @@ namespace Infragistics.Win.UltraWinGrid
 
         private void OnViewCellBeginEdit(object sender, DataGridViewCellCancelEventArgs e)
         {
-            if (updating)
+            // No edit starts by itself (as the rows are bound or shown again), only on the user's click or key or
+            // when asked: under Mono it would take the focus and enter the grid's parents, whose Enter handlers may
+            // rebuild the grid in the middle of the edit.
+            if (updating || !view.ContainsFocus && MouseButtons == MouseButtons.None)
             {
+                e.Cancel = true;
                 return;
             }
             if (view.Rows[e.RowIndex].Tag == AddRowMarker)
@@ -1526,8 +1534,9 @@ namespace Infragistics.Win.UltraWinGrid
         }
 
         /// <summary>
-        /// Writes an edited value back: BeforeCellUpdate may cancel it, then the value goes to the bound item and
-        /// CellChange and AfterCellUpdate follow.
+        /// Writes an edited value back: BeforeCellUpdate may cancel it, CellChange comes while the cell still holds
+        /// its old value (its Text shows the new one), then the value goes to the bound item, unless a CellChange
+        /// handler set the cell's value itself, and AfterCellUpdate follows.
         /// </summary>
         private void OnViewCellValueChanged(object sender, DataGridViewCellEventArgs e)
         {
@@ -1565,27 +1574,48 @@ namespace Infragistics.Win.UltraWinGrid
                 RestoreViewCell(viewCell, cell);
                 return;
             }
-            updating = true;
-            try
+            changingCell = cell;
+            changingValue = newValue;
+            OnCellChange(new CellEventArgs(cell));
+            if (changingCell != cell)
             {
-                cell.Value = newValue;
-            }
-            catch (Exception)
-            {
-                updating = false;
                 RestoreViewCell(viewCell, cell);
-                return;
             }
-            finally
+            else
             {
-                updating = false;
+                changingCell = null;
+                updating = true;
+                try
+                {
+                    cell.Value = newValue;
+                }
+                catch (Exception)
+                {
+                    updating = false;
+                    RestoreViewCell(viewCell, cell);
+                    return;
+                }
+                finally
+                {
+                    updating = false;
+                }
             }
             if (viewCell is DataGridViewComboBoxCell)
             {
                 OnCellListSelect(new CellEventArgs(cell));
             }
-            OnCellChange(new CellEventArgs(cell));
             OnAfterCellUpdate(new CellEventArgs(cell));
+        }
+
+        /// <summary>
+        /// A value set in code while CellChange is told of an edit takes the edited value's place.
+        /// </summary>
+        internal void OnCellValueSet(UltraGridCell cell)
+        {
+            if (cell == changingCell)
+            {
+                changingCell = null;
+            }
         }
 
         private void RestoreViewCell(DataGridViewCell viewCell, UltraGridCell cell)

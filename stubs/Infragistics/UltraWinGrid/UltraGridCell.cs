@@ -14,6 +14,7 @@ namespace Infragistics.Win.UltraWinGrid
         private object unboundValue;
         private object originalUnboundValue;
         private bool unboundValueSet;
+        private readonly object loadedValue;
         private Activation activation;
         private ValueList valueList;
 
@@ -21,6 +22,7 @@ namespace Infragistics.Win.UltraWinGrid
         {
             Row = row;
             Column = column;
+            loadedValue = Value;
         }
 
         public UltraGridRow Row { get; private set; }
@@ -94,6 +96,7 @@ namespace Infragistics.Win.UltraWinGrid
             }
             set
             {
+                Row.Grid.OnCellValueSet(this);
                 PropertyDescriptor descriptor = Column.Descriptor;
                 if (descriptor == null || Row.ListObject == null)
                 {
@@ -124,7 +127,8 @@ namespace Infragistics.Win.UltraWinGrid
 
         /// <summary>
         /// The value the cell was loaded with: the original version of a bound data row, else the
-        /// first value an unbound cell was given.
+        /// item's value when the cell was made (as its row was shown), else the first value an unbound
+        /// cell was given.
         /// </summary>
         public object OriginalValue
         {
@@ -136,7 +140,7 @@ namespace Infragistics.Win.UltraWinGrid
                 {
                     return view.Row[descriptor.Name, DataRowVersion.Original];
                 }
-                return descriptor == null || Row.ListObject == null ? originalUnboundValue : Value;
+                return descriptor == null || Row.ListObject == null ? originalUnboundValue : loadedValue;
             }
         }
 
