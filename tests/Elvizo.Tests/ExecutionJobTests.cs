@@ -177,10 +177,8 @@ namespace Elvizo.Tests
         [Fact]
         public void EX2_ARunIsPausedResumedCancelledAndDeletedWithTheButtonsItsStateAllows()
         {
-            Composition composition = Start.Compose();
             // The server's runs last a minute here, so they are still running when acted on.
-            InProcessServer server = (InProcessServer)ServiceFacade.Instance;
-            typeof(ServerState).GetProperty("RunDuration").GetSetMethod(true).Invoke(server.State, new object[] { TimeSpan.FromMinutes(1) });
+            Composition composition = Start.ComposeWith(ServerState.RunSecondsSetting, "60");
             AddJob("Orders", "Read From File", "Write To File");
             AddJob("Billing", "Read From File", "Write To File");
             AddProcessFlow("Nightly", "Orders", "success");

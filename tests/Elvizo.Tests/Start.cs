@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -30,6 +31,29 @@ namespace Elvizo.Tests
             composition.MainWindow.Show();
             Application.DoEvents();
             return composition;
+        }
+
+        /// <summary>
+        /// Composes the program with one of its settings given in its configuration file, as a user
+        /// sets it; the file is as it was once the program has read it.
+        /// </summary>
+        public static Composition ComposeWith(string setting, string value)
+        {
+            Configuration configuration = ConfigurationManager.OpenMappedExeConfiguration(
+                new ExeConfigurationFileMap { ExeConfigFilename = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile }, ConfigurationUserLevel.None);
+            configuration.AppSettings.Settings.Add(setting, value);
+            configuration.Save();
+            ConfigurationManager.RefreshSection("appSettings");
+            try
+            {
+                return Compose();
+            }
+            finally
+            {
+                configuration.AppSettings.Settings.Remove(setting);
+                configuration.Save();
+                ConfigurationManager.RefreshSection("appSettings");
+            }
         }
 
         public static void AddDataflow(string id, DataflowType type)
