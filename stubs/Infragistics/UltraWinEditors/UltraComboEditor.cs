@@ -36,8 +36,6 @@ namespace Infragistics.Win.UltraWinEditors
 
         public DefaultableBoolean UseOsThemes { get; set; }
 
-        public ValueListSortStyle SortStyle { get; set; }
-
         public new ValueListItemsCollection Items
         {
             get { return items; }

@@ -53,15 +53,6 @@ namespace Infragistics.Win.UltraWinEditors
             set { ScrollBars = value; }
         }
 
-        /// <summary>
-        /// The text as the editor's value.
-        /// </summary>
-        public object Value
-        {
-            get { return Text; }
-            set { Text = value == null ? string.Empty : value.ToString(); }
-        }
-
         public void BeginInit()
         {
         }

@@ -42,19 +42,6 @@ namespace Infragistics.Win.UltraWinGrid
             return columns.IndexOf(column);
         }
 
-        public UltraGridColumn Add(string key)
-        {
-            return Add(key, key);
-        }
-
-        public UltraGridColumn Add(string key, string caption)
-        {
-            UltraGridColumn column = new UltraGridColumn(key);
-            column.Header.Caption = caption;
-            Add(column);
-            return column;
-        }
-
         public void AddRange(object[] newColumns)
         {
             foreach (object column in newColumns)

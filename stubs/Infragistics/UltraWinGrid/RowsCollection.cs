@@ -52,11 +52,6 @@ namespace Infragistics.Win.UltraWinGrid
             return rows.IndexOf(row);
         }
 
-        public bool Contains(UltraGridRow row)
-        {
-            return rows.Contains(row);
-        }
-
         /// <summary>
         /// These rows and all their descendants, only those of <paramref name="band"/> when given; group-by rows are never made.
         /// </summary>
@@ -78,21 +73,6 @@ namespace Infragistics.Win.UltraWinGrid
                 foreach (UltraGridChildBand childBand in row.ChildBands)
                 {
                     Collect(childBand.Rows, band, result);
-                }
-            }
-        }
-
-        public void ExpandAll(bool recursive)
-        {
-            foreach (UltraGridRow row in rows)
-            {
-                if (recursive)
-                {
-                    row.ExpandAll();
-                }
-                else
-                {
-                    row.Expanded = true;
                 }
             }
         }

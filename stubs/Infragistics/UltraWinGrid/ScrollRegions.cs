@@ -131,11 +131,6 @@ namespace Infragistics.Win.UltraWinGrid
             this.headers = headers;
         }
 
-        public int Count
-        {
-            get { return headers.Count; }
-        }
-
         public VisibleHeader this[int index]
         {
             get { return headers[index]; }

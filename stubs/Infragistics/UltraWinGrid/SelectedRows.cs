@@ -44,21 +44,6 @@ namespace Infragistics.Win.UltraWinGrid
             get { return rows.Count; }
         }
 
-        public UltraGridRow this[int index]
-        {
-            get { return rows[index]; }
-        }
-
-        public void Clear()
-        {
-            grid.ClearSelection();
-        }
-
-        public void Add(UltraGridRow row)
-        {
-            row.Selected = true;
-        }
-
         public IEnumerator<UltraGridRow> GetEnumerator()
         {
             return rows.GetEnumerator();

@@ -177,11 +177,6 @@ namespace Infragistics.Win.UltraWinGrid
             this.band = band;
         }
 
-        public UltraGridBand Band
-        {
-            get { return band; }
-        }
-
         protected override string DefaultCaption
         {
             get { return band.Key; }
@@ -206,11 +201,6 @@ namespace Infragistics.Win.UltraWinGrid
             get { return columns.Count; }
         }
 
-        public UltraGridColumn this[int index]
-        {
-            get { return columns[index]; }
-        }
-
         public bool Contains(UltraGridColumn column)
         {
             return columns.Contains(column);
@@ -228,16 +218,6 @@ namespace Infragistics.Win.UltraWinGrid
             column.SetSortIndicator(descending ? SortIndicator.Descending : SortIndicator.Ascending);
             band.OnSortChanged();
             return columns.IndexOf(column);
-        }
-
-        public void Clear()
-        {
-            foreach (UltraGridColumn column in columns)
-            {
-                column.SetSortIndicator(SortIndicator.None);
-            }
-            columns.Clear();
-            band.OnSortChanged();
         }
 
         /// <summary>
@@ -302,16 +282,6 @@ namespace Infragistics.Win.UltraWinGrid
         public UltraGridBand this[int index]
         {
             get { return bands[index]; }
-        }
-
-        public UltraGridBand this[string key]
-        {
-            get { return bands.Find(b => string.Equals(b.Key, key, System.StringComparison.OrdinalIgnoreCase)); }
-        }
-
-        public bool Exists(string key)
-        {
-            return this[key] != null;
         }
 
         public int IndexOf(UltraGridBand band)

@@ -119,7 +119,6 @@ namespace Infragistics.Win.UltraWinGrid
         public event RowEventHandler AfterRowInsert;
         public event BeforeExitEditModeEventHandler BeforeExitEditMode;
         public event EventHandler AfterExitEditMode;
-        public event UIElementEventHandler MouseEnterElement;
 
         #endregion
 
@@ -1438,11 +1437,6 @@ namespace Infragistics.Win.UltraWinGrid
             return indexes.Where(i => i >= 0 && i < displayed.Count && displayed[i] != null).OrderBy(i => i).Select(i => displayed[i]).ToList();
         }
 
-        internal void ClearSelection()
-        {
-            view.ClearSelection();
-        }
-
         /// <summary>
         /// Deletes rows from the bound lists after <see cref="BeforeRowsDeleted"/> agrees.
         /// </summary>
@@ -1947,15 +1941,6 @@ namespace Infragistics.Win.UltraWinGrid
             return root;
         }
 
-        internal DataGridViewRow FirstDisplayedViewRow
-        {
-            get
-            {
-                int index = view.FirstDisplayedScrollingRowIndex;
-                return index >= 0 && index < view.Rows.Count ? view.Rows[index] : null;
-            }
-        }
-
         internal List<UltraGridRow> DisplayedRows
         {
             get
@@ -2078,11 +2063,6 @@ namespace Infragistics.Win.UltraWinGrid
         protected virtual void OnAfterExitEditMode(EventArgs e)
         {
             AfterExitEditMode?.Invoke(this, e);
-        }
-
-        protected virtual void OnMouseEnterElement(UIElementEventArgs e)
-        {
-            MouseEnterElement?.Invoke(this, e);
         }
 
         #endregion

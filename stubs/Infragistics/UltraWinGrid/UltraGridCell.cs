@@ -36,11 +36,7 @@ namespace Infragistics.Win.UltraWinGrid
 
         public Appearance Appearance { get; set; } = new Appearance();
 
-        public object Tag { get; set; }
-
         public string ToolTipText { get; set; }
-
-        public bool Hidden { get; set; }
 
         public ColumnStyle Style { get; set; }
 
@@ -72,12 +68,6 @@ namespace Infragistics.Win.UltraWinGrid
         {
             get { return valueList; }
             set { valueList = value; Row.Grid.RefreshRow(Row); }
-        }
-
-        public bool Selected
-        {
-            get { return Row.Selected; }
-            set { Row.Selected = value; }
         }
 
         /// <summary>
@@ -150,14 +140,6 @@ namespace Infragistics.Win.UltraWinGrid
         public string Text
         {
             get { return Row.Grid.GetDisplayText(this); }
-        }
-
-        /// <summary>
-        /// The value the editor holds while editing; the value otherwise.
-        /// </summary>
-        public object EditorValue
-        {
-            get { return Value; }
         }
 
         internal ValueList ValueListResolved
@@ -234,11 +216,6 @@ namespace Infragistics.Win.UltraWinGrid
         internal CellsCollection(UltraGridRow row)
         {
             this.row = row;
-        }
-
-        public int Count
-        {
-            get { return row.Band.Columns.Count; }
         }
 
         public UltraGridCell this[UltraGridColumn column]

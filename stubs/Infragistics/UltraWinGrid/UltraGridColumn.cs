@@ -149,8 +149,6 @@ namespace Infragistics.Win.UltraWinGrid
 
         public DefaultableBoolean HiddenWhenGroupBy { get; set; }
 
-        public object Tag { get; set; }
-
         /// <summary>
         /// Setting Ascending or Descending sorts the band's rows by this column; None clears it.
         /// </summary>

@@ -118,7 +118,6 @@ namespace Infragistics.Win.UltraWinGrid
         public Appearance BandLabelAppearance { get; set; } = new Appearance();
         public Appearance PromptAppearance { get; set; } = new Appearance();
         public UIElementBorderStyle BorderStyle { get; set; }
-        public bool Hidden { get; set; }
     }
 
     /// <summary>
@@ -135,7 +134,6 @@ namespace Infragistics.Win.UltraWinGrid
     public class AddNewBox
     {
         public Appearance ButtonAppearance { get; set; } = new Appearance();
-        public bool Hidden { get; set; }
     }
 
     /// <summary>
@@ -145,11 +143,6 @@ namespace Infragistics.Win.UltraWinGrid
     {
         private readonly List<ValueList> lists = new List<ValueList>();
 
-        public int Count
-        {
-            get { return lists.Count; }
-        }
-
         public ValueList this[int index]
         {
             get { return lists[index]; }
@@ -158,11 +151,6 @@ namespace Infragistics.Win.UltraWinGrid
         public ValueList this[string key]
         {
             get { return lists.Find(l => l.Key == key); }
-        }
-
-        public bool Exists(string key)
-        {
-            return this[key] != null;
         }
 
         public ValueList Add(string key)
@@ -175,11 +163,6 @@ namespace Infragistics.Win.UltraWinGrid
         public void AddRange(ValueList[] newLists)
         {
             lists.AddRange(newLists);
-        }
-
-        public void Clear()
-        {
-            lists.Clear();
         }
 
         public IEnumerator<ValueList> GetEnumerator()

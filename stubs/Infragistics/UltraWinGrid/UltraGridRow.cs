@@ -82,8 +82,6 @@ namespace Infragistics.Win.UltraWinGrid
 
         public int RowSpacingBefore { get; set; }
 
-        public object Tag { get; set; }
-
         public Activation Activation
         {
             get { return activation; }
@@ -133,36 +131,6 @@ namespace Infragistics.Win.UltraWinGrid
             return false;
         }
 
-        public bool HasChild(bool excludeHidden)
-        {
-            return HasChild();
-        }
-
-        public void ExpandAll()
-        {
-            Expanded = true;
-            for (int i = 0; i < ChildBands.Count; i++)
-            {
-                foreach (UltraGridRow child in ChildBands[i].Rows)
-                {
-                    child.ExpandAll();
-                }
-            }
-        }
-
-        /// <summary>
-        /// Deletes the row's item from the bound list.
-        /// </summary>
-        public bool Delete()
-        {
-            return Delete(true);
-        }
-
-        public bool Delete(bool displayPrompt)
-        {
-            return grid.DeleteRows(new[] { this }, displayPrompt);
-        }
-
         /// <summary>
         /// Commits a pending edit of the row's item.
         /// </summary>
@@ -174,19 +142,6 @@ namespace Infragistics.Win.UltraWinGrid
                 editable.EndEdit();
             }
             return true;
-        }
-
-        /// <summary>
-        /// Shows the row's current values again.
-        /// </summary>
-        public void Refresh()
-        {
-            grid.RefreshRow(this);
-        }
-
-        public void Refresh(RefreshRow action)
-        {
-            grid.RefreshRow(this);
         }
 
         internal void SetExpandedQuietly(bool value)
@@ -211,11 +166,6 @@ namespace Infragistics.Win.UltraWinGrid
             }
         }
     }
-
-    /// <summary>
-    /// What <see cref="UltraGridRow.Refresh(RefreshRow)"/> does; all redraw the row.
-    /// </summary>
-    public enum RefreshRow { RefreshDisplay, FireInitializeRow, ReloadData }
 
     /// <summary>
     /// A row heading a group of rows with one value; the grid shows rows flat, so none are made.
@@ -243,11 +193,6 @@ namespace Infragistics.Win.UltraWinGrid
         }
 
         public UltraGridBand Band { get; private set; }
-
-        public UltraGridRow ParentRow
-        {
-            get { return parentRow; }
-        }
 
         internal bool HasRows
         {

@@ -32,11 +32,6 @@ namespace Infragistics.Win.UltraWinTree
             get { return tree ?? (parentNode == null ? null : parentNode.Control); }
         }
 
-        public UltraTreeNode ParentNode
-        {
-            get { return parentNode; }
-        }
-
         public int Count
         {
             get { return nodes.Count; }
@@ -60,24 +55,9 @@ namespace Infragistics.Win.UltraWinTree
             }
         }
 
-        public bool Exists(string key)
-        {
-            return nodes.Exists(n => n.Key == key);
-        }
-
         public int IndexOf(UltraTreeNode node)
         {
             return nodes.IndexOf(node);
-        }
-
-        public bool Contains(UltraTreeNode node)
-        {
-            return nodes.Contains(node);
-        }
-
-        public UltraTreeNode Add(string key)
-        {
-            return Add(new UltraTreeNode(key, key));
         }
 
         public UltraTreeNode Add(string key, string text)

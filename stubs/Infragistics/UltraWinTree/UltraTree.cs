@@ -139,10 +139,6 @@ namespace Infragistics.Win.UltraWinTree
 
         public DefaultableBoolean UseOsThemes { get; set; }
 
-        public Appearance Appearance { get; set; } = new Appearance();
-
-        public UIElementBorderStyle BorderStyle { get; set; }
-
         public override bool AllowDrop
         {
             get { return base.AllowDrop; }
@@ -170,16 +166,6 @@ namespace Infragistics.Win.UltraWinTree
             }
         }
 
-        public void BeginUpdate()
-        {
-            view.BeginUpdate();
-        }
-
-        public void EndUpdate()
-        {
-            view.EndUpdate();
-        }
-
         /// <summary>
         /// The node at a point of the tree's client area, or null.
         /// </summary>
@@ -199,14 +185,6 @@ namespace Infragistics.Win.UltraWinTree
             foreach (UltraTreeNode node in nodes)
             {
                 node.ExpandAll(ExpandAllType.Always);
-            }
-        }
-
-        public void ExpandAll(ExpandAllType expandType)
-        {
-            foreach (UltraTreeNode node in nodes)
-            {
-                node.ExpandAll(expandType);
             }
         }
 

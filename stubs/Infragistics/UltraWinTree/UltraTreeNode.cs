@@ -22,11 +22,6 @@ namespace Infragistics.Win.UltraWinTree
         {
         }
 
-        public UltraTreeNode(string key)
-            : this(key, key)
-        {
-        }
-
         public UltraTreeNode(string key, string text)
         {
             Key = key;
@@ -83,11 +78,6 @@ namespace Infragistics.Win.UltraWinTree
             get { return ParentNodesCollection == null ? -1 : ParentNodesCollection.IndexOf(this); }
         }
 
-        public int Level
-        {
-            get { return Parent == null ? 0 : Parent.Level + 1; }
-        }
-
         /// <summary>
         /// This node's own settings; unset ones come from the tree's.
         /// </summary>
@@ -119,8 +109,6 @@ namespace Infragistics.Win.UltraWinTree
                 return image ?? Appearance.ImageResolved;
             }
         }
-
-        public bool Enabled { get; set; } = true;
 
         /// <summary>
         /// False hides the node (and its children) from the tree.
@@ -204,11 +192,6 @@ namespace Infragistics.Win.UltraWinTree
             }
         }
 
-        public bool IsActive
-        {
-            get { return Control != null && Control.ActiveNode == this; }
-        }
-
         public bool IsEditing
         {
             get { return ViewNode != null && ViewNode.IsEditing; }
@@ -240,11 +223,6 @@ namespace Infragistics.Win.UltraWinTree
             }
         }
 
-        public void ExpandAll()
-        {
-            ExpandAll(ExpandAllType.Always);
-        }
-
         /// <summary>
         /// Expands this node and its descendants (with OnlyNodesWithChildren, only those having children).
         /// </summary>
@@ -257,14 +235,6 @@ namespace Infragistics.Win.UltraWinTree
             foreach (UltraTreeNode child in nodes)
             {
                 child.ExpandAll(expandType);
-            }
-        }
-
-        public void Remove()
-        {
-            if (ParentNodesCollection != null)
-            {
-                ParentNodesCollection.Remove(this);
             }
         }
 

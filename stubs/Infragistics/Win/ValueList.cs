@@ -97,8 +97,6 @@ namespace Infragistics.Win
             set { displayText = value; }
         }
 
-        public object Tag { get; set; }
-
         /// <summary>
         /// Resource files name the properties to apply here; kept only.
         /// </summary>
