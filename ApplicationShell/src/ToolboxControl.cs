@@ -36,11 +36,6 @@ namespace Elvizo.ESD.ApplicationShell
         private readonly EventHelper eventHelper;
         private StringCollection hiddenNames = new StringCollection();
 
-        public ToolboxControl(StageInfoMap stageInfoMap, ReportInfoMap reportInfoMap, IEventMediator eventMediator)
-            : this(stageInfoMap, reportInfoMap, null, eventMediator)
-        {
-        }
-
         /// <summary>
         /// A toolbox that lists the activities too; the activity catalog reloads itself on a
         /// refresh, so it is made (and listening) before the toolbox.

@@ -43,15 +43,6 @@ namespace Common.Applications.Analysis
         /// </summary>
         public ListView JobList { get; set; }
 
-        /// <summary>
-        /// Milliseconds between two readings of the jobs still running.
-        /// </summary>
-        public int RefreshInterval
-        {
-            get { return refreshTimer.Interval; }
-            set { refreshTimer.Interval = value; }
-        }
-
         public DockablePaneBase AnalysisPane
         {
             set { analysisPane = value; }
