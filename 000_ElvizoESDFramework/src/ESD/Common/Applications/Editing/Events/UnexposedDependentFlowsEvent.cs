@@ -10,8 +10,6 @@ namespace Elvizo.ESD.Common.Applications.Editing.Events
     /// </summary>
     public class UnexposedDependentFlowsEvent : AbstractEvent
     {
-        private readonly ArrayList flows;
-
         /// <summary>
         /// A null list throws.
         /// </summary>
@@ -19,8 +17,6 @@ namespace Elvizo.ESD.Common.Applications.Editing.Events
         {
             if (unexposedFlows == null)
                 throw new ArgumentNullException("unexposedFlows");
-
-            flows = unexposedFlows;
         }
     }
 }
