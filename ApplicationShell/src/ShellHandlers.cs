@@ -205,6 +205,12 @@ namespace Elvizo.ESD.ApplicationShell
             {
                 composition.MainWindow.ActiveControl = editors;
             }
+            // Mono's tab control neither shows nor announces the tab that takes the place of a removed
+            // selected one: that tab is selected first, as a click on it does.
+            if (editors.SelectedTab == page && editors.SelectedIndex < editors.TabCount - 1)
+            {
+                editors.SelectedIndex++;
+            }
             editors.TabPages.Remove(page);
             context.Dispose();
             page.Dispose();

@@ -104,17 +104,27 @@ namespace Elvizo.Tests
         {
             Composition composition = Start.Compose();
             Start.AddDataflow("Orders", DataflowType.JOB);
-            Start.AddDataflow("Customers", DataflowType.JOB);
+            ServiceFacade.Instance.DataFlowService.AddDataflow(new DataflowDefinition
+            {
+                ID = "Customers",
+                type = DataflowType.JOB,
+                stages = new StageDefinitionCollection { new StageDefinition { id = "a", label = "Lines", stageName = "Read From File" } }
+            });
             composition.EventMediator.FireEvent(new RefreshEvent());
             Start.Act(Start.Node(composition, "Orders"), "DataflowOpen");
+            Start.Act(Start.Node(composition, "Customers"), "DataflowOpen");
+            composition.MainWindow.Editors.SelectedIndex = 0;
 
             using (ModalAnswer answer = new ModalAnswer(form => ModalAnswer.Close(form, DialogResult.Yes)))
             {
                 Start.Act(Start.Node(composition, "Orders"), "DataflowDelete");
                 Assert.NotEmpty(answer.Seen);
             }
-            // The deleted flow's editor is closed.
-            Assert.Empty(composition.MainWindow.Editors.TabPages);
+            // The deleted flow's editor is closed; the other one is shown, and the outline lists its nodes.
+            TabPage left = composition.MainWindow.Editors.TabPages.Cast<TabPage>().Single();
+            Assert.True(left.Visible);
+            Assert.Equal("Customers", composition.Shell.ActiveEditingContext.FlowID);
+            Assert.Equal(new[] { "Lines" }, composition.DocumentTree.Tree.Nodes.Cast<TreeNode>().Select(node => node.Text).ToArray());
 
             Assert.False(ServiceFacade.Instance.DataFlowService.DataflowExists("Orders"));
             Assert.True(ServiceFacade.Instance.DataFlowService.DataflowExists("Customers"));

@@ -46,7 +46,7 @@ namespace Infragistics.Win.UltraWinTree
             view.AfterExpand += (s, e) => SetExpanded(e.Node, true);
             view.MouseMove += OnViewMouseMove;
             view.MouseLeave += (s, e) => { SetHoverNode(null); OnMouseLeave(e); };
-            view.MouseDown += (s, e) => OnMouseDown(e);
+            view.MouseDown += OnViewMouseDown;
             view.MouseUp += (s, e) => OnMouseUp(e);
             view.MouseClick += (s, e) => OnMouseClick(e);
             view.MouseDoubleClick += (s, e) => OnMouseDoubleClick(e);
@@ -654,9 +654,31 @@ namespace Infragistics.Win.UltraWinTree
 
         #region mouse
 
+        /// <summary>
+        /// Selects a node pressed with the left button at once, as the tree does, so that a drag started from it
+        /// carries it: the TreeView selects only when the button is let go, which a drag never reaches. A node
+        /// already selected stays as it is, so a drag carries the whole selection.
+        /// </summary>
+        private void OnViewMouseDown(object sender, MouseEventArgs e)
+        {
+            TreeViewHitTestInfo hit = view.HitTest(e.X, e.Y);
+            if (e.Button == MouseButtons.Left && (hit.Location == TreeViewHitTestLocations.Label || hit.Location == TreeViewHitTestLocations.Image)
+                && !selection.Contains(hit.Node.Tag as UltraTreeNode))
+            {
+                view.SelectedNode = hit.Node;
+            }
+            OnMouseDown(e);
+        }
+
         private void OnViewMouseMove(object sender, MouseEventArgs e)
         {
             SetHoverNode(GetNodeFromPoint(e.X, e.Y));
+            // The TreeView opens the label edit as soon as the focused node is pressed; moving with the button held
+            // drags the node instead, so the edit ends first, as leaving it does.
+            if (e.Button == MouseButtons.Left && view.SelectedNode != null && view.SelectedNode.IsEditing)
+            {
+                view.SelectedNode.EndEdit(false);
+            }
             OnMouseMove(e);
         }
 
