@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Windows.Forms;
 
 using Elvizo.ESD.ApplicationShell.Events.Framework;
@@ -8,8 +9,8 @@ using Elvizo.ESD.Managers.Views;
 namespace Elvizo.ESD.ApplicationShell
 {
     /// <summary>
-    /// The outline of the flow in the active editor: its nodes by name, kept current by the
-    /// document events the dataflow controller raises.
+    /// The outline of the flow the active editor shows: its nodes and reports by name, kept
+    /// current by the document events the dataflow controller raises.
     /// </summary>
     public class DocumentTreeControl : UserControl
     {
@@ -26,6 +27,7 @@ namespace Elvizo.ESD.ApplicationShell
             eventHelper = new EventHelper(new IEventSubscription[]
             {
                 new EventSubscription(typeof(UpdateDocumentTreeEvent), OnUpdateDocumentTree),
+                new EventSubscription(typeof(UpdateEmbeddedTreeEvent), e => OnUpdateDocumentTree(new UpdateDocumentTreeEvent(((UpdateEmbeddedTreeEvent)e).Controller))),
                 new EventSubscription(typeof(EmbeddedFlowConvertedEvent), OnEmbeddedFlowConverted),
                 new EventSubscription(typeof(DocumentNodeAddedEvent), OnDocumentNodeAdded),
                 new EventSubscription(typeof(DocumentNodeDeletedEvent), OnDocumentNodeDeleted),
@@ -47,7 +49,7 @@ namespace Elvizo.ESD.ApplicationShell
         private void OnUpdateDocumentTree(IApplicationEvent applicationEvent)
         {
             UpdateDocumentTreeEvent update = (UpdateDocumentTreeEvent)applicationEvent;
-            var controller = update.Controller ?? (update.EditingContext != null ? update.EditingContext.DataflowController : null);
+            var controller = update.Controller ?? (update.EditingContext != null ? update.EditingContext.GetSelectedFlowController() : null);
             // A flow that is not on screen, such as one being built for an embedded flow, leaves
             // the outline as it is.
             if (controller == null || controller.Dataflow == null || controller.Canvas == null || controller.Canvas.Parent == null)
@@ -57,7 +59,7 @@ namespace Elvizo.ESD.ApplicationShell
             shown = controller;
             tree.BeginUpdate();
             tree.Nodes.Clear();
-            foreach (IDataflowNode node in controller.Dataflow.Structure.Nodes)
+            foreach (IDataflowNode node in controller.Dataflow.Structure.Nodes.Concat(controller.Dataflow.Reports.Nodes))
             {
                 tree.Nodes.Add(node.Name, node.Name);
             }

@@ -1,4 +1,3 @@
-using System.Linq;
 using System.Windows.Forms;
 
 using Infragistics.Win.UltraWinDock;
@@ -12,7 +11,7 @@ using Elvizo.ESD.Common.Applications.Dataflows.Events;
 using Elvizo.ESD.Common.Applications.Editing;
 using Elvizo.ESD.Common.Applications.ProcessFlows.Editing;
 using Elvizo.ESD.Common.Applications.ProcessFlows.Editing.Saving;
-using Elvizo.ESD.ClientInterfaces;
+using Elvizo.ESD.Managers.Views;
 
 using DataflowType = Elvizo.ESD.Dataflows.DataflowType;
 
@@ -73,8 +72,8 @@ namespace Elvizo.ESD.ApplicationShell
             {
                 return;
             }
-            DataflowController controller = context.DataflowController;
-            IDataflowNode node = controller.Dataflow.Structure.Nodes.Cast<IDataflowNode>().FirstOrDefault(n => n.Name == e.Node.Name);
+            DataflowController controller = context.GetSelectedFlowController();
+            IViewable node = controller.FindNodeByPath(e.Node.Name);
             if (node != null)
             {
                 composition.EventMediator.FireEvent(new FindDataflowObjectOnCanvasEvent(controller.Dataflow.Metadata.ID, node.ID));

@@ -173,6 +173,7 @@ namespace Elvizo.Tests
             context.DataflowController.Canvas.PointClicked = new Point(300, 300);
             CanvasMenu(context, "PasteAsSource");
             Assert.Equal(4, context.DataflowController.Dataflow.Structure.Nodes.OfType<Stage>().Count());
+            Assert.Contains("Read From File", composition.DocumentTree.Tree.Nodes.Cast<TreeNode>().Select(n => n.Text));
         }
 
         [Fact]
@@ -299,6 +300,8 @@ namespace Elvizo.Tests
             }
 
             Assert.Equal(DataflowType.Service, context.DataflowType);
+            // The toolbox offers what a Service takes at once.
+            Assert.Contains("Input", composition.Toolbox.Tree.Nodes.Cast<TreeNode>().SelectMany(g => g.Nodes.Cast<TreeNode>()).Select(n => n.Text));
             Assert.Empty(context.DataflowController.Canvas.CanvasObjects.OfType<CanvasNode>().Where(n => n.Text == "Record_Listing"));
             Assert.Empty(context.DataflowController.Dataflow.Reports.Nodes);
             Assert.DoesNotContain(report.Text, composition.DocumentTree.Tree.Nodes.Cast<TreeNode>().Select(n => n.Text));
@@ -464,6 +467,41 @@ namespace Elvizo.Tests
             Assert.Empty(outline.Nodes);
             composition.MainWindow.Editors.SelectedIndex = 0;
             Assert.Single(outline.Nodes);
+        }
+
+        [Fact]
+        public void OT3_TheOutlineListsAReopenedFlowsReportsAndTheEmbeddedFlowOnScreen()
+        {
+            DataflowEditingContext context = NewJob();
+            CanvasNode writer = Drop(context, "Write To File", 300, 40);
+            Link(context, Drop(context, "Read From File", 40, 40), writer);
+            Drop(context, "Record Listing", 300, 200);
+            using (new ModalAnswer(dialog => Name(dialog, "Writing")))
+            {
+                Menu(context, writer, "CreateEmbeddedFlow");
+            }
+            using (new ModalAnswer(dialog => Name(dialog, "Orders")))
+            {
+                composition.Shell.SaveActiveEditor();
+            }
+            composition.Shell.CloseActiveEditor();
+            composition.EventMediator.FireEvent(new OpenDataflowEvent("Orders"));
+            DataflowEditingContext reopened = (DataflowEditingContext)composition.Shell.ActiveEditingContext;
+            TreeView outline = composition.DocumentTree.Tree;
+            Func<string[]> listed = () => outline.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray();
+            Assert.Equal(new[] { "Read From File", "Record_Listing", "Writing" }, listed());
+            // The report picked is the one the Delete key takes.
+            outline.SelectedNode = outline.Nodes["Record_Listing"];
+            RuleTestDialogs.Answer(() => Key(reopened, Keys.Delete));
+            Assert.Empty(reopened.DataflowController.Dataflow.Reports.Nodes);
+
+            // Inside the embedded flow the outline lists its nodes, and picking finds them there.
+            Menu(reopened, reopened.DataflowController.Canvas.CanvasObjects.OfType<CanvasNode>().Single(n => n.Text == "Writing"), "EditEmbeddedFlow");
+            CanvasControl inside = Start.Descendants(composition.MainWindow.Editors.SelectedTab).OfType<CanvasControl>().Single();
+            Assert.Equal(inside.CanvasObjects.OfType<CanvasNode>().Select(n => n.Text).OrderBy(n => n), listed());
+            outline.SelectedNode = outline.Nodes["Write To File"];
+            RuleTestDialogs.Answer(() => Protected(inside.Controls.OfType<DiagramView>().Single(), "OnKeyDown", new KeyEventArgs(Keys.Delete)));
+            Assert.DoesNotContain("Write To File", inside.CanvasObjects.OfType<CanvasNode>().Select(n => n.Text));
         }
 
         private DataflowEditingContext NewJob()

@@ -472,6 +472,35 @@ namespace Elvizo.Tests
         }
 
         [Fact]
+        public void OP9_TickingAnotherStageLeavesOnlyItTickedAndCancelPutsBackTheTickTheDialogOpenedWith()
+        {
+            Composition composition = Start.Compose();
+            DataflowEditingContext editor = OpenNew(composition, "Orders", DataflowType.JOB);
+            Drop(editor, new StageSpec("dbsink"));
+            Drop(editor, new StageSpec("dbsink"));
+            CanvasNode report = Drop(editor, new ReportSpec("Record Listing"));
+            Action open = () => composition.EventMediator.FireEvent(new ObjectDoubleClickedEvent(editor.DataflowController.Canvas.ID, report));
+            int[] ticked = null, reverted = null;
+
+            Answer(open, Step<DataflowNodeViewerControl>(dialog =>
+            {
+                Find<CheckedListBox>(dialog, "stageCheckedListBox").SetItemChecked(0, true);
+                Press(dialog, "OK");
+            }));
+            Answer(open, Step<DataflowNodeViewerControl>(dialog =>
+            {
+                CheckedListBox stages = Find<CheckedListBox>(dialog, "stageCheckedListBox");
+                stages.SetItemChecked(1, true);
+                ticked = stages.CheckedIndices.Cast<int>().ToArray();
+                Press(dialog, "Cancel");
+                reverted = stages.CheckedIndices.Cast<int>().ToArray();
+            }));
+
+            Assert.Equal(new[] { 1 }, ticked);
+            Assert.Equal(new[] { 0 }, reverted);
+        }
+
+        [Fact]
         public void IN1_InspectionPointIsAddedRenamedAndRemovedFromTheChannelMenu()
         {
             Composition composition = Start.Compose();

@@ -221,7 +221,7 @@ namespace Elvizo.ESD.Dataflows.Reports.Views
                 // Unchecking here raises ItemCheck, so the view is marked dirty even though its
                 // state is being put back.
                 CheckedListBox.CheckedIndexCollection checkItems = reportControl.StageCheckedListBox.CheckedIndices;
-                foreach (int i in checkItems)
+                foreach (int i in checkItems.Cast<int>().ToArray())
                 {
                     reportControl.StageCheckedListBox.SetItemChecked(i, false);
                 }
@@ -452,7 +452,7 @@ namespace Elvizo.ESD.Dataflows.Reports.Views
             reportControl.StageCheckedListBox.ItemCheck -= OnStageCheckedListBoxItemCheck;
 
             // uncheck all the check items
-            foreach (int index in indices)
+            foreach (int index in indices.Cast<int>().ToArray())
             {
                 reportControl.StageCheckedListBox.SetItemChecked(index, false);
             }
@@ -583,6 +583,7 @@ namespace Elvizo.ESD.Dataflows.Reports.Views
             // This snapshot is used later by SaveSelectedStage, so stages added afterwards through
             // the added event are not in it.
             allStages = reportModel.Dataflow.Structure.Nodes;
+            reportControl.StageCheckedListBox.ItemCheck -= OnStageCheckedListBoxItemCheck;
 
             foreach (IDataflowNode node in allStages)
             {

@@ -844,6 +844,7 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing
                 SetServiceExposures(metadata);
 
                 DataflowContextState.SetState(ChangeTypes.DataflowType);
+                _embeddedFlowEditingContext.OnGainedFocus();
             }
         }
 

@@ -511,6 +511,7 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.Clipboard
                 stageToPaste = CopyAsSource(newStage, copiedCanvasNode);
                 CanvasNode node = stageCopier.CopyCanvasNode(stageToPaste, copiedCanvasNode, controller.Canvas, controller, point, false);
                 stageCopier.AddStage(controller, node, stageToPaste);
+                controller.FireDocumentNodeAddedEvent(stageToPaste);
                 if (PastedStages == null)
                 {
                     PastedStages = new List<Stage>();
@@ -540,6 +541,7 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.Clipboard
                 stageToPaste = CopyAsSink(newStage, copiedCanvasNode);
                 CanvasNode node = stageCopier.CopyCanvasNode(stageToPaste, copiedCanvasNode, controller.Canvas, controller, point, false);
                 stageCopier.AddStage(controller, node, stageToPaste);
+                controller.FireDocumentNodeAddedEvent(stageToPaste);
                 if (PastedStages == null)
                 {
                     PastedStages = new List<Stage>();

@@ -31,7 +31,7 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.Operators
             bool refresh = false;
             FindDataflowObjectOnCanvasEvent findObjectEvent = applicationEvent as FindDataflowObjectOnCanvasEvent;
             // Unknown ids, or model objects not shown on the canvas, are silently ignored.
-            object modelObject = controller.Dataflow.Structure.FindObjectByID(findObjectEvent.ObjectID);
+            object modelObject = controller.Dataflow.Structure.FindObjectByID(findObjectEvent.ObjectID) ?? controller.Dataflow.Reports.FindNodeByID(findObjectEvent.ObjectID);
             if (modelObject != null)
             {
                 ICanvasObject canvasObject = controller.ModelViewAssociation.GetAssociatedCanvasObject(modelObject);
