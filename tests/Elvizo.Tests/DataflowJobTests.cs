@@ -20,6 +20,7 @@ using Elvizo.ESD.Controls.Canvas.Objects;
 using Elvizo.ESD.Dataflows;
 using Elvizo.ESD.Dataflows.Events.Versioning;
 using Elvizo.ESD.Dataflows.Stages;
+using Elvizo.ESD.Dataflows.Stages.Models;
 using Elvizo.ESD.Managers.Views;
 using Elvizo.ESD.SAL;
 using Elvizo.ESDCommonUI;
@@ -185,6 +186,7 @@ namespace Elvizo.Tests
             CanvasNode writer = Drop(context, "Write To File", 300, 40);
             Link(context, reader, writer);
             DataflowController controller = context.DataflowController;
+            ((IStageOptionsModel)((Stage)Model(context, writer)).Model).OptionValues["file"] = "orders.csv";
 
             controller.Canvas.SetSelection(reader, false);
             controller.Canvas.SetSelection(writer, true);
@@ -195,6 +197,8 @@ namespace Elvizo.Tests
             }
             Stage embedded = Assert.Single(controller.Dataflow.Structure.Nodes.OfType<Stage>());
             Assert.Equal(new[] { "Lookup" }, composition.DocumentTree.Tree.Nodes.Cast<TreeNode>().Select(n => n.Text));
+            // The stage keeps its option values inside.
+            Assert.Equal("orders.csv", ((IStageOptionsModel)embedded.ChildDataflow.Structure.FindStageByName("Write To File").Model).OptionValues["file"]);
             ICanvasObject embeddedNode = controller.ModelViewAssociation.GetAssociatedCanvasObject(embedded);
             Menu(context, embeddedNode, "EditEmbeddedFlow");
             CanvasControl shown = Start.Descendants(composition.MainWindow.Editors.SelectedTab).OfType<CanvasControl>().Single();
@@ -213,6 +217,26 @@ namespace Elvizo.Tests
             Assert.Contains("Read From File", after);
             Assert.Contains("Write To File", after);
             Assert.DoesNotContain(embedded.Name, after);
+        }
+
+        [Fact]
+        public void DE7_InputRenamedInTheEmbeddedFlowOfANewFlowRenamesThePortOfItsStage()
+        {
+            DataflowEditingContext context = NewJob();
+            CanvasNode writer = Drop(context, "Write To File", 300, 40);
+            Link(context, Drop(context, "Read From File", 40, 40), writer);
+            using (new ModalAnswer(dialog => Name(dialog, "Writing")))
+            {
+                Menu(context, writer, "CreateEmbeddedFlow");
+            }
+            Stage embedded = context.DataflowController.Dataflow.Structure.FindStageByName("Writing");
+            Menu(context, context.DataflowController.ModelViewAssociation.GetAssociatedCanvasObject(embedded), "EditEmbeddedFlow");
+            CanvasControl inside = Start.Descendants(composition.MainWindow.Editors.SelectedTab).OfType<CanvasControl>().Single();
+            CanvasNode input = inside.CanvasObjects.OfType<CanvasNode>().Single(node => node.Text != "Write To File");
+
+            composition.EventMediator.FireEvent(new ObjectRenamedEvent(inside.ID, input, input.Text, "Orders"));
+
+            Assert.Equal("Orders", Assert.Single(embedded.InputPorts).Name);
         }
 
         [Fact]

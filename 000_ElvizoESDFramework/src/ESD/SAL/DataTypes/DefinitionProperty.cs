@@ -1,5 +1,6 @@
 using System;
 using System.Xml.Serialization;
+using Elvizo.ESD.ClientInterfaces;
 
 namespace Elvizo.ESD.SAL.DataTypes
 {
@@ -7,7 +8,7 @@ namespace Elvizo.ESD.SAL.DataTypes
     /// A named value stored with a definition (a property, an option value or a report parameter).
     /// </summary>
     [Serializable]
-    public class DefinitionProperty
+    public class DefinitionProperty : IProperty
     {
         /// <summary>
         /// The property's name.

@@ -379,13 +379,12 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing
                         outputName += " " + (tempIndex + 1);
                     }
                     var outputNode = CreateOutputNode(outputName, port, controller.Dataflow, oldPort);
-                    // The node's Name is replaced by a generated label, while the canvas text
-                    // keeps outputName.
+                    // The node's Name is replaced by a generated label, which the canvas shows too.
                     outputNode.Name = controller.GenerateStageLabel(outputNode);
                     var link = AddOutputLinkToModel(controller, outputNode, port);
                     var x = stageNode.Location.X + XWidth;
                     var y = stageNode.Location.Y + YHeight * portIndex;
-                    var canvasNode = CreateBuiltInCanvasNode(outputName, x, y, outputNode.StagePainter, false, controller.Canvas);
+                    var canvasNode = CreateBuiltInCanvasNode(outputNode.Name, x, y, outputNode.StagePainter, false, controller.Canvas);
                     StageCopier.AddNodeToCanvas(controller, canvasNode, outputNode);
                     // portIndex counts every output port, not just those that got an endpoint, so
                     // it matches the stage node's canvas port order.
@@ -450,7 +449,7 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing
                     // measured from YStart. Only Y is corrected here, not X.
                     if (y < 0) { y = YStart + YHeight*portIndex; }
 
-                    var canvasNode = CreateBuiltInCanvasNode(inputName, x, y, inputNode.StagePainter, true, controller.Canvas);
+                    var canvasNode = CreateBuiltInCanvasNode(inputNode.Name, x, y, inputNode.StagePainter, true, controller.Canvas);
                     StageCopier.AddNodeToCanvas(controller, canvasNode, inputNode);
                     // The new input's single output port is linked to the stage's input port at
                     // the same position as the model port.

@@ -568,9 +568,10 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.EmbeddedFlow
                 return;
             }
 
-            // This assumes an ancestor controller is cached. A null result here would throw on the
-            // next line, because no fallback is applied.
-            var parentFlowController = GetParentFlowController(builtInRenamedEvent.EmbeddedFlowName, controller.Parentflow);
+            // The root controller is used when the ancestor is not cached under an ID, as for a
+            // new flow, whose ID is still empty.
+            var parentFlowController = GetParentFlowController(builtInRenamedEvent.EmbeddedFlowName, controller.Parentflow)
+                                       ?? DataflowController;
             // get the embedded flow stage in the parent flow
             var stage = parentFlowController.Dataflow.Structure.FindStageByName(controller.FlowID);
             if (stage == null)
