@@ -51,7 +51,8 @@ namespace Elvizo.Tests
             finally
             {
                 configuration.AppSettings.Settings.Remove(setting);
-                configuration.Save();
+                // Mono saves a removal only when the whole file is written.
+                configuration.Save(ConfigurationSaveMode.Full);
                 ConfigurationManager.RefreshSection("appSettings");
             }
         }
