@@ -19,7 +19,8 @@ namespace Elvizo.ESD.ApplicationShell
     /// <summary>
     /// Versions and exposure, which the parts leave to the shell: AddVersionEvent records the
     /// stored flow as a version with its comment on the server; VersionExposeToggleEvent exposes the
-    /// version's flow when the server finds it valid, or takes an exposed one back;
+    /// version's flow when the server finds it valid, or takes an exposed one back once its
+    /// dependents allow it;
     /// ExposeToggleEvent exposes the active editor's flow by saving
     /// it with Expose, or takes an exposed one back once its dependents allow it.
     /// </summary>
@@ -63,6 +64,11 @@ namespace Elvizo.ESD.ApplicationShell
             // A save with Expose asks for exposure; a version's toggle takes an exposed flow back.
             bool expose = toggle.Version == null
                 || !(dataflow ? services.DataFlowService.IsExposed(flowId) : services.ProcessflowService.GetDefinition(flowId).Exposed);
+            if (!expose && dataflow && !composition.Get<DataflowSaveHelper>("DataflowSaveHelper").CanUnExpose(flowId, ChangeTypes.Exposed))
+            {
+                toggle.Exposed = true;
+                return;
+            }
             ValidationResults results = !expose ? new ValidationResults { Success = true }
                 : dataflow ? services.DataFlowService.ValidateDataflowDefinition(services.DataFlowService.GetDataflow(flowId))
                 : services.ProcessflowService.ValidateProcessFlowDefinition(services.ProcessflowService.GetDefinition(flowId));

@@ -409,11 +409,33 @@ namespace Elvizo.Tests
         }
 
         [Fact]
+        public void OT1_AVersionsToggleKeepsAFlowOthersUseExposedWhenTheUserCancels()
+        {
+            Start.AddDataflow("Customers", Elvizo.ESD.SAL.DataTypes.DataflowType.SUBFLOW);
+            AddVersionEvent add = new AddVersionEvent(ServiceFacade.Instance.DataFlowService.GetDataflow("Customers"), "Shared");
+            composition.EventMediator.FireEvent(add);
+            composition.EventMediator.FireEvent(new VersionExposeToggleEvent(add.Version, true));
+            ServiceFacade.Instance.DataFlowService.AddDataflow(new Elvizo.ESD.SAL.DataTypes.DataflowDefinition
+            {
+                ID = "Orders",
+                stages = new Elvizo.ESD.SAL.DataTypes.StageDefinitionCollection { new Elvizo.ESD.SAL.DataTypes.StageDefinition { stageName = "Customers" } }
+            });
+
+            using (ModalAnswer answer = new ModalAnswer(dialog => Press(dialog, "Cancel")))
+            {
+                composition.EventMediator.FireEvent(new VersionExposeToggleEvent(add.Version, true));
+                Assert.Single(answer.Seen);
+            }
+
+            Assert.True(ServiceFacade.Instance.DataFlowService.IsExposed("Customers"));
+        }
+
+        [Fact]
         public void OT2_ExposeThenUnexposeOnceTheUserAcceptsTheDependents()
         {
             composition.EventMediator.FireEvent(new NewSubflowEvent());
-            // A new flow is named first; the box to expose it is ticked.
-            using (new ModalAnswer(dialog => (Start.Descendants(dialog).OfType<CheckBox>().Single().Checked = true) && Name(dialog, "Lookup")))
+            // A new flow is named first; the box to expose it starts ticked.
+            using (new ModalAnswer(dialog => Name(dialog, "Lookup")))
             {
                 composition.EventMediator.FireEvent(new ExposeToggleEvent());
             }
@@ -442,6 +464,35 @@ namespace Elvizo.Tests
             Assert.Contains("({0}) Label Added/Removed", changes);
             Assert.Contains("The change will result in the following incompatible break(s) or isolation(s):", changes);
             Assert.False(ServiceFacade.Instance.DataFlowService.IsExposed("Lookup"));
+        }
+
+        [Fact]
+        public void OT2_AJobUsingASubflowTakenBackWarnsOnceOnFocusAndKeepsItsStage()
+        {
+            DataflowEditingContext job = NewJob();
+            Link(job, Drop(job, "Read From File", 40, 40), Drop(job, "Write To File", 300, 40));
+            using (new ModalAnswer(dialog => Name(dialog, "Writer")))
+            {
+                Menu(job, job.DataflowController.Canvas.CanvasObjects.OfType<CanvasNode>().Single(n => n.Text == "Write To File"), "ReusableStage");
+            }
+            using (new ModalAnswer(dialog => Name(dialog, "Orders")))
+            {
+                composition.Shell.SaveActiveEditor();
+            }
+            Stage stage = job.DataflowController.Dataflow.Structure.Nodes.OfType<Stage>().Single(s => s.StageMetadata.IsSubflow);
+            Menu(job, job.DataflowController.ModelViewAssociation.GetAssociatedCanvasObject(stage), "EditSubflow");
+
+            using (ModalAnswer answer = new ModalAnswer(dialog => Press(dialog, "OK")))
+            {
+                composition.EventMediator.FireEvent(new ExposeToggleEvent());
+                composition.MainWindow.Editors.SelectedIndex = 0;
+                composition.MainWindow.Editors.SelectedIndex = 1;
+                composition.MainWindow.Editors.SelectedIndex = 0;
+                Assert.Equal(2, answer.Seen.Count);
+            }
+
+            Assert.True(stage.IsEmptyDescriptor);
+            Assert.Single(stage.InputPorts);
         }
 
         [Fact]

@@ -88,6 +88,19 @@ namespace Elvizo.Tests
             Assert.Equal(new DateTime(2026, 3, 4, 10, 0, 0), filter.FilterValue);
         }
 
+        [Fact]
+        public void BetweenPickedAfterALaterStartWarnsAndKeepsItsEndAtTomorrow()
+        {
+            FilterControl filter = NewFilter("started");
+            filter.FilterLogicComboEditorValue = FilterControl.GreaterThanOp;
+            filter.FilterDateTimeControlText = DateTime.Today.AddDays(5).ToString("yyyy-MM-dd HH:mm:ss");
+
+            List<string> shown = RuleTestDialogs.Answer(() => filter.FilterLogicComboEditorValue = FilterControl.IsBetweenOp);
+
+            Assert.Single(shown);
+            Assert.Equal(DateTime.Today.AddDays(1), filter.FilterValue2);
+        }
+
         private static FilterControl NewFilter(string column)
         {
             FilterControl filter = new FilterControl { DateTimeColumnKeys = new StringCollection { "Started", "Finished" } };

@@ -200,7 +200,7 @@ namespace Elvizo.Tests
         }
 
         [Fact]
-        public void OP6_DoubleClickedStageIsConfiguredInTheNodeDialogAndKeepsItsOptionValue()
+        public void OP6_DoubleClickedStageIsConfiguredInTheNodeDialogAndKeepsItsOptionValueAndRouting()
         {
             Composition composition = Start.Compose();
             DataflowEditingContext editor = OpenNew(composition, "Orders", DataflowType.JOB);
@@ -216,14 +216,16 @@ namespace Elvizo.Tests
                     DataGridView grid = Start.Descendants(dialog).OfType<DataGridView>().First();
                     DataGridViewRow file = grid.Rows.Cast<DataGridViewRow>().First(row => (string)row.Tag == "file");
                     file.Cells[1].Value = "orders.csv";
-                    // The stage's routing: the server's remote server is offered.
+                    // The stage's routing: the server's remote server is offered and chosen.
                     Press(dialog, "Options");
                     Press(dialog, "OK");
                 }),
                 Step<RuntimeOptionsControl>(dialog =>
                 {
-                    remote = Find<RadioButton>(dialog, "radioButtonRemote").Enabled;
-                    Press(dialog, "Cancel");
+                    RadioButton radio = Find<RadioButton>(dialog, "radioButtonRemote");
+                    remote = radio.Enabled;
+                    radio.Checked = true;
+                    Press(dialog, "OK");
                 }));
 
             Assert.Equal(2, seen.Count);
@@ -232,6 +234,7 @@ namespace Elvizo.Tests
             Stage stage = SaveAndReopen(composition).DataflowController.Dataflow.Structure.Nodes.OfType<Stage>().First(node => node.Name == "Read From File");
             Assert.Contains(stage.Options.Cast<DefinitionProperty>(), option => option.Name == "file" && option.Value == "orders.csv");
             Assert.Contains("file=orders.csv", stage.Settings);
+            Assert.Equal("remote", stage.ServerId);
         }
 
         [Fact]
@@ -445,6 +448,7 @@ namespace Elvizo.Tests
             Drop(editor, new StageSpec("Read From File"));
             Drop(editor, new StageSpec("dbsink"));
             CanvasNode report = Drop(editor, new ReportSpec("Record Listing"));
+            bool editable = false;
 
             List<string> seen = Answer(() => composition.EventMediator.FireEvent(new ObjectDoubleClickedEvent(editor.DataflowController.Canvas.ID, report)),
                 // A report bound to no stage is refused with a message.
@@ -453,14 +457,21 @@ namespace Elvizo.Tests
                 Step<DataflowNodeViewerControl>(dialog =>
                 {
                     Find<CheckedListBox>(dialog, "stageCheckedListBox").SetItemChecked(0, true);
-                    // The title is given a value of its own once "use default" is unticked.
+                    // The title is given a value of its own once "use default" is unticked in its
+                    // cell, which unlocks the value at once.
                     Infragistics.Win.UltraWinTabControl.UltraTabControl tabs = Find<Infragistics.Win.UltraWinTabControl.UltraTabControl>(dialog, "tabControl1");
                     tabs.SelectedTab = tabs.Tabs[2];
-                    Click(dialog, "uncheckAllBtn");
-                    View(dialog, "parameterGrid").Rows[0].Cells[1].Value = "Orders";
+                    DataGridView grid = View(dialog, "parameterGrid");
+                    grid.Focus();
+                    grid.CurrentCell = grid.Rows[0].Cells[2];
+                    grid.BeginEdit(false);
+                    grid.CurrentCell.Value = false;
+                    editable = !grid.Rows[0].Cells[1].ReadOnly;
+                    grid.Rows[0].Cells[1].Value = "Orders";
                     Press(dialog, "OK");
                 }));
 
+            Assert.True(editable);
             Assert.Equal(3, seen.Count);
             Assert.True(editor.Dirty);
             Dataflow reopened = SaveAndReopen(composition).DataflowController.Dataflow;
@@ -531,6 +542,9 @@ namespace Elvizo.Tests
             string[] shown = results.Rows.Cast<DataGridViewRow>()
                 .Select(row => string.Join(",", row.Cells.Cast<DataGridViewCell>().Select(cell => Convert.ToString(cell.Value)))).ToArray();
             Assert.True(shown.Length == 2 && shown[0].Contains("17") && shown[1].Contains("42"), string.Join(" | ", shown));
+            // A stage added after the run leaves the results stale.
+            Drop(editor, new StageSpec("Write To File"));
+            Assert.Contains(Start.Descendants(pane).OfType<TabPage>(), page => page.Text.EndsWith(" (stale)"));
 
             // Reopened, the Input shows the imported rows.
             string[] reshown = null;

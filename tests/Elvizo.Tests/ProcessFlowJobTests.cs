@@ -205,6 +205,20 @@ namespace Elvizo.Tests
             Assert.True(end.VisualCue.ActivityError);
         }
 
+        [Fact]
+        public void Expose_ANewProcessFlowIsNamedSavedAndExposed()
+        {
+            ProcessFlowController controller = NewProcessFlow();
+            Link(controller, Drop(controller, "LoadOrders", 40, 40), Drop(controller, "SendReport", 300, 40));
+
+            using (new ModalAnswer(dialog => dialog is ServiceIDDialog && Name(dialog, "NightlyLoad")))
+            {
+                composition.EventMediator.FireEvent(new ExposeToggleEvent());
+            }
+
+            Assert.True(ServiceFacade.Instance.ProcessflowService.GetDefinition("NightlyLoad").Exposed);
+        }
+
         private ProcessFlowController NewProcessFlow()
         {
             composition.EventMediator.FireEvent(new NewProcessFlowEvent());

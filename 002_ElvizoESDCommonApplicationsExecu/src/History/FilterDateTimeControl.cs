@@ -39,8 +39,8 @@ namespace Elvizo.ESD.Common.Applications.Execution.History
                 // DateTime.Parse uses the current culture and throws FormatException on
                 // unparseable text. On success the value also becomes the original, baseline
                 // value.
-                this.FilterValue = DateTime.Parse(value);
-                this.OriginalFilterValue = this.FilterValue;
+                this.OriginalFilterValue = DateTime.Parse(value);
+                this.FilterValue = this.OriginalFilterValue;
             }
         }
 

@@ -1178,10 +1178,6 @@ namespace Infragistics.Win.UltraWinGrid
             try
             {
                 DataGridViewRow viewRow = view.Rows[index];
-                if (view.IsCurrentCellInEditMode && view.CurrentCell != null && view.CurrentCell.OwningRow == viewRow)
-                {
-                    return;
-                }
                 int depth = 0;
                 for (UltraGridRow parent = row.ParentRow; parent != null; parent = parent.ParentRow)
                 {
@@ -1194,7 +1190,7 @@ namespace Infragistics.Win.UltraWinGrid
                 for (int i = 0; i < viewRow.Cells.Count; i++)
                 {
                     UltraGridCell cell = viewRow.Cells[i].Tag as UltraGridCell;
-                    if (cell == null)
+                    if (cell == null || i == currentColumn && view.IsCurrentCellInEditMode)
                     {
                         continue;
                     }

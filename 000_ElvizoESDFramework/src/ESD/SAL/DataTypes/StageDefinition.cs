@@ -47,7 +47,7 @@ namespace Elvizo.ESD.SAL.DataTypes
         /// Whether serverId is set.
         /// </summary>
         [XmlIgnore]
-        public bool serverIdSpecified { get; set; }
+        public bool serverIdSpecified { get { return serverId != null; } }
 
         /// <summary>
         /// The number of runtime instances.

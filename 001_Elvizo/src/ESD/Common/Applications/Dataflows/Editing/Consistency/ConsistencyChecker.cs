@@ -92,6 +92,12 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.Consistency
             bool isChanged = false;
             // Assumes the map has an entry for each stage's descriptor name.
             StageInfo stageInfo = stageInfoMap[stage.DescriptorName];
+            // A stage whose descriptor the server no longer has keeps its ports: there is no
+            // specification to check them against.
+            if (stage.IsEmptyDescriptor)
+            {
+                return false;
+            }
             bool inputsChanged = CheckPorts(canvasNode, controller, stage, stageInfo, true /* inputs */);
             // Both sides are always checked; the non-short-circuit OR keeps output ports repaired
             // even when the inputs changed.

@@ -63,8 +63,8 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.Saving
         bool GetDataflowIDInternal(DataflowMetadata metadata, SaveOptions options)
         {
             // ChangeDialogByType sets Exposed only for the three known types; setting it here
-            // covers every type.
-            this.idDialog.Exposed = metadata.Exposed;
+            // covers every type, and a save asked to expose starts with the box ticked.
+            this.idDialog.Exposed = metadata.Exposed || options.Expose;
             this.idDialog.SetEditorText(options.DefaultName);
             bool bServiceIDAssigned = false;
 

@@ -60,7 +60,7 @@ namespace Elvizo.ESD.Common.Applications.ProcessFlows.Editing.Saving
 
 		private bool GetProcessFlowIDInternal(ProcessFlowMetadata metadata, SaveOptions options)
 		{
-			idDialog.Exposed = metadata.Exposed;
+			idDialog.Exposed = metadata.Exposed || options.Expose;
 			idDialog.SetEditorText(options.DefaultName);
 
 			bool gotGoodID = false;
