@@ -340,15 +340,9 @@ namespace Elvizo.Tests
             CanvasNode writer = Drop(context, "Write To File", 300, 120);
             Link(context, reader, writer);
 
-            using (new ModalAnswer(dialog => Name(dialog, "Orders")))
-            {
-                composition.Shell.SaveActiveEditor();
-            }
-            composition.Shell.CloseActiveEditor();
-            composition.EventMediator.FireEvent(new OpenDataflowEvent("Orders"));
+            DataflowEditingContext reopened = SaveAsOrdersAndReopen();
 
             Assert.True(ServiceFacade.Instance.DataFlowService.DataflowExists("Orders"));
-            DataflowEditingContext reopened = Assert.IsType<DataflowEditingContext>(composition.Shell.ActiveEditingContext);
             Assert.Equal("Orders", reopened.FlowID);
             CanvasNode[] nodes = reopened.DataflowController.Canvas.CanvasObjects.OfType<CanvasNode>().OrderBy(n => n.Text).ToArray();
             Assert.Equal(new[] { reader.Text, writer.Text }, nodes.Select(n => n.Text));
@@ -373,22 +367,9 @@ namespace Elvizo.Tests
         [Fact]
         public void DE12_AnEmbeddedFlowWhoseInputHasNoFieldsIsKeptAcrossASaveAndReopen()
         {
-            DataflowEditingContext context = NewJob();
-            CanvasNode writer = Drop(context, "Write To File", 300, 40);
-            Link(context, Drop(context, "Read From File", 40, 40), writer);
-            using (new ModalAnswer(dialog => Name(dialog, "Writing")))
-            {
-                Menu(context, writer, "CreateEmbeddedFlow");
-            }
+            NewJobWritingInAnEmbeddedFlow();
 
-            using (new ModalAnswer(dialog => Name(dialog, "Orders")))
-            {
-                composition.Shell.SaveActiveEditor();
-            }
-            composition.Shell.CloseActiveEditor();
-            composition.EventMediator.FireEvent(new OpenDataflowEvent("Orders"));
-
-            DataflowEditingContext reopenedContext = (DataflowEditingContext)composition.Shell.ActiveEditingContext;
+            DataflowEditingContext reopenedContext = SaveAsOrdersAndReopen();
             DataflowController reopened = reopenedContext.DataflowController;
             Assert.Equal(new[] { "Read From File", "Writing" }, reopened.Dataflow.Structure.Nodes.Select(n => n.Name).OrderBy(n => n));
             Assert.Single(reopened.Dataflow.Structure.Channels);
@@ -547,21 +528,8 @@ namespace Elvizo.Tests
         [Fact]
         public void OT3_TheOutlineListsAReopenedFlowsReportsAndTheEmbeddedFlowOnScreen()
         {
-            DataflowEditingContext context = NewJob();
-            CanvasNode writer = Drop(context, "Write To File", 300, 40);
-            Link(context, Drop(context, "Read From File", 40, 40), writer);
-            Drop(context, "Record Listing", 300, 200);
-            using (new ModalAnswer(dialog => Name(dialog, "Writing")))
-            {
-                Menu(context, writer, "CreateEmbeddedFlow");
-            }
-            using (new ModalAnswer(dialog => Name(dialog, "Orders")))
-            {
-                composition.Shell.SaveActiveEditor();
-            }
-            composition.Shell.CloseActiveEditor();
-            composition.EventMediator.FireEvent(new OpenDataflowEvent("Orders"));
-            DataflowEditingContext reopened = (DataflowEditingContext)composition.Shell.ActiveEditingContext;
+            Drop(NewJobWritingInAnEmbeddedFlow(), "Record Listing", 300, 200);
+            DataflowEditingContext reopened = SaveAsOrdersAndReopen();
             TreeView outline = composition.DocumentTree.Tree;
             Func<string[]> listed = () => outline.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray();
             Assert.Equal(new[] { "Read From File", "Record_Listing", "Writing" }, listed());
@@ -583,6 +551,35 @@ namespace Elvizo.Tests
         {
             composition.EventMediator.FireEvent(new NewJobEvent());
             Application.DoEvents();
+            return Assert.IsType<DataflowEditingContext>(composition.Shell.ActiveEditingContext);
+        }
+
+        /// <summary>
+        /// A new job whose reader feeds a writer made into the embedded flow "Writing".
+        /// </summary>
+        private DataflowEditingContext NewJobWritingInAnEmbeddedFlow()
+        {
+            DataflowEditingContext context = NewJob();
+            CanvasNode writer = Drop(context, "Write To File", 300, 40);
+            Link(context, Drop(context, "Read From File", 40, 40), writer);
+            using (new ModalAnswer(dialog => Name(dialog, "Writing")))
+            {
+                Menu(context, writer, "CreateEmbeddedFlow");
+            }
+            return context;
+        }
+
+        /// <summary>
+        /// Saves the active editor's flow as "Orders", closes it and opens it again from the server.
+        /// </summary>
+        private DataflowEditingContext SaveAsOrdersAndReopen()
+        {
+            using (new ModalAnswer(dialog => Name(dialog, "Orders")))
+            {
+                composition.Shell.SaveActiveEditor();
+            }
+            composition.Shell.CloseActiveEditor();
+            composition.EventMediator.FireEvent(new OpenDataflowEvent("Orders"));
             return Assert.IsType<DataflowEditingContext>(composition.Shell.ActiveEditingContext);
         }
 
