@@ -90,14 +90,14 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.Consistency
         private bool CheckStage(DataflowController controller, Stage stage, CanvasNode canvasNode)
         {
             bool isChanged = false;
-            // Assumes the map has an entry for each stage's descriptor name.
-            StageInfo stageInfo = stageInfoMap[stage.DescriptorName];
             // A stage whose descriptor the server no longer has keeps its ports: there is no
             // specification to check them against.
             if (stage.IsEmptyDescriptor)
             {
                 return false;
             }
+            // Assumes the map has an entry for each stage's descriptor name.
+            StageInfo stageInfo = stageInfoMap[stage.DescriptorName];
             bool inputsChanged = CheckPorts(canvasNode, controller, stage, stageInfo, true /* inputs */);
             // Both sides are always checked; the non-short-circuit OR keeps output ports repaired
             // even when the inputs changed.
