@@ -223,13 +223,7 @@ namespace Elvizo.Tests
         [Fact]
         public void DE7_InputRenamedInTheEmbeddedFlowOfANewFlowRenamesThePortOfItsStage()
         {
-            DataflowEditingContext context = NewJob();
-            CanvasNode writer = Drop(context, "Write To File", 300, 40);
-            Link(context, Drop(context, "Read From File", 40, 40), writer);
-            using (new ModalAnswer(dialog => Name(dialog, "Writing")))
-            {
-                Menu(context, writer, "CreateEmbeddedFlow");
-            }
+            DataflowEditingContext context = NewJobWritingInAnEmbeddedFlow();
             Stage embedded = context.DataflowController.Dataflow.Structure.FindStageByName("Writing");
             Menu(context, context.DataflowController.ModelViewAssociation.GetAssociatedCanvasObject(embedded), "EditEmbeddedFlow");
             CanvasControl inside = Start.Descendants(composition.MainWindow.Editors.SelectedTab).OfType<CanvasControl>().Single();
