@@ -258,12 +258,7 @@ namespace Elvizo.Tests
         [Fact]
         public void DE9_SubflowOpensAndAChangeSavedThereIsRefreshedIntoTheFlowUsingIt()
         {
-            DataflowEditingContext job = NewJob();
-            Link(job, Drop(job, "Read From File", 40, 40), Drop(job, "Write To File", 300, 40));
-            using (new ModalAnswer(dialog => Name(dialog, "Writer")))
-            {
-                Menu(job, job.DataflowController.Canvas.CanvasObjects.OfType<CanvasNode>().Single(n => n.Text == "Write To File"), "ReusableStage");
-            }
+            DataflowEditingContext job = NewJobUsingTheSubflowWriter();
             Stage stage = job.DataflowController.Dataflow.Structure.Nodes.OfType<Stage>().Single(s => s.StageMetadata.IsSubflow);
             int outputs = stage.OutputPorts.Count();
 
@@ -471,12 +466,7 @@ namespace Elvizo.Tests
         [Fact]
         public void OT2_AJobUsingASubflowTakenBackWarnsOnceOnFocusAndKeepsItsStage()
         {
-            DataflowEditingContext job = NewJob();
-            Link(job, Drop(job, "Read From File", 40, 40), Drop(job, "Write To File", 300, 40));
-            using (new ModalAnswer(dialog => Name(dialog, "Writer")))
-            {
-                Menu(job, job.DataflowController.Canvas.CanvasObjects.OfType<CanvasNode>().Single(n => n.Text == "Write To File"), "ReusableStage");
-            }
+            DataflowEditingContext job = NewJobUsingTheSubflowWriter();
             using (new ModalAnswer(dialog => Name(dialog, "Orders")))
             {
                 composition.Shell.SaveActiveEditor();
@@ -561,6 +551,20 @@ namespace Elvizo.Tests
                 Menu(context, writer, "CreateEmbeddedFlow");
             }
             return context;
+        }
+
+        /// <summary>
+        /// A new job whose reader feeds a writer made into the reusable subflow "Writer".
+        /// </summary>
+        private DataflowEditingContext NewJobUsingTheSubflowWriter()
+        {
+            DataflowEditingContext job = NewJob();
+            Link(job, Drop(job, "Read From File", 40, 40), Drop(job, "Write To File", 300, 40));
+            using (new ModalAnswer(dialog => Name(dialog, "Writer")))
+            {
+                Menu(job, job.DataflowController.Canvas.CanvasObjects.OfType<CanvasNode>().Single(n => n.Text == "Write To File"), "ReusableStage");
+            }
+            return job;
         }
 
         /// <summary>
