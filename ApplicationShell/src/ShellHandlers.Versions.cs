@@ -62,8 +62,7 @@ namespace Elvizo.ESD.ApplicationShell
             IFlowManager manager = FlowManagerOf(flowId);
             bool dataflow = manager == services.DataFlowService;
             // A save with Expose asks for exposure; a version's toggle takes an exposed flow back.
-            bool expose = toggle.Version == null
-                || !(dataflow ? services.DataFlowService.IsExposed(flowId) : services.ProcessflowService.GetDefinition(flowId).Exposed);
+            bool expose = toggle.Version == null || !IsExposedOnServer(flowId, dataflow);
             if (!expose && dataflow && !composition.Get<DataflowSaveHelper>("DataflowSaveHelper").CanUnExpose(flowId, ChangeTypes.Exposed))
             {
                 toggle.Exposed = true;
@@ -95,6 +94,12 @@ namespace Elvizo.ESD.ApplicationShell
             {
                 return;
             }
+            if (!context.NewFlow)
+            {
+                // The server decides: an open dependent unexposed through the dependents' list
+                // still holds Exposed in its editor's metadata.
+                metadata.Exposed = IsExposedOnServer(context.FlowID, context is DataflowEditingContext);
+            }
             if (context.NewFlow || !metadata.Exposed)
             {
                 // The save raises VersionExposeToggleEvent, which exposes the saved flow.
@@ -115,6 +120,12 @@ namespace Elvizo.ESD.ApplicationShell
                 context.FlowManager.Expose(context.FlowID, false);
                 metadata.Exposed = false;
             }
+        }
+
+        private static bool IsExposedOnServer(string flowId, bool dataflow)
+        {
+            IServiceFacade services = ServiceFacade.Instance;
+            return dataflow ? services.DataFlowService.IsExposed(flowId) : services.ProcessflowService.GetDefinition(flowId).Exposed;
         }
 
         private static IFlowManager FlowManagerOf(string flowId)

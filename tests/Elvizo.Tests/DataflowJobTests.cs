@@ -69,6 +69,33 @@ namespace Elvizo.Tests
         }
 
         [Fact]
+        public void DE1_AFlowUsingAStageTheServerNoLongerKnowsOpensWholeAndValidationNamesIt()
+        {
+            // Writer2 was a subflow whose exposure was taken back.
+            ServiceFacade.Instance.DataFlowService.AddDataflow(new Elvizo.ESD.SAL.DataTypes.DataflowDefinition
+            {
+                ID = "Orders",
+                stages = new Elvizo.ESD.SAL.DataTypes.StageDefinitionCollection
+                {
+                    new Elvizo.ESD.SAL.DataTypes.StageDefinition { id = "a", label = "Read", stageName = "Read From File",
+                        outputPorts = new Elvizo.ESD.SAL.DataTypes.PortDefinitionCollection { new Elvizo.ESD.SAL.DataTypes.PortDefinition { id = "p1", portName = "output", channel = "c" } } },
+                    new Elvizo.ESD.SAL.DataTypes.StageDefinition { id = "b", label = "Write", stageName = "Writer2",
+                        inputPorts = new Elvizo.ESD.SAL.DataTypes.PortDefinitionCollection { new Elvizo.ESD.SAL.DataTypes.PortDefinition { id = "p2", portName = "Input", channel = "c" } } }
+                },
+                channels = new Elvizo.ESD.SAL.DataTypes.ChannelDefinitionCollection { new Elvizo.ESD.SAL.DataTypes.ChannelDefinition { id = "c" } }
+            });
+
+            composition.EventMediator.FireEvent(new OpenDataflowEvent("Orders"));
+            DataflowController controller = Assert.IsType<DataflowEditingContext>(composition.Shell.ActiveEditingContext).DataflowController;
+            composition.EventMediator.FireEvent(new ValidateEvent());
+
+            Assert.Equal(new[] { "Read", "Write" }, controller.Canvas.CanvasObjects.OfType<CanvasNode>().Select(n => n.Text).OrderBy(n => n));
+            Assert.Single(controller.Dataflow.Structure.Channels);
+            ListView results = Start.Descendants(composition.MainWindow.GetDockPane("ValidationDockPane").Control).OfType<ListView>().Single();
+            Assert.Contains(results.Items.Cast<ListViewItem>(), row => row.SubItems[2].Text == "The server knows no stage 'Writer2'.");
+        }
+
+        [Fact]
         public void DE2_StageInputAndReportDroppedFromTheToolboxJoinTheFlow()
         {
             // A job has no interface: its toolbox leaves out the Input and Output.
@@ -188,6 +215,7 @@ namespace Elvizo.Tests
             Link(context, reader, writer);
             DataflowController controller = context.DataflowController;
             ((IStageOptionsModel)((Stage)Model(context, writer)).Model).OptionValues["file"] = "orders.csv";
+            ((Stage)Model(context, reader)).ServerId = "remote";
 
             controller.Canvas.SetSelection(reader, false);
             controller.Canvas.SetSelection(writer, true);
@@ -197,9 +225,12 @@ namespace Elvizo.Tests
                     "Create Embedded Flow");
             }
             Stage embedded = Assert.Single(controller.Dataflow.Structure.Nodes.OfType<Stage>());
+            // The channel joining the two stages goes inside with them.
+            Assert.Empty(controller.Dataflow.Structure.Channels);
             Assert.Equal(new[] { "Lookup" }, composition.DocumentTree.Tree.Nodes.Cast<TreeNode>().Select(n => n.Text));
-            // The stage keeps its option values inside.
+            // The stages keep their option values and routing inside.
             Assert.Equal("orders.csv", ((IStageOptionsModel)embedded.ChildDataflow.Structure.FindStageByName("Write To File").Model).OptionValues["file"]);
+            Assert.Equal("remote", embedded.ChildDataflow.Structure.FindStageByName("Read From File").ServerId);
             ICanvasObject embeddedNode = controller.ModelViewAssociation.GetAssociatedCanvasObject(embedded);
             Menu(context, embeddedNode, "EditEmbeddedFlow");
             CanvasControl shown = Start.Descendants(composition.MainWindow.Editors.SelectedTab).OfType<CanvasControl>().Single();
@@ -464,13 +495,15 @@ namespace Elvizo.Tests
         }
 
         [Fact]
-        public void OT2_AJobUsingASubflowTakenBackWarnsOnceOnFocusAndKeepsItsStage()
+        public void OT2_AJobUsingASubflowTakenBackWarnsOnceOnFocusKeepsItsStageAndAsksTheServerOnExpose()
         {
             DataflowEditingContext job = NewJobUsingTheSubflowWriter();
+            // Exposed, the job is one of the subflow's dependents.
             using (new ModalAnswer(dialog => Name(dialog, "Orders")))
             {
-                composition.Shell.SaveActiveEditor();
+                composition.EventMediator.FireEvent(new ExposeToggleEvent());
             }
+            bool exposed = ServiceFacade.Instance.DataFlowService.IsExposed("Orders");
             Stage stage = job.DataflowController.Dataflow.Structure.Nodes.OfType<Stage>().Single(s => s.StageMetadata.IsSubflow);
             Menu(job, job.DataflowController.ModelViewAssociation.GetAssociatedCanvasObject(stage), "EditSubflow");
 
@@ -485,6 +518,14 @@ namespace Elvizo.Tests
 
             Assert.True(stage.IsEmptyDescriptor);
             Assert.Single(stage.InputPorts);
+            Assert.True(exposed);
+            Assert.False(ServiceFacade.Instance.DataFlowService.IsExposed("Orders"));
+            // The job's own Flow > Expose asks the server, whose validation refuses the stage.
+            using (ModalAnswer answer = new ModalAnswer(box => ModalAnswer.Close(box, DialogResult.OK)))
+            {
+                composition.EventMediator.FireEvent(new ExposeToggleEvent());
+                Assert.Equal(new[] { "MessageBoxForm: Error" }, answer.Seen);
+            }
         }
 
         [Fact]

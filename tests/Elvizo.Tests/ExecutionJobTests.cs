@@ -270,6 +270,11 @@ namespace Elvizo.Tests
                     dialog.BeginInvoke(new Action(details.PerformClick));
                     return false;
                 }
+                if (detailsSeen)
+                {
+                    // The details dialog is answered once: a later tick can come before it has closed.
+                    return false;
+                }
                 detailsSeen = true;
                 List<Infragistics.Win.UltraWinTree.UltraTreeNode> nodes = All(Start.Tree(dialog).Nodes).ToList();
                 shown.Add(string.Join(" / ", nodes.Select(node => node.Text)));

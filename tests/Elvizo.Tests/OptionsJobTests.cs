@@ -65,8 +65,13 @@ namespace Elvizo.Tests
                 {
                     Type(dialog, "optionNameTextEditor", "inputFile");
                     Type(dialog, "optionLabelTextEditor", "Input file");
-                    // Write To File is ticked under "Selected stages".
-                    View(dialog, "stageOptionsListGrid").Rows[1].Cells[0].Value = true;
+                    // Under "Selected stages", Write To File's row is opened from its row selector
+                    // and its File option ticked.
+                    DataGridView stages = View(dialog, "stageOptionsListGrid");
+                    System.Drawing.Rectangle selector = stages.GetCellDisplayRectangle(-1, 1, false);
+                    typeof(Control).GetMethod("OnMouseDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                        .Invoke(stages, new object[] { new MouseEventArgs(MouseButtons.Left, 1, selector.X + 4, selector.Y + 4, 0) });
+                    stages.Rows[2].Cells[0].Value = true;
                     Click(dialog, "legalValuesEditButton");
                     Type(dialog, "defaultValueComboBox", "orders.csv");
                     Press(dialog, "OK");
@@ -85,7 +90,7 @@ namespace Elvizo.Tests
             Assert.Equal("orders.csv", Assert.Single(option.Option.legalValues).value);
             Assert.Equal(OptionItem.ApplysTo.SelectedStages, option.OptionTarget);
             StageTarget target = Assert.IsType<StageTarget>(Assert.Single(option.Targets));
-            Assert.Equal("", target.OptionName);
+            Assert.Equal("file", target.OptionName);
         }
 
         [Fact]
@@ -575,18 +580,25 @@ namespace Elvizo.Tests
             Drop(editor, new StageSpec("Write To File"));
             Assert.Contains(Start.Descendants(pane).OfType<TabPage>(), page => page.Text.EndsWith(" (stale)"));
 
-            // Reopened, the Input shows the imported rows.
+            // Reopened, the Input shows the imported rows; an edit begun there is left open by the
+            // close box, and the Input's dialog opens again after it.
             string[] reshown = null;
-            Answer(() => composition.EventMediator.FireEvent(new ObjectDoubleClickedEvent(editor.DataflowController.Canvas.ID, input)),
+            Action doubleClick = () => composition.EventMediator.FireEvent(new ObjectDoubleClickedEvent(editor.DataflowController.Canvas.ID, input));
+            Answer(doubleClick,
                 Step<DataflowNodeViewerControl>(dialog =>
                 {
                     TabControl tabs = Find<TabControl>(dialog, "tabControl1");
                     tabs.SelectedTab = tabs.TabPages["tabPageInspectionInput"];
-                    reshown = Start.Descendants(tabs.SelectedTab).OfType<DataGridView>().Single(grid => grid.Visible).Rows
-                        .Cast<DataGridViewRow>().Select(row => Convert.ToString(row.Cells[0].Value)).ToArray();
-                    Press(dialog, "Cancel");
+                    DataGridView testInput = Start.Descendants(tabs.SelectedTab).OfType<DataGridView>().Single(grid => grid.Visible);
+                    reshown = testInput.Rows.Cast<DataGridViewRow>().Select(row => Convert.ToString(row.Cells[0].Value)).ToArray();
+                    testInput.Focus();
+                    testInput.CurrentCell = testInput.Rows[0].Cells[0];
+                    testInput.BeginEdit(false);
+                    dialog.Close();
                 }));
+            List<string> again = Answer(doubleClick, Step<DataflowNodeViewerControl>(dialog => Press(dialog, "Cancel")));
             Assert.True(reshown != null && reshown.Contains("17") && reshown.Contains("42"), string.Join(" | ", reshown ?? new string[0]));
+            Assert.True(again.Count == 1 && !again[0].StartsWith("unexpected"), string.Join(" | ", again));
         }
 
         #region The user's moves

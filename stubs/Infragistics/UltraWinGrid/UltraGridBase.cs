@@ -73,8 +73,9 @@ namespace Infragistics.Win.UltraWinGrid
             view.CellContentClick += OnViewCellContentClick;
             view.CellBeginEdit += OnViewCellBeginEdit;
             view.CellEndEdit += (s, e) => OnAfterExitEditMode(EventArgs.Empty);
+            // An edit left open when the grid's window closes would make Mono's next Rows.Clear throw.
+            view.HandleDestroyed += (s, e) => view.EndEdit();
             view.MouseDown += OnViewRowHeaderMouseDown;
-            view.RowHeaderMouseClick += OnViewRowHeaderMouseClick;
             view.ColumnHeaderMouseClick += OnViewColumnHeaderMouseClick;
             view.CellMouseClick += OnViewCellMouseClick;
             view.CellPainting += OnViewCellPainting;
@@ -1712,7 +1713,8 @@ namespace Infragistics.Win.UltraWinGrid
 
         /// <summary>
         /// A plain click on a row selector activates its row before the row is selected, as a click
-        /// on one of its cells does; Ctrl and Shift clicks only add to the selection.
+        /// on one of its cells does, and opens or closes a row with children; Ctrl and Shift clicks
+        /// only add to the selection.
         /// </summary>
         private void OnViewRowHeaderMouseDown(object sender, MouseEventArgs e)
         {
@@ -1726,19 +1728,11 @@ namespace Infragistics.Win.UltraWinGrid
             if (row != null)
             {
                 ActiveRow = row;
-            }
-        }
-
-        private void OnViewRowHeaderMouseClick(object sender, DataGridViewCellMouseEventArgs e)
-        {
-            if (e.RowIndex < 0 || e.RowIndex >= displayed.Count || e.Button != MouseButtons.Left)
-            {
-                return;
-            }
-            UltraGridRow row = displayed[e.RowIndex];
-            if (row != null && row.HasChild())
-            {
-                row.Expanded = !row.Expanded;
+                // Mono raises no RowHeaderMouseClick: the click on the selector opens or closes the row.
+                if (row.HasChild())
+                {
+                    row.Expanded = !row.Expanded;
+                }
             }
         }
 

@@ -13,9 +13,13 @@ namespace Elvizo.ESD.SAL.DataTypes
         /// </summary>
         public EmptyStageDescriptor()
         {
-            stageInterface = new StageInterface();
+            stageInterface = new StageInterface
+            {
+                inputPorts = new PortSpecificationCollection(),
+                outputPorts = new PortSpecificationCollection(),
+                options = new OptionCollection()
+            };
             optionValues = new DefinitionPropertyCollection();
-            serverStageDefaults = new ServerStageDefaultsCollection();
         }
 
         /// <summary>

@@ -352,6 +352,7 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.Clipboard
 				newStage.ViewData = stage.ViewData;
                 // Copy Stage Settings
                 newStage.Settings = (stage.Settings == null ? null : (string)stage.Settings.Clone());
+                newStage.ServerId = stage.ServerId;
                 
                 // Copy Stage options
 				newStage.Options = stage.Options;

@@ -101,6 +101,13 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.EmbeddedFlow
         private void RemoveExistingCanvasNodes(IEnumerable<ICanvasObject> existingCanvasObjects, Hashtable existingStages,
                                                DataflowController controller)
         {
+            // A channel between two grouped stages now stands in the embedded flow.
+            foreach (var channel in controller.Dataflow.Structure.Channels.Where(channel =>
+                channel.FromPort != null && IsNodeSelected(existingStages, channel.FromPort.DataflowNode) &&
+                channel.ToPort != null && IsNodeSelected(existingStages, channel.ToPort.DataflowNode)).ToList())
+            {
+                controller.Dataflow.RemoveChannel(channel);
+            }
             foreach (var canvasObject in existingCanvasObjects)
             {
                 if (canvasObject is CanvasNode)
