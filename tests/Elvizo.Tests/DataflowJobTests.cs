@@ -225,8 +225,9 @@ namespace Elvizo.Tests
                     "Create Embedded Flow");
             }
             Stage embedded = Assert.Single(controller.Dataflow.Structure.Nodes.OfType<Stage>());
-            // The channel joining the two stages goes inside with them.
+            // The channel joining the two stages goes inside with them, its link unselected.
             Assert.Empty(controller.Dataflow.Structure.Channels);
+            Assert.Single(embedded.ChildDataflow.Structure.Channels);
             Assert.Equal(new[] { "Lookup" }, composition.DocumentTree.Tree.Nodes.Cast<TreeNode>().Select(n => n.Text));
             // The stages keep their option values and routing inside.
             Assert.Equal("orders.csv", ((IStageOptionsModel)embedded.ChildDataflow.Structure.FindStageByName("Write To File").Model).OptionValues["file"]);
@@ -242,9 +243,8 @@ namespace Elvizo.Tests
             Menu(context, embeddedNode, "UnGroupEmbeddedFlow");
 
             Assert.NotSame(controller.Canvas, shown);
-            Assert.Equal(4, inside.Length);
-            Assert.Contains("Read From File", inside);
-            Assert.Contains("Write To File", inside);
+            Assert.Equal(new[] { "Read From File", "Write To File" }, inside);
+            Assert.Single(controller.Dataflow.Structure.Channels);
             string[] after = controller.Dataflow.Structure.Nodes.OfType<Stage>().Select(s => s.Name).ToArray();
             Assert.Contains("Read From File", after);
             Assert.Contains("Write To File", after);

@@ -395,7 +395,8 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.Clipboard
 		#region private void ChangeVisualCue(Stage stage, Stage newStage)
 
 		/// <summary>
-		/// Copies the unconfigured flag onto both the visual cue and the status painter. Each copy
+		/// Copies the unconfigured flag onto both the visual cue and the status painter, and the
+		/// remote server mark onto the status painter. Each copy
 		/// is skipped without notice when its source or target is missing or has a different type.
 		/// </summary>
 		private void ChangeVisualCue(Stage stage, Stage newStage)
@@ -416,6 +417,7 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.Clipboard
                 return;
             
             newStagePainter.StageUnConfig = oldStagePainter.StageUnConfig;
+            newStagePainter.RemoteServer = oldStagePainter.RemoteServer;
 		}
 
 		#endregion

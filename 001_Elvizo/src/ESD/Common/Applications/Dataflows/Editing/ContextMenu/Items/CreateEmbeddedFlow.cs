@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Linq;
 using Elvizo.ESD.Common.Applications.Dataflows.Editing.Clipboard;
 using Elvizo.ESD.Common.Applications.Dataflows.Editing.ContextMenu.Actions;
 using Elvizo.ESD.Common.Applications.Dataflows.Properties;
@@ -154,6 +155,10 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.ContextMenu.Items
             else if (o is ICanvasObject[])
             {
                 controlObjs = o as ICanvasObject[];
+                // A link between two selected stages goes inside with them, as it does when it is
+                // selected too.
+                controlObjs = controlObjs.Concat(controller.Canvas.CanvasObjects.OfType<CanvasLink>().Where(link => !controlObjs.Contains(link)
+                    && controlObjs.Contains(link.FromCanvasPort.CanvasNode) && controlObjs.Contains(link.ToCanvasPort.CanvasNode))).ToArray();
                 nodesToStages = new Hashtable();
                 nodesToChannels = new Hashtable();
                 foreach (ICanvasObject c in controlObjs)
