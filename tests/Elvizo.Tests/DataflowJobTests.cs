@@ -568,7 +568,7 @@ namespace Elvizo.Tests
             CanvasControl inside = Start.Descendants(composition.MainWindow.Editors.SelectedTab).OfType<CanvasControl>().Single();
             Assert.Equal(inside.CanvasObjects.OfType<CanvasNode>().Select(n => n.Text).OrderBy(n => n), listed());
             outline.SelectedNode = outline.Nodes["Write To File"];
-            RuleTestDialogs.Answer(() => Protected(inside.Controls.OfType<DiagramView>().Single(), "OnKeyDown", new KeyEventArgs(Keys.Delete)));
+            RuleTestDialogs.Answer(() => Start.Protected(inside.Controls.OfType<DiagramView>().Single(), "OnKeyDown", new KeyEventArgs(Keys.Delete)));
             Assert.DoesNotContain("Write To File", inside.CanvasObjects.OfType<CanvasNode>().Select(n => n.Text));
         }
 
@@ -638,7 +638,7 @@ namespace Elvizo.Tests
             DiagramView view = View(context);
             Point screen = view.PointToScreen(new Point(x, y));
             List<CanvasNode> before = context.DataflowController.Canvas.CanvasObjects.OfType<CanvasNode>().ToList();
-            Protected(view, "OnDragDrop", new DragEventArgs(data, 0, screen.X, screen.Y, DragDropEffects.Copy, DragDropEffects.Copy));
+            Start.Protected(view, "OnDragDrop", new DragEventArgs(data, 0, screen.X, screen.Y, DragDropEffects.Copy, DragDropEffects.Copy));
             CanvasNode dropped = context.DataflowController.Canvas.CanvasObjects.OfType<CanvasNode>().Except(before).SingleOrDefault();
             Assert.True(dropped != null, label + " was not dropped");
             return dropped;
@@ -661,7 +661,7 @@ namespace Elvizo.Tests
 
         private static void Key(DataflowEditingContext context, Keys key)
         {
-            Protected(View(context), "OnKeyDown", new KeyEventArgs(key));
+            Start.Protected(View(context), "OnKeyDown", new KeyEventArgs(key));
         }
 
         /// <summary>
@@ -695,11 +695,6 @@ namespace Elvizo.Tests
         private static RectangleF Internal(CanvasNode node, string property)
         {
             return (RectangleF)typeof(CanvasNode).GetProperty(property, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(node, null);
-        }
-
-        private static void Protected(Control control, string method, EventArgs args)
-        {
-            control.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { args });
         }
 
         /// <summary>

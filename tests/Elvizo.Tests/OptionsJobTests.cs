@@ -69,8 +69,7 @@ namespace Elvizo.Tests
                     // and its File option ticked.
                     DataGridView stages = View(dialog, "stageOptionsListGrid");
                     System.Drawing.Rectangle selector = stages.GetCellDisplayRectangle(-1, 1, false);
-                    typeof(Control).GetMethod("OnMouseDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                        .Invoke(stages, new object[] { new MouseEventArgs(MouseButtons.Left, 1, selector.X + 4, selector.Y + 4, 0) });
+                    Start.Protected(stages, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, selector.X + 4, selector.Y + 4, 0));
                     stages.Rows[2].Cells[0].Value = true;
                     Click(dialog, "legalValuesEditButton");
                     Type(dialog, "defaultValueComboBox", "orders.csv");

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Configuration;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 
 using Infragistics.Win.UltraWinTree;
@@ -92,6 +93,14 @@ namespace Elvizo.Tests
                     yield return grandChild;
                 }
             }
+        }
+
+        /// <summary>
+        /// Calls the control's protected handler, as the window's own input would.
+        /// </summary>
+        public static void Protected(Control control, string method, EventArgs args)
+        {
+            control.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { args });
         }
 
         /// <summary>
