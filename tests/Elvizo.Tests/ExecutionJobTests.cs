@@ -188,7 +188,8 @@ namespace Elvizo.Tests
             List<string> steps = new List<string>();
             bool done = false;
 
-            using (new ModalAnswer(dialog =>
+            ModalAnswer answers;
+            using (answers = new ModalAnswer(dialog =>
             {
                 if (!(dialog is Elvizo.ESDCommonUI.CommonEditorDialog))
                 {
@@ -209,6 +210,10 @@ namespace Elvizo.Tests
                 tabs.SelectedTab = tabs.Tabs[1];
                 ProcessFlowHistoryControl runs = Start.Descendants(dialog).OfType<ProcessFlowHistoryControl>().First();
                 steps.Add(Act(runs, "Nightly", "cancelButton"));
+                // An activity row under it, opened from its selector, is left active when the
+                // history closes.
+                Select(Grid(runs, "processFlowGrid"), "Nightly");
+                steps.Add(Act(runs, "Orders", null));
                 tabs.SelectedTab = tabs.Tabs[0];
                 done = true;
                 Button delete = Start.Descendants(jobs).OfType<Button>().First(button => button.Name == "deleteButton");
@@ -217,15 +222,19 @@ namespace Elvizo.Tests
             }))
             {
                 composition.EventMediator.FireEvent(new ShowJobManagerEvent());
+                composition.EventMediator.FireEvent(new ShowJobManagerEvent());
             }
 
+            // The history opens again.
+            Assert.Equal(2, answers.Seen.Count(seen => seen == "CommonEditorDialog: Execution History"));
             Assert.Equal(new[]
             {
                 "Orders running: detail cancel pause",
                 "Orders paused: detail resume",
                 "Orders running: detail cancel pause",
                 "Orders cancelled: detail delete",
-                "Nightly cancelled: detail delete"
+                "Nightly cancelled: detail delete",
+                "Orders cancelled: "
             }, steps);
             Assert.Equal(new[] { "Billing" }, Jobs().Select(job => job.name));
         }

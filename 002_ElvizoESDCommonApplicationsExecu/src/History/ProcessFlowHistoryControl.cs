@@ -811,6 +811,11 @@ namespace Elvizo.ESD.Common.Applications.Execution.History
             { 
                 row = this.processFlowGrid.Rows[0];
             }
+            // An activity row reads the value from its flow row.
+            if (row != null && row.ParentRow != null && !(row.ParentRow is UltraGridGroupByRow))
+            {
+                row = row.ParentRow;
+            }
             String value = "0";
             if (row != null)
             {
