@@ -187,15 +187,16 @@ namespace Elvizo.Tests
             RunProcessFlow(composition, "Nightly");
             List<string> steps = new List<string>();
             bool done = false;
+            HashSet<Form> histories = new HashSet<Form>();
 
-            ModalAnswer answers;
-            using (answers = new ModalAnswer(dialog =>
+            using (new ModalAnswer(dialog =>
             {
                 if (!(dialog is Elvizo.ESDCommonUI.CommonEditorDialog))
                 {
                     // The delete is confirmed.
                     return ModalAnswer.Close(dialog, DialogResult.Yes);
                 }
+                histories.Add(dialog);
                 if (done)
                 {
                     return ModalAnswer.Close(dialog, DialogResult.Cancel);
@@ -226,7 +227,7 @@ namespace Elvizo.Tests
             }
 
             // The history opens again.
-            Assert.Equal(2, answers.Seen.Count(seen => seen == "CommonEditorDialog: Execution History"));
+            Assert.Equal(2, histories.Count);
             Assert.Equal(new[]
             {
                 "Orders running: detail cancel pause",
