@@ -22,6 +22,14 @@ namespace Elvizo.Tests
     /// </summary>
     internal static class Start
     {
+        static Start()
+        {
+            // The program keeps the user's window and tab choices in Settings.xml under the
+            // application-data folder; the tests keep theirs apart from the user's and from
+            // earlier runs, so a history left on another tab does not carry over.
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Path.GetTempPath(), "elvizo-tests", Guid.NewGuid().ToString("N")));
+        }
+
         public static Composition Compose(params string[] recentFlows)
         {
             string settings = Path.Combine(Path.GetTempPath(), "elvizo-tests", Guid.NewGuid().ToString("N"));
