@@ -198,11 +198,14 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Canvas.Serialization.Formats.
         private XmlElement SerializeChildLink(XmlDocument xmlDocument, IDataflowChannel childChannel,
                                               IFlowController controller)
         {
-            // Every channel needs an associated CanvasLink here; without one, reading its ports
-            // throws.
+            // A channel without an associated CanvasLink is written without port attributes.
             var canvasLink = controller.ModelViewAssociation.GetAssociatedCanvasObject(childChannel) as CanvasLink;
 
             XmlElement linkElement = xmlDocument.CreateElement(childLinkElementName);
+            if (canvasLink == null)
+            {
+                return linkElement;
+            }
 
             IDataflowPort fromPort = controller.ModelViewAssociation.GetAssociatedModelObject(canvasLink.FromCanvasPort)
                 as IDataflowPort;
@@ -280,6 +283,10 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Canvas.Serialization.Formats.
         private void DeserializeChildLink(Stage parentNode, CanvasSubGraph graphNode, IFlowController controller)
         {
             var association = controller.ModelViewAssociation;
+            if (parentNode.ChildDataflow == null)
+            {
+                return;
+            }
             var structure = parentNode.ChildDataflow.Structure;
             foreach (IDataflowChannel channel in structure.Channels)
             {
