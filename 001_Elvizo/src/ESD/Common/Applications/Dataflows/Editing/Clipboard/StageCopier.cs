@@ -869,10 +869,14 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.Clipboard
 			{
 				Channel fromChannel = channel as Channel;
 				Channel newChannel = CopyChannel(fromChannel, portMappings);
-				// Only the endpoints are passed on, so the field renames and type changes on
-				// newChannel are not carried into the copied dataflow.
+				// The channel is added from its endpoints, then the field renames and type changes
+				// on newChannel are copied onto the added channel.
 				if (newChannel != null)
-					newDataflow.AddChannel(newChannel.FromPort, newChannel.ToPort);
+				{
+					Channel addedChannel = newDataflow.AddChannel(newChannel.FromPort, newChannel.ToPort) as Channel;
+					if (addedChannel != null)
+						CopyFieldChanges(newChannel, addedChannel);
+				}
 			}
 			
 			return newDataflow;
