@@ -62,8 +62,8 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.ContextMenu.Actions
                 this.pointClicked = canvas.PointClicked;
             }
 
-            // With a parent, the paste point is replaced by the parent subgraph's location, so the
-            // mouse position is ignored for pastes into an embedded flow.
+            // With a parent, the paste point is made relative to the parent subgraph's location
+            // for pastes into an embedded flow.
             if (parent != null)
             {
                 // Convert the point clicked into the point clicked relative to the parent node
@@ -71,8 +71,8 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.ContextMenu.Actions
 
                 if (canvasNode != null)
                 {
-                    var px = canvasNode.Location.X            ;
-                    var py = canvasNode.Location.Y;
+                    var px = this.pointClicked.X - canvasNode.Location.X;
+                    var py = this.pointClicked.Y - canvasNode.Location.Y;
 
                     // The location coordinates are truncated to whole pixels by the int casts; for
                     // example, 12.7 becomes 12.
