@@ -253,13 +253,13 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.EmbeddedFlow
                 foreach (var port in ports)
                 {
                     // Report ports never become outputs of the embedded stage.
-                    if (port.IsReport || !NeedOutputPort(port, selectedStages))
+                    if (port.IsReport || !NeedOutputPort(port, selectedStages) || outputs.Count - 1 < count)
                     {
                         continue;
                     }
 
-                    // Unlike inputs there is no bounds check: more external outputs than Output
-                    // built-ins throws ArgumentOutOfRangeException.
+                    // As with inputs, extra external outputs beyond the number of Output
+                    // built-ins are skipped.
                     var builtInOutput = outputs[count];
                     var newPort = CopyPort(port, builtInOutput);
                     newStage.AddOutputPort(newPort);
