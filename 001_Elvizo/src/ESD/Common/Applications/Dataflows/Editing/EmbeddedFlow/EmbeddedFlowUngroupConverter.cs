@@ -213,9 +213,9 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.EmbeddedFlow
             // input ports they have.
             if(embedInputPorts != null && embedInputPorts.Length > 0)
             { 
-                // cnt walks the embedded stage's input ports in order. It advances only when a
-                // channel is moved, so the Nth free port found across the pasted input stages
-                // takes the channel of the embedded port at index cnt.
+                // cnt walks the embedded stage's input ports in order. It advances for each free
+                // port, so the Nth free port found across the pasted input stages takes the
+                // channel of the embedded port at the same index, if it has one.
                 var cnt = 0;
                 foreach (var stage in inputStages)
                 {
@@ -224,15 +224,14 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.EmbeddedFlow
                     // inside the subflow are skipped.
                     foreach (var port in stageInputPorts)
                     {
-                        if (port.Channel == null)
+                        if (port.Channel == null && cnt < embedInputPorts.Length)
                         {
-                            // The index is not checked against embedInputPorts.Length; if the
-                            // pasted stages have more free ports than the count here allows, this
-                            // indexing throws IndexOutOfRangeException.
+                            // Free ports beyond the embedded stage's input port count are left
+                            // unconnected.
                             var embedInputPort = embedInputPorts[cnt];                          
                             var channel = embedInputPort.Channel;
-                            // If the embedded port at cnt has no channel, cnt stays the same, so
-                            // later free ports are matched against that same embedded port again.
+                            // If the embedded port at cnt has no channel, the free port is left
+                            // unconnected and the next free port moves on to the next embedded port.
                             if (channel != null)
                             {
                                 //Update the channel input port
@@ -247,8 +246,8 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.EmbeddedFlow
                                 {
                                     link.ToCanvasPort = controller.ModelViewAssociation.GetAssociatedCanvasObject(port) as ICanvasPort;
                                 }
-                                cnt++;
                             }
+                            cnt++;
                         }
                     }
                 }
@@ -268,8 +267,8 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.EmbeddedFlow
             var embedOutputPorts = embeddedStage.OutputPorts;
             if (embedOutputPorts != null && embedOutputPorts.Length > 0)
             {
-                // This follows the same index-matching rule as ChangeInputChannel, but for the
-                // output side.
+                // This matches free output ports to the embedded stage's output ports by index;
+                // cnt advances only when a channel is moved.
                 var cnt = 0;
                 foreach (var stage in outputStages)
                 {
@@ -278,11 +277,10 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.EmbeddedFlow
                     {
                         // Report and optional output ports are never given a rewired channel; only
                         // free mandatory outputs are candidates.
-                        if (port.Channel == null && !port.IsReport && !port.IsOptional)
+                        if (port.Channel == null && !port.IsReport && !port.IsOptional && cnt < embedOutputPorts.Length)
                         {
-                            // Here too the index is not checked against embedOutputPorts.Length,
-                            // so extra free mandatory ports after the last moved channel make this
-                            // throw.
+                            // Extra free mandatory ports beyond the embedded stage's output port
+                            // count are left unconnected.
                             var embedOutputPort = embedOutputPorts[cnt];
                             var channel = embedOutputPort.Channel;
                             if (channel != null)
