@@ -208,12 +208,12 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing
                 // Failures are recorded and the import moves on to the next file; the filename
                 // fills any placeholder in UnableToImport.
                 Log.Error(Resources.UnableToImport, ex);
-                errors.Add(string.Format(Resources.UnableToImport + "\n" + CleanException(ex.Message), filename));
+                errors.Add(string.Format(Resources.UnableToImport, filename) + "\n" + CleanException(ex.Message));
 			}
 			catch (Exception ex)
 			{
                 Log.Error(Resources.UnableToImport, ex);
-                errors.Add(string.Format(Resources.UnableToImport + "\n" + CleanException(ex.Message), filename));
+                errors.Add(string.Format(Resources.UnableToImport, filename) + "\n" + CleanException(ex.Message));
 			}
 		}
 
