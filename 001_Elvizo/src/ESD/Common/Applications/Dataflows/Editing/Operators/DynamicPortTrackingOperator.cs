@@ -98,8 +98,9 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.Operators
                             RemoveDynamicPort(controller.ModelViewAssociation, portToDelete);
                         }
 
-                        //Remove the port trackers that its associated with, since it won't exist anymore.
-                        List<DynamicPortTracker> trackersToRemove = portTrackers.FindAll(pt => pt.Port == portToDelete);
+                        //Remove the port trackers of the deleted port, since it won't exist anymore, and of the restored port, since it is attached again.
+                        ICanvasPort restoredPort = linkRelinkedEvent.Forwards ? linkRelinkedEvent.CanvasLink.ToCanvasPort : linkRelinkedEvent.CanvasLink.FromCanvasPort;
+                        List<DynamicPortTracker> trackersToRemove = portTrackers.FindAll(pt => pt.Port == portToDelete || pt.Port == restoredPort);
                         // Done in a separate pass because removing from portTrackers while
                         // FindAll's result is being built is not involved, but removing inside a
                         // foreach over portTrackers would throw.
