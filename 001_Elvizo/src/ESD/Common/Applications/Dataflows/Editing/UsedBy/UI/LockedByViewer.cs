@@ -58,7 +58,7 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.UsedBy.UI
             // Clearing first means the list shows only the current Results, with nothing left from
             // an earlier assignment.
             this.resultsList.Clear();
-            foreach (FlowDescriptor id in this.results)
+            foreach (FlowDescriptor id in this.results ?? new FlowDescriptor[0])
             {
                 this.resultsList.AddItem(id.ID);
             }
