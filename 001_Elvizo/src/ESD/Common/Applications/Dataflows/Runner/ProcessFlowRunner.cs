@@ -193,6 +193,7 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Runner
         {
             try
             {
+                bool finalPass = false;
                 do
                 {
                     FileResource[] fileResources = null;
@@ -218,9 +219,15 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Runner
                         fileManager.ProcessLocalFiles(fileResources, ExecutionID,
                             new LogExceptionListener());
                     }
+                    if (finalPass)
+                    {
+                        break;
+                    }
                     WaitForPollInterval();
 
-                } while (IsRunning());
+                    // One more fetch after the flow stops running picks up its last result files.
+                    finalPass = !IsRunning();
+                } while (true);
             }
             catch (Exception e)
             {
