@@ -669,22 +669,22 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.ServerExplorer
 
         private bool DeleteFolder(AbstractExplorerItem node, ICollection<string> dependencies, ref bool needRefresh)
         {
-            // The result is taken from the last child checked, and an empty folder counts as
-            // deleted.
+            // The folder counts as deleted only when every child was deleted, and an empty folder
+            // counts as deleted.
             bool isDeleted = true;
             foreach (AbstractExplorerItem childNode in node.Nodes)
             {
                 if (childNode is DataflowNodeItem)
                 {
-                    isDeleted = DeleteDataflowNode(childNode, dependencies, ref needRefresh);
+                    isDeleted &= DeleteDataflowNode(childNode, dependencies, ref needRefresh);
                 }
                 else if (childNode is ProcessFlowNodeItem)
                 {
-                    isDeleted = DeleteProcessFlowNode(childNode);
+                    isDeleted &= DeleteProcessFlowNode(childNode);
                 }
                 else if (childNode is FolderNodeItem)
                 {
-                    isDeleted = DeleteFolder(childNode, dependencies, ref needRefresh);
+                    isDeleted &= DeleteFolder(childNode, dependencies, ref needRefresh);
                 }
             }
             return isDeleted;
