@@ -354,7 +354,7 @@ namespace Elvizo.ESD.Common.Applications.ProcessFlows.Editing
             DataflowCriticalChangedEvent dataflowCriticalChangedEvent = applicationEvent as DataflowCriticalChangedEvent;
             if (dataflowCriticalChangedEvent != null)
             {
-                DataflowCriticalChanged = ProcessFlowController.ProcessFlow.ContainsActivity(dataflowCriticalChangedEvent.FlowID);
+                DataflowCriticalChanged = DataflowCriticalChanged || ProcessFlowController.ProcessFlow.ContainsActivity(dataflowCriticalChangedEvent.FlowID);
             }
         }
 
