@@ -161,13 +161,17 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing
                 }
 
                 cports = new CanvasPortDescriptor[length];
-                // If the report has fewer ports than data sets the loop overruns the array; with
+                // If the report has fewer ports than data sets the extra data sets are skipped; with
                 // more, trailing entries stay null.
                 if (length > 0)
                 {
                     int i = 0;
                     foreach (SAL.DataTypes.DataSetDescriptor pspec in dsets)
                     {
+                        if (i >= length)
+                        {
+                            break;
+                        }
                         cports[i++] = new CanvasPortDescriptor
                                          {
                                              Label = pspec.name, 
