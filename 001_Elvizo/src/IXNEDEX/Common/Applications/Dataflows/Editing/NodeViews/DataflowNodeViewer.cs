@@ -316,7 +316,10 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.NodeViews
             }
 
             View = null;
-            viewerControl.Dispose();
+            if (viewerControl != null)
+            {
+                viewerControl.Dispose();
+            }
             viewerControl = null;
 
             if (viewerDialog != null)
