@@ -115,6 +115,7 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.NodeViews
                 throw new ArgumentNullException( "node" );
             }
 
+            viewID = null;
             if( node.View != null )
             {
                 viewID = node.View.ID;
