@@ -138,6 +138,11 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.Opening
 
             // Need to get the name if user has write permission to the dataflow
             var dataflowDef = retriever.Get( dataflowID, checkOut );
+            if( dataflowDef == null )
+            {
+                log.Error( string.Format( "No dataflow definition found for id: {0}", dataflowID ) );
+                return null;
+            }
 
             // Use the "checkedOut" value of the retrieved dataflow.
             if( dataflowDef != null )
