@@ -355,6 +355,7 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.ServerExplorer
 
             //clear tree
             serverTreeView.Nodes.Clear();
+            nodeInEditState = null;
 
             // The builder must be set before this is called.
             AbstractExplorerItem[] nodes = builder.BuildNodes();
@@ -371,7 +372,8 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.ServerExplorer
                 serverTreeView.ExpandAll();
                 // Selecting the first root raises AfterSelect, which builds the toolbar for that
                 // node.
-                serverTreeView.Nodes[0].Selected = true;
+                if (serverTreeView.Nodes.Count > 0)
+                    serverTreeView.Nodes[0].Selected = true;
             }
             serverTreeView.ResumeLayout();
 
@@ -695,7 +697,8 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.ServerExplorer
                 
                 eNode.Label = e.OriginalText;
                 // This node is remembered so that BeforeSelect can block selection changes until a
-                // valid name is entered. It is cleared again on the next valid edit.
+                // valid name is entered. It is cleared again on the next valid edit, or when the
+                // tree is reloaded or the node leaves it.
                 nodeInEditState = e.Node;
             }
             else
@@ -729,6 +732,9 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.ServerExplorer
             // While a label holds an invalid value, any attempt to select another node is
             // cancelled and focus returns to that node. This keeps the user in the edit until the
             // text is valid. Selecting the same node again is allowed.
+            if (nodeInEditState != null && nodeInEditState.Control != serverTreeView)
+                nodeInEditState = null;
+
             if (nodeInEditState != null && !e.NewSelections[0].Equals(nodeInEditState))
             {
                 serverTreeView.ActiveNode = nodeInEditState;
