@@ -178,7 +178,7 @@ namespace Elvizo.ESD.Common.Applications.ProcessFlows.Editing.Deleting
 
         /// <summary>
         /// Returns false only when other activities use this activity's variables and the dialog
-        /// does not return Yes. Without a dialog factory, a node that is not an Activity, or no
+        /// does not return OK. Without a dialog factory, a node that is not an Activity, or no
         /// references, the deletion is confirmed.
         /// </summary>
         public bool DeleteConfirmed(IProcessFlowNode node)
@@ -214,7 +214,7 @@ namespace Elvizo.ESD.Common.Applications.ProcessFlows.Editing.Deleting
                     control.Activities = activities;
                     control.ActivityName = activity.Name;
 
-                    deleteConfirmed = commonEditorDialogFactory.CreateCommonEditorDialog(control, "Warning", EditorButtons.OK | EditorButtons.Cancel).ShowDialog() == DialogResult.Yes;
+                    deleteConfirmed = commonEditorDialogFactory.CreateCommonEditorDialog(control, "Warning", EditorButtons.OK | EditorButtons.Cancel).ShowDialog() == DialogResult.OK;
                 }
             }
 
