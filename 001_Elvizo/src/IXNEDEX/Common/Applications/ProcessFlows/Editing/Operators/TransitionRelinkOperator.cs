@@ -53,9 +53,9 @@ namespace Elvizo.ESD.Common.Applications.ProcessFlows.Editing.Operators
                 }
                 else
                 {
-                    // The original end port is passed here as well, so RemoveOutputPort gets the
-                    // port that was recorded as the moved end.
-                    CleanUpTransitionFromActivity(transition, modelViewAssociation, linkRelinkedEvent.OriginalEndPort);
+                    // The original start port is passed here, so RemoveOutputPort gets the port
+                    // that was recorded as the moved start.
+                    CleanUpTransitionFromActivity(transition, modelViewAssociation, linkRelinkedEvent.OriginalStartPort);
                     SetTransitionFromActivity(transition, modelViewAssociation, linkView.FromCanvasPort);
                 }
             }
@@ -150,7 +150,9 @@ namespace Elvizo.ESD.Common.Applications.ProcessFlows.Editing.Operators
             originalFromActivity.OutputTransitions.Remove(transition);
 
             ICanvasNode nodeToClean = (ICanvasNode)modelViewAssociation.GetAssociatedCanvasObject(originalFromActivity);
-            if (nodeToClean != null && originalFromPort != null)
+            // An output port can start several links; it goes only when the moved link was its
+            // last one, since removing a port also takes its links off the canvas.
+            if (nodeToClean != null && originalFromPort != null && originalFromPort.CanvasLinks.Length == 0)
             {
                 nodeToClean.RemoveOutputPort(originalFromPort);
             }
