@@ -474,8 +474,9 @@ namespace Elvizo.ESD.Common.Applications.Execution.Details
         /// <param name="key"></param>
         private void CheckActivityNode(string key)
         {
-            // activitiesStatus is set only by a non-empty InitializeProcessFlowDetails result. It
-            // must be set before a process flow node is selected.
+            // activitiesStatus is set only by a non-empty InitializeProcessFlowDetails result.
+            // Until then there are no activities to match.
+            if (activitiesStatus != null)
             foreach (ActivityStatus activityStatus in activitiesStatus)
             {
                 if (string.Compare(key, activityStatus.ActivityId, StringComparison.Ordinal) == 0)
@@ -541,7 +542,8 @@ namespace Elvizo.ESD.Common.Applications.Execution.Details
             executionNode = rootNode.Nodes.Add(treeKeyExecutionInfo, treeLabelExecutionInfo);
             executionNode.Selected = true;
 
-            // Same precondition as CheckActivityNode: activitiesStatus must already be set.
+            // As in CheckActivityNode, no activity nodes are added until activitiesStatus is set.
+            if (activitiesStatus != null)
             foreach (ActivityStatus activityStatus in activitiesStatus)
             {
                 // Activity IDs become node keys. CheckActivityNode matches the selected key
@@ -734,15 +736,28 @@ namespace Elvizo.ESD.Common.Applications.Execution.Details
                        // storeSnapshot is consulted only when the flow has none. A false
                        // storeSnapshot on the deciding configuration shows the not-supported
                        // message instead of downloading.
-                       if ((dataflow.reportConfiguration != null && !dataflow.reportConfiguration.storeSnapshot) ||
+                       if (dataflow == null)
+                       {
+                           ShowNotSupported(Resources.InvalidReportMessage + Environment.NewLine +
+                                            Resources.PurgedFlowMessageDetails);
+                       }
+                       else if ((dataflow.reportConfiguration != null && !dataflow.reportConfiguration.storeSnapshot) ||
                            (dataflow.reportConfiguration == null && !globalReportConfiguration.storeSnapshot))
                        {
                            ShowNotSupported(Resources.InvalidReportMessage);
                        }
                        else
                        {
-                           string file = DownloadReport(reportDescriptor);
-                           ShowReportView(file);
+                           try
+                           {
+                               string file = DownloadReport(reportDescriptor);
+                               ShowReportView(file);
+                           }
+                           catch (Exception ex)
+                           {
+                               log.Error("Report download error", ex);
+                               MessageBox.ShowError(Resources.ReportShowError, ex);
+                           }
                         }
 
                         break;
@@ -854,8 +869,10 @@ namespace Elvizo.ESD.Common.Applications.Execution.Details
             }
             else
             {
-                // The cached path always shows the edit context control itself.
-                DisplayCanvasDefinition(_editContextControl as UserControl);
+                // The cached path shows the same control as the first selection.
+                DisplayCanvasDefinition(_editContextControl.HasEmbeddedFlow
+                    ? (_editContextControl as UserControl)
+                    : (UserControl)_editContextControl.CanvasControl);
             }
         }
 
