@@ -364,7 +364,7 @@ namespace Elvizo.ESD.Common.Applications.Execution.History
 
         private void jobGrid_KeyDown(object sender, KeyEventArgs e)
         {
-            if (e.KeyCode == Keys.Delete && allowDelete)
+            if (e.KeyCode == Keys.Delete && allowDelete && HasDeletePermission)
             {
                 DeleteJobInstance();
             }
@@ -1040,16 +1040,21 @@ namespace Elvizo.ESD.Common.Applications.Execution.History
             
             // Date columns and text columns (name, user, comment, status) keep the raw filter
             // value. Only all-digit text on other columns is converted to a number.
-            if (!IsDate() && IsNumericField() && IsNumeric(filterValue.ToString()))
+            if (filterValue != null && !IsDate() && IsNumericField() && IsNumeric(filterValue.ToString()))
             {
                 // Report and ID values are parsed as Int32 and the rest as Int64. Only digits pass
                 // IsNumeric, so there is no sign to handle. A digit string too long for the type
-                // throws OverflowException.
+                // is left as text.
+                int intValue;
+                long longValue;
                 if (IsReport() || IsId()) // reports and ids always come out as int 
-                    filterValue = Int32.Parse(filterValue.ToString());
-                else
                 {
-                    filterValue = Int64.Parse(filterValue.ToString());
+                    if (Int32.TryParse(filterValue.ToString(), out intValue))
+                        filterValue = intValue;
+                }
+                else if (Int64.TryParse(filterValue.ToString(), out longValue))
+                {
+                    filterValue = longValue;
                 }
             }
 
@@ -1099,8 +1104,8 @@ namespace Elvizo.ESD.Common.Applications.Execution.History
 
         private bool IsNumeric(string text)
         {
-            // All is true for an empty string, so empty text counts as numeric here.
-            return text.All(char.IsDigit);
+            // Empty text does not count as numeric here.
+            return text.Length > 0 && text.All(char.IsDigit);
         }
 
         private bool IsReport()
@@ -1187,9 +1192,9 @@ namespace Elvizo.ESD.Common.Applications.Execution.History
             {
                 JobResult result = new JobResult();
 
-                // A row with children is a job row. Any other selected row is treated as a bundle
+                // A row in the top band is a job row. Any other selected row is treated as a bundle
                 // row under its parent job.
-                bool isParentRow = row.HasChild();
+                bool isParentRow = row.Band.Index == 0;
                 UltraGridRow jobRow;
                 UltraGridRow bundleRow;
 
