@@ -43,6 +43,10 @@ namespace Elvizo.ESD.Common.Applications.Execution.History
             // 25 per page gives 2 whole pages plus a remainder, so 3 pages. No items gives 0
             // pages.
             get {
+                if (_itemsPerPage <= 0)
+                {
+                    return 0;
+                }
                 int totalPages = _totalItems / _itemsPerPage;
                 if (_totalItems % _itemsPerPage != 0)
                 {
