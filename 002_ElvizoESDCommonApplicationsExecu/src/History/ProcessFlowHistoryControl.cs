@@ -381,7 +381,7 @@ namespace Elvizo.ESD.Common.Applications.Execution.History
 
         private void processFlowGrid_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
         {
-            if (e.KeyCode == Keys.Delete)
+            if (e.KeyCode == Keys.Delete && HasDeletePermission)
             {
                 this.DeleteProcessFlowInstance();
             }
@@ -813,6 +813,11 @@ namespace Elvizo.ESD.Common.Applications.Execution.History
             }
             // An activity row reads the value from its flow row.
             if (row != null && row.ParentRow != null && !(row.ParentRow is UltraGridGroupByRow))
+            {
+                row = row.ParentRow;
+            }
+            // A group-by row has no flow cells; it stands for no flow.
+            while (row is UltraGridGroupByRow)
             {
                 row = row.ParentRow;
             }
