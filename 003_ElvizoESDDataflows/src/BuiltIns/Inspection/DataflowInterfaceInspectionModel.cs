@@ -715,19 +715,20 @@ namespace Elvizo.ESD.Dataflows.BuiltIns.Inspection
                         newRow[entry.name] = (item as StringValue).value;
                     }
 
-                    if (item is List)
+                    if (item is List || item is DataMap)
                     {
                         var tables = dataSet1.Tables;
                         string childTableName = null;
-                        if (tables.Contains(entryName))
+                        string tableBaseName = gridTable.TableName.Equals(defaultTable) ? entryName : gridTable.TableName + "-" + entryName;
+                        if (tables.Contains(tableBaseName))
                         {
                             // Schema
-                            childTableName = entryName;
+                            childTableName = tableBaseName;
                         }
                         else
                         {
                             // Schema
-                            string schemaListRelationName = entryName + SCHEMA_LIST;
+                            string schemaListRelationName = tableBaseName + SCHEMA_LIST;
                             if (tables.Contains(schemaListRelationName))
                             {
                                 childTableName = schemaListRelationName;
@@ -735,7 +736,7 @@ namespace Elvizo.ESD.Dataflows.BuiltIns.Inspection
                             else
                             {
                                 // Simple List
-                                string simpleListRelationName = entryName + SIMPLE_LIST;
+                                string simpleListRelationName = tableBaseName + SIMPLE_LIST;
                                 if (tables.Contains(simpleListRelationName))
                                 {
                                     childTableName = simpleListRelationName;
@@ -746,7 +747,17 @@ namespace Elvizo.ESD.Dataflows.BuiltIns.Inspection
                         if (childTableName != null)
                         {
                             DataTable childTable = tables[childTableName];
-                            this.PopulateListItem(dataSet1, childTable, item as List, newRow);
+                            if (item is List)
+                            {
+                                this.PopulateListItem(dataSet1, childTable, item as List, newRow);
+                            }
+                            else
+                            {
+                                var childRow = childTable.NewRow();
+                                this.SetIndex(childTable, childRow, newRow, 0);
+                                childTable.Rows.Add(childRow);
+                                this.PopulateDataEntry(dataSet1, childTable, (item as DataMap).data_entries, childRow, newRow);
+                            }
                         }
                     }
                 }
