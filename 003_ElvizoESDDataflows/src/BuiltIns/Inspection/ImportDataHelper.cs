@@ -219,7 +219,7 @@ namespace Elvizo.ESD.Dataflows.BuiltIns.Inspection
             DataRow row = dataTable1.NewRow();
             for (int index = 0; index < numFields; index++)
             {
-                row[columnNames[index]] = fields[index].To(dataTable1.Columns[index].DataType);
+                row[columnNames[index]] = fields[index].To(dataTable1.Columns[columnNames[index]].DataType);
             }
 
             dataTable1.Rows.Add(row);
