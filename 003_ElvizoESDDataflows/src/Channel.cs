@@ -470,16 +470,16 @@ namespace Elvizo.ESD.Dataflows
 
         private void ToPortFieldChanged(FieldChangedEventArgs e)
         {
-            // For an added or retyped downstream field, the upstream output is looked up by the
-            // same name, so a renamed field is compared against an upstream field carrying its new
-            // name.
+            // For an added or retyped downstream field, the upstream output is looked up by its
+            // original name, so a renamed field is compared against the upstream field it came
+            // from.
             var isFieldChanged = e.ChangeType.IsFieldTypeChange() || e.ChangeType.IsAdd();
 
             if (isFieldChanged)
             {
                 foreach (var field in e.Fields)
                 {
-                    var upStreamOutputField = FromPort.DataflowNode.GetOutputField(FromPort.ID, field.Updated.Name);
+                    var upStreamOutputField = FromPort.DataflowNode.GetOutputField(FromPort.ID, GetOriginalFieldName(field.Updated));
                     UpdateFieldTypeChangedList(upStreamOutputField, field.Updated, field.Updated.Name);
                 }
             }
