@@ -333,6 +333,7 @@ namespace Elvizo.ESD.Dataflows.Channels
 				if (downStreamField != null)
 				{
 					// remove all the matched fields
+					var previousChange = myModel.TypeChangeList.Find(t => t.FieldName == downStreamField.Name);
 					myModel.TypeChangeList.RemoveAll(t => t.FieldName == downStreamField.Name);
 					// check to see if we need to add any fields
 					if (upField != null)
@@ -345,8 +346,15 @@ namespace Elvizo.ESD.Dataflows.Channels
 						if ((FieldHelper.IsFormattable(upType) && downType.Name == "string") ||
 						    (FieldHelper.IsFormattable(downType) && upType.Name == "string"))
 						{
-							myModel.TypeChangeList.Add(new FieldTypeChange { FieldName = downStreamField.Name, 
-								FromType = upType.Name, ToType = downType.Name });
+							if (previousChange != null && previousChange.FromType == upType.Name && previousChange.ToType == downType.Name)
+							{
+								myModel.TypeChangeList.Add(previousChange);
+							}
+							else
+							{
+								myModel.TypeChangeList.Add(new FieldTypeChange { FieldName = downStreamField.Name, 
+									FromType = upType.Name, ToType = downType.Name });
+							}
 						}
 					}
 				}
