@@ -34,9 +34,6 @@ namespace Elvizo.ESD.Dataflows.Channels {
         }
 
         public void Shutdown() {
-            if (channel.FieldRenames != null) {
-                channel.FieldRenames.Clear();
-            }
             if (RenameList != null) {
                 RenameList.Clear();
             }
