@@ -147,12 +147,12 @@ namespace Elvizo.ESD.Dataflows.Conversion.Converters
                 {
                     // The source stage id is stored so the channel can be reconnected to that
                     // stage's report port when read back.
-                    IDataflowNode node = channel.FromPort.DataflowNode;
+                    IDataflowNode node = channel.FromPort != null ? channel.FromPort.DataflowNode : null;
 
                     var reportInput = new ReportInput {name = channel.ID};
                     reportInputs.Add(reportInput);
 
-                    reportInput.stageDefinition = node.ID;
+                    reportInput.stageDefinition = node != null ? node.ID : null;
                     reportInput.field_transformers = ChannelConverter.ConvertFieldTransformers(channel);
                 }
 
