@@ -51,10 +51,10 @@ namespace Elvizo.ESD.Dataflows.Conversion
                     }
                     catch (Exception e)
                     {
-                        // A failing converter is logged and skipped, and later converters still
-                        // run, so the result may be partly converted with no error reaching the
-                        // caller.
+                        // A failing converter is logged and the error is passed on to the caller,
+                        // so a partly converted result is never returned as if complete.
                         log.Error(String.Format("Converter {0} had an error: {1}", converter.GetType().FullName, e));
+                        throw;
                     }
                 }
             }
