@@ -567,12 +567,12 @@ namespace Elvizo.ESD.Dataflows.Fields
 				}
 				else
 				{
-					// When no name is set, this call returns an empty string. It does assign
-					// "string" to a System.String type, so later calls on the same instance return
-					// "string".
+					// When no name is set, this call returns an empty string, except for a
+					// System.String type, which is named "string" and returns "string".
 					if (simpleFieldType.Type != null && simpleFieldType.Type.FullName == "System.String")
 					{
 						simpleFieldType.Name = STRING_TYPE_NAME;
+						typeName = STRING_TYPE_NAME;
 					}
 				}
 			}
