@@ -91,11 +91,11 @@ namespace Elvizo.ESD.Dataflows.Fields
                         ret = new LongValue { value = lval };
                     break;
                 case "date":
-                    // An empty string means no value: valueSpecified false tells the server the
-                    // date was left blank.
+                    // An empty string or a blank cell (a database null) means no value:
+                    // valueSpecified false tells the server the date was left blank.
                     if (item is Date)
                         ret = new DateValue { value = ((Date)item).ToDateTime(), valueSpecified = true };
-                    else if (item is string && string.IsNullOrEmpty((string) item))
+                    else if (item is DBNull || (item is string && string.IsNullOrEmpty((string) item)))
                         ret = new DateValue { valueSpecified = false };
                     else
                         ret = new DateValue { value = Convert.ToDateTime(item), valueSpecified = true };
@@ -105,7 +105,7 @@ namespace Elvizo.ESD.Dataflows.Fields
                     // own types.
                     if (item is DateTime)
                         ret = new DateTimeValue { value = (DateTime)item, valueSpecified = true };
-                    else if (item is string && string.IsNullOrEmpty((string)item))
+                    else if (item is DBNull || (item is string && string.IsNullOrEmpty((string)item)))
                         ret = new DateTimeValue { valueSpecified = false };
                     else
                         ret = new DateTimeValue { value = Convert.ToDateTime(item), valueSpecified = true };
@@ -113,7 +113,7 @@ namespace Elvizo.ESD.Dataflows.Fields
                 case "time":
                     if (item is Time)
                         ret = new TimeValue { value = ((Time) item).ToDateTime(), valueSpecified = true };
-                    else if (item is string && string.IsNullOrEmpty((string)item))
+                    else if (item is DBNull || (item is string && string.IsNullOrEmpty((string)item)))
                         ret = new TimeValue { valueSpecified = false };
                     else
                         ret = new TimeValue { value = Convert.ToDateTime(item), valueSpecified = true };
