@@ -308,10 +308,11 @@ namespace Elvizo.ESD.Dataflows.Options.Reports
             }
 
             // Only the top-level controls are set here. The archive panel's state follows
-            // archiveReportsCheckBox_CheckedChanged.
+            // archiveReportsCheckBox_CheckedChanged, called here since the setter fires it only on a change.
             reportFormatComboBox.Enabled = HasModifyPermission;
             StoreSnapshotCheckBox.Enabled = HasModifyPermission;
             ArchiveReportsCheckBox.Enabled = HasModifyPermission;
+            archiveReportsCheckBox_CheckedChanged(archiveReportsCheckBox, EventArgs.Empty);
         }
 
         /// <summary>
