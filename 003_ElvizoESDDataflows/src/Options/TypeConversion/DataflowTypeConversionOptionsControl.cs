@@ -36,6 +36,11 @@ namespace Elvizo.ESD.Dataflows.Options.TypeConversion
 		{
 			typeConversionOptionsControl.LoadData(metadata, hasModifyPermission);
 			checkBoxOverrideSysDefaults.Checked = overridingDefaults;
+			if (!overridingDefaults)
+			{
+				typeConversionOptionsControl.Enabled = false;
+				typeConversionOptionsControl.ReadOnly = true;
+			}
 		}
 
 		/// <summary>
