@@ -48,6 +48,8 @@ namespace Elvizo.ESD.Dataflows.Options.TypeConversion
 
 		public bool Dirty { get; private set; }
 
+		private bool applied;
+
 		private readonly CommonEditorDialog optionsDialog;
 		private readonly DataflowTypeConversionOptionsControl optionsControl;
 		private readonly Dataflow dataflow;
@@ -70,9 +72,9 @@ namespace Elvizo.ESD.Dataflows.Options.TypeConversion
 
 		private void optionEditor_ButtonClicked(object sender, CommonEditorEventArg e)
 		{
-			// Only OK after a change validates and writes to the flow metadata. OK with no change
-			// skips both.
-			if ((e.ButtonClicked == EditorResult.OK) && Dirty)
+			// Only OK or Apply after a change validates and writes to the flow metadata. OK or Apply
+			// with no change skips both. Once applied, a later Cancel keeps the flow marked changed.
+			if (((e.ButtonClicked == EditorResult.OK) || (e.ButtonClicked == EditorResult.Apply)) && Dirty)
 			{
 				var validationResult = optionsControl.ValidationResult;
 
@@ -87,9 +89,10 @@ namespace Elvizo.ESD.Dataflows.Options.TypeConversion
 
 				(dataflow.Metadata as DataflowMetadata).ConversionMetadata
 					= optionsControl.SaveData();
+				applied = true;
 			}
 			else
-				Dirty = false;
+				Dirty = applied;
 		}
 
 		private void ContentChanged(object sender, EventArgs e)
