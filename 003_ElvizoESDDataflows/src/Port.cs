@@ -360,13 +360,18 @@ namespace Elvizo.ESD.Dataflows
             List<IField> fields = new List<IField>();
             List<IField> upstreamOutputs = new List<IField>();
 
-            // The flag is not reset if GetDownStreamFields throws, after which every later call
-            // returns an empty list.
+            // The flag is reset even if GetDownStreamFields throws.
             if (walkingDownStream == false)
             {
                 walkingDownStream = true;
-                GetDownStreamFields(this,fields,upstreamOutputs);
-                walkingDownStream = false;
+                try
+                {
+                    GetDownStreamFields(this,fields,upstreamOutputs);
+                }
+                finally
+                {
+                    walkingDownStream = false;
+                }
             }
             return fields;
         }
