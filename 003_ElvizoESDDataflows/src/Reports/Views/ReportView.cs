@@ -331,7 +331,7 @@ namespace Elvizo.ESD.Dataflows.Reports.Views
                         // run here.
                         if (reportModel != null)
                         {
-                            if (stageNode.TablespaceId != null)
+                            if (stageNode.TablespaceId != null && string.CompareOrdinal(stageNode.TablespaceId, reportModel.TablespaceId) == 0)
                             {
                                 ClearTablespaceId(stageNode);
                             }
@@ -356,7 +356,16 @@ namespace Elvizo.ESD.Dataflows.Reports.Views
 
                 if (checkedListBox.Items.Contains(stageNode.Name))
                 {
+                    int removedIndex = checkedListBox.Items.IndexOf(stageNode.Name);
                     checkedListBox.Items.Remove(stageNode.Name);
+                    if (removedIndex == orgCheckIndex)
+                    {
+                        orgCheckIndex = -1;
+                    }
+                    else if (removedIndex < orgCheckIndex)
+                    {
+                        orgCheckIndex--;
+                    }
                 }
             }
         }
@@ -427,12 +436,27 @@ namespace Elvizo.ESD.Dataflows.Reports.Views
                     var checkedListBox = reportControl.StageCheckedListBox;
                     if (checkedListBox != null && checkedListBox.Items != null && checkedListBox.Items.Contains(dataflowNodeRenamedEvent.OldName))
                     {
-                        // The renamed item is removed and added again, so it moves to the end of
-                        // the list while keeping its check state.
+                        // The renamed item is removed and added again, so it takes its sorted place
+                        // under the new name while keeping its check state.
                         int oldIndex = checkedListBox.Items.IndexOf(dataflowNodeRenamedEvent.OldName);
                         CheckState originalCheckState = checkedListBox.GetItemCheckState(oldIndex);
                         checkedListBox.Items.Remove(dataflowNodeRenamedEvent.OldName);
-                        checkedListBox.Items.Add(dataflowNodeRenamedEvent.NewName, originalCheckState);
+                        int newIndex = checkedListBox.Items.Add(dataflowNodeRenamedEvent.NewName, originalCheckState);
+                        if (oldIndex == orgCheckIndex)
+                        {
+                            orgCheckIndex = newIndex;
+                        }
+                        else
+                        {
+                            if (oldIndex < orgCheckIndex)
+                            {
+                                orgCheckIndex--;
+                            }
+                            if (newIndex <= orgCheckIndex)
+                            {
+                                orgCheckIndex++;
+                            }
+                        }
                     }
                 }
             }
@@ -580,8 +604,8 @@ namespace Elvizo.ESD.Dataflows.Reports.Views
 
         private void InitializeStageCheckedListbox()
         {
-            // This snapshot is used later by SaveSelectedStage, so stages added afterwards through
-            // the added event are not in it.
+            // This snapshot is refreshed by SaveSelectedStage before saving, so stages added
+            // afterwards through the added event are included then.
             allStages = reportModel.Dataflow.Structure.Nodes;
             reportControl.StageCheckedListBox.ItemCheck -= OnStageCheckedListBoxItemCheck;
 
@@ -718,6 +742,7 @@ namespace Elvizo.ESD.Dataflows.Reports.Views
         private void SaveSelectedStage()
         {
             CheckedListBox.CheckedItemCollection checkedItems = reportControl.StageCheckedListBox.CheckedItems;
+            allStages = reportModel.Dataflow.Structure.Nodes;
 
             // Unchecked stages are released first, so the shared tablespace id is freed before the
             // checked stage links to it in the second pass.
