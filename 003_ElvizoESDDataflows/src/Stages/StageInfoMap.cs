@@ -353,8 +353,8 @@ namespace Elvizo.ESD.Dataflows.Stages
 
             // Build the map, using stage item names
             log.Debug("Building from console items...");
-            // Console items are processed first, so each item's own name claims its key. The
-            // descriptor pass then only fills in names that are still free.
+            // Console items are processed first, so each item's descriptor name claims its key.
+            // The descriptor pass then only fills in names that are still free.
             BuildFromConsoleItems(stageItems, stageDescriptors);
 
             // Build the map, using stage descriptor names
@@ -408,10 +408,13 @@ namespace Elvizo.ESD.Dataflows.Stages
 
                     if (createStage)
                     {
-                        // The entry is keyed by the descriptor name, not by stageItem.Name. If two
-                        // items share a descriptor, the second Add throws on the duplicate key.
-                        StageInfo stagedInfo = new StageInfo(descriptor.name, descriptor, stageItem);
-                        Add(stagedInfo);
+                        // The entry is keyed by the descriptor name, which saved stages are looked
+                        // up by; a second item for the same descriptor is skipped.
+                        if (!Contains(descriptor.name))
+                        {
+                            StageInfo stagedInfo = new StageInfo(descriptor.name, descriptor, stageItem);
+                            Add(stagedInfo);
+                        }
                     }
                     else
                     {
@@ -470,10 +473,9 @@ namespace Elvizo.ESD.Dataflows.Stages
                 }
                 if (consoleItem != null)
                 {
-                    // The check uses the console item's name, but the Add below uses
-                    // descriptor.name as the key. If those differ and descriptor.name is already
-                    // present, Add throws.
-                    if (!Contains(consoleItem.Name))
+                    // The Add below uses descriptor.name as the key, so a descriptor whose name
+                    // is already present is skipped as well.
+                    if (!Contains(consoleItem.Name) && !Contains(descriptor.name))
                     {
                         bool createStage = false;
                         // If local stage, then I'll always create a stage
