@@ -574,11 +574,10 @@ namespace Elvizo.ESD.Dataflows.Stages
 		/// <param name="stageInfo">stage info</param>
 		private string SetDataflowNodeOptionsView(StageInfo stageInfo)
 		{
-			// Without a ViewManager this returns an empty string, not null, so SetView still
-			// treats the result as a view id.
+			// Without a ViewManager this returns null, so SetView assigns no view.
 			if (ViewManager == null)
 			{
-				return string.Empty;
+				return null;
 			}
 
 			string viewID = ViewManager.Add(stageInfo.ConsoleItem.ViewDefinition);
