@@ -175,11 +175,12 @@ namespace Elvizo.ESD.Dataflows.Stages.Views.NoOptions
         }
 
         /// <summary>
-        /// The model argument is not read; runtime values come from settingModel, which nothing
-        /// shown assigns, so the model then starts with defaults.
+        /// Runtime values come from the model when it is a stage settings model; otherwise the
+        /// runtime model starts with defaults.
         /// </summary>
         public void Initialize(IModel model)
         {
+            settingModel = model as IStageSettingsModel;
             InitializeRuntimeOptionsView();
         }
 
