@@ -179,10 +179,10 @@ namespace Elvizo.ESD.Dataflows.Stages.Views.Options
         public void HideOverrideDefaultCheck(bool visible)
         {
             // Despite the name, true shows the checkbox. InnerControl must be set first, and the
-            // inner control moves into the checkbox's position.
+            // inner control moves into the checkbox's position when the checkbox is hidden.
             this.overrideCheckBox.Visible = visible;
-            this.innerControl.Location = this.overrideCheckBox.Location;
-            this.ClientSize = new Size(this.Width, this.innerControl.Height + 20);
+            this.innerControl.Location = visible ? new System.Drawing.Point(10, 40) : this.overrideCheckBox.Location;
+            this.ClientSize = new Size(this.Width, this.innerControl.Height + (visible ? 40 : 20));
             this.Width = (this.innerControl.Width > MINIMUM_CONTROL_WIDTH) ? this.innerControl.Width : MINIMUM_CONTROL_WIDTH;
         }
     }
