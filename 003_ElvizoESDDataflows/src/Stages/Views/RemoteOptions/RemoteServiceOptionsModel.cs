@@ -130,10 +130,10 @@ namespace Elvizo.ESD.Dataflows.Stages.Views.RemoteOptions
         private void InitializeRemoteServer(ServerStageDefaultsCollection serverStageDefaultsCollection, string serverId)
         {
             // Define properties that need to be set whether the server initializes successfully or not.
-            if (serverId != null && serverId != this.InitialRemoteServer.serverId)
+            if (!string.IsNullOrEmpty(serverId) && serverId != this.InitialRemoteServer.serverId)
             {
                 // A serverId that differs from the saved server counts as a change before the user
-                // acts. A null serverId skips this check.
+                // acts. A null or empty serverId skips this check.
                 this.IsRoutingChanged = true;
                 this.IsRoutingServerForcedChanged = true;
             }
