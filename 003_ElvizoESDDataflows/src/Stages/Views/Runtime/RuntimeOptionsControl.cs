@@ -29,7 +29,7 @@ namespace Elvizo.ESD.Dataflows.Stages.Views.Runtime
 
                 this.readOnly = value;
 
-                if (Distributed)
+                if (!Local)
                 {
                     radioButtonLocal.Enabled = !this.readOnly && HasLocal;
                 }
