@@ -132,6 +132,7 @@ namespace Elvizo.ESD.Dataflows.Stages.Views.Settings
 			if (this.settingsControl != null)
 			{
 				this.Controls.Remove (this.settingsControl);
+				this.controlPanel.Controls.Remove (this.settingsControl);
 			}
 			
 			this.settingsControl = control;
