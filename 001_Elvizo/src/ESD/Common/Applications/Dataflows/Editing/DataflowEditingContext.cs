@@ -407,15 +407,15 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing
 
         /// <summary>
         /// Raised when some flow changed critically. The flag records whether this dataflow refers
-        /// to that flow by descriptor name. It is an assignment, so the latest event decides the
-        /// value until focus is regained.
+        /// to that flow by descriptor name. Once set, it stays set until focus is regained, so a
+        /// later event for a flow it does not use leaves it set.
         /// </summary>
         private void OnDataflowCriticalChangedEvent(IApplicationEvent applicationEvent)
         {
             DataflowCriticalChangedEvent criticalChangedEvent = applicationEvent as DataflowCriticalChangedEvent;
             if (criticalChangedEvent != null)
             {
-                DataflowCriticalChanged = DataflowController.Dataflow.ContainsDescriptorName(criticalChangedEvent.FlowID);
+                DataflowCriticalChanged = DataflowCriticalChanged || DataflowController.Dataflow.ContainsDescriptorName(criticalChangedEvent.FlowID);
             }
         }
 
