@@ -82,6 +82,11 @@ namespace Elvizo.ESD.Common.Applications.ProcessFlows.Editing.Opening
             // check-out and opened read-only.
             if (flowDef == null)
                 flowDef = retriever.GetDefinition(flowId, false);
+            if (flowDef == null)
+            {
+                Log.Error(string.Format("No process flow definition found for id: {0}", flowId));
+                return null;
+            }
 
             // From here the server's answer decides: only a flow that was actually checked out can
             // get full access.
