@@ -66,8 +66,8 @@ namespace Elvizo.ESD.Dataflows.Conversion.Converters
 
                 foreach (IDataflowConverter converter in DataflowConverters)
                 {
-                    // One converter failing is logged and the rest still run, so a child
-                    // definition can be left partly filled.
+                    // One converter failing is logged and the error is passed on, so a partly
+                    // filled child definition is never returned as if complete.
                     try
                     {
                         converter.ConvertToDataflowDefinition(childDataflow, childDataflowDefinition);
@@ -75,6 +75,7 @@ namespace Elvizo.ESD.Dataflows.Conversion.Converters
                     catch(Exception ex)
                     {
                         log.Error(string.Format("Converter {0} had an error: {1}",converter.GetType().FullName, ex));
+                        throw;
                     }
                 }
 
@@ -125,6 +126,7 @@ namespace Elvizo.ESD.Dataflows.Conversion.Converters
                     catch(Exception ex)
                     {
                         log.Error(string.Format("Converter {0} had an error: {1}", converter.GetType().FullName, ex));
+                        throw;
                     }
                 }
 
