@@ -18,6 +18,7 @@ using Elvizo.ESD.Dataflows.Events;
 using Elvizo.ESD.Dataflows.Fields;
 using Elvizo.ESD.EnterpriseServer.PlugInSDK.Base;
 using Elvizo.ESD.EnterpriseServer.PlugInSDK.Interfaces;
+using Elvizo.ESD.WebServiceProxies.Dataflow;
 
 namespace Elvizo.Tests
 {
@@ -70,14 +71,32 @@ namespace Elvizo.Tests
             Assert.Equal("Oslo", dataSet.Tables[0].Rows[0]["city"]);
         }
 
+        [Fact]
+        public void KeptColumnTakesItsOwnValueWhereverItStandsInTheFile()
+        {
+            new Composition(Path.Combine(Path.GetTempPath(), "elvizo-rules"));
+            DataTable table = new DataTable();
+            table.Columns.Add("customerId", typeof(int));
+            List<string> shown = RuleTestDialogs.Answer(() => Import(table, "note,customerId", "first,17"));
+
+            Assert.Empty(shown);
+            Assert.Equal("first", table.Rows[0]["note"]);
+            Assert.Equal(17, table.Rows[0]["customerId"]);
+        }
+
         private static DataSet Import(string header, params string[] lines)
+        {
+            return Import(new DataTable(), header, lines);
+        }
+
+        private static DataSet Import(DataTable table, string header, params string[] lines)
         {
             string file = Path.GetTempFileName();
             try
             {
                 File.WriteAllLines(file, new[] { header }.Concat(lines));
                 DataSet dataSet = new DataSet();
-                dataSet.Tables.Add(new DataTable());
+                dataSet.Tables.Add(table);
                 ImportDataHelper helper = new ImportDataHelper { MaxRows = 100 };
                 if (lines.Length == 0)
                 {
@@ -94,6 +113,58 @@ namespace Elvizo.Tests
             {
                 File.Delete(file);
             }
+        }
+
+        #endregion
+
+        #region Inspection input grid (IN2: test input entered or imported in the grid)
+
+        [Fact]
+        public void NestedRecordsAndListsKeepTheirValuesThroughTheInputGrid()
+        {
+            DataflowInterfaceInspectionModel model = new DataflowInterfaceInspectionModel();
+            model.SetInputData(new[] { Record("rec", Record("x", Text("v"))) });
+
+            DataMap rec = Assert.IsType<DataMap>(Only(Assert.Single(model.GetInputData())));
+            Assert.Equal("v", Assert.IsType<StringValue>(Only(rec)).value);
+
+            // A list in a list item has its own table, named after the outer list's.
+            model = new DataflowInterfaceInspectionModel();
+            model.SetInputData(new[] { Record("orders", Items(Record("lines", Items(Record("sku", Text("s1")), Record("sku", Text("s2")))))) });
+
+            List orders = Assert.IsType<List>(Only(Assert.Single(model.GetInputData())));
+            List lines = Assert.IsType<List>(Only((DataMap)Assert.Single(orders.Items)));
+            Assert.Equal(new[] { "s1", "s2" }, lines.Items.Select(line => ((StringValue)Only((DataMap)line)).value));
+        }
+
+        [Fact]
+        public void BlankDateCellIsSentAsNoValue()
+        {
+            DataTable table = new DataTable();
+            table.Columns.Add("due", typeof(DateTime));
+            DataRow row = table.Rows.Add();
+
+            Assert.False(Assert.IsType<DateTimeValue>(FieldValueHelper.GetDataEntryItem(table.Columns[0], row)).valueSpecified);
+        }
+
+        private static DataMap Record(string name, object item)
+        {
+            return new DataMap { data_entries = new[] { new DataEntry { name = name, Item = item } } };
+        }
+
+        private static List Items(params object[] items)
+        {
+            return new List { Items = items };
+        }
+
+        private static StringValue Text(string value)
+        {
+            return new StringValue { value = value };
+        }
+
+        private static object Only(DataMap record)
+        {
+            return Assert.Single(record.data_entries).Item;
         }
 
         #endregion
