@@ -115,6 +115,23 @@ namespace Elvizo.Tests
             Assert.Equal("SendReport", controller.ProcessFlow.Structure.Transitions.Single().ToActivity.Name);
             Assert.Single(controller.Canvas.CanvasObjects.OfType<CanvasLink>());
             Assert.Empty(end.InputCanvasPorts);
+
+            // Links whose start is moved to another activity take their old start port along only
+            // once no other link starts there.
+            CanvasNode other = Drop(controller, "LoadOrders", 40, 200);
+            CanvasPort shared = (CanvasPort)load.OutputCanvasPorts.Single(), toEnd = (CanvasPort)end.MakePort(true);
+            end.AddLeftPort(toEnd);
+            composition.EventMediator.FireEvent(new LinkCreatedEvent(controller.Canvas.ID, controller.Canvas.CreateLink(shared, toEnd)));
+            foreach (CanvasLink moved in controller.Canvas.CanvasObjects.OfType<CanvasLink>().ToList())
+            {
+                Assert.Equal(new[] { shared }, load.OutputCanvasPorts);
+                CanvasPort start = (CanvasPort)other.MakePort(false);
+                other.AddRightPort(start);
+                moved.FromCanvasPort = start;
+                composition.EventMediator.FireEvent(new LinkRelinkedEvent(controller.Canvas.ID, moved, shared, moved.ToCanvasPort, false));
+            }
+            Assert.Empty(load.OutputCanvasPorts);
+            Assert.Equal(2, controller.Canvas.CanvasObjects.OfType<CanvasLink>().Count());
         }
 
         [Fact]
@@ -167,9 +184,22 @@ namespace Elvizo.Tests
             Assert.False(renamed.Cancel);
             Assert.Equal("Load", loadActivity.Name);
 
-            using (new ModalAnswer(box => ModalAnswer.Close(box, DialogResult.Yes)))
+            // The other activity uses its variable: the warning about that is answered with its OK
+            // button.
+            Activity reportActivity = (Activity)controller.ModelViewAssociation.GetAssociatedModelObject(report);
+            reportActivity.Metadata.ActivityWrapperModel.Properties["when"] = "${" + loadActivity.Metadata.ActivityWrapperModel.ActivityVariables[0].Name + "}";
+            using (ModalAnswer answer = new ModalAnswer(box =>
+            {
+                if (!(box is CommonEditorDialog))
+                {
+                    return ModalAnswer.Close(box, DialogResult.Yes);
+                }
+                Start.Descendants(box).OfType<Button>().First(button => button.Text == "OK").PerformClick();
+                return true;
+            }))
             {
                 Menu(controller, loadActivity, "DeleteActivity").ActionDelegate();
+                Assert.Contains(answer.Seen, seen => seen.StartsWith(nameof(CommonEditorDialog)));
             }
             Assert.Equal("SendReport", controller.ProcessFlow.Structure.Activities.Single().Name);
             Assert.Empty(controller.ProcessFlow.Structure.Transitions);

@@ -61,6 +61,18 @@ namespace Elvizo.Tests
             Start.Node(composition, "New Folder").Selected = true;
             Assert.True(Start.Node(composition, "New Folder").Selected);
 
+            // A refresh ends such an edit as well; the tree takes selections again.
+            Start.Act(second, "FolderRename");
+            using (new ModalAnswer(form => ModalAnswer.Close(form, DialogResult.OK)))
+            {
+                LabelEditor(composition).Text = "New Folder";
+                Press(LabelEditor(composition), Keys.Enter);
+            }
+            composition.EventMediator.FireEvent(new RefreshEvent());
+            Start.Node(composition, "New Folder").Selected = true;
+            Assert.True(Start.Node(composition, "New Folder").Selected);
+            second = Start.Node(composition, "New Folder1");
+
             second.Label = "Archive";
 
             Folder stored = ServiceFacade.Instance.FolderServices.GetRootFolders()[0];
