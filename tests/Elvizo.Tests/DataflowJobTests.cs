@@ -93,6 +93,19 @@ namespace Elvizo.Tests
             Assert.Single(controller.Dataflow.Structure.Channels);
             ListView results = Start.Descendants(composition.MainWindow.GetDockPane("ValidationDockPane").Control).OfType<ListView>().Single();
             Assert.Contains(results.Items.Cast<ListViewItem>(), row => row.SubItems[2].Text == "The server knows no stage 'Writer2'.");
+
+            // A flow whose report reads from a stage that is gone opens and, once changed, saves;
+            // the report input then reads from no stage.
+            ServiceFacade.Instance.DataFlowService.AddDataflow(new Elvizo.ESD.SAL.DataTypes.DataflowDefinition
+            {
+                ID = "Listing",
+                reports = new[] { new Elvizo.ESD.SAL.DataTypes.ReportDefinition { id = "r", label = "Listing", reportTemplateName = "Old Listing",
+                    reportInputs = new[] { new Elvizo.ESD.SAL.DataTypes.ReportInput { name = "rc", stageDefinition = "gone", field_transformers = new Elvizo.ESD.SAL.DataTypes.FieldTransformerDefinition[0] } } } }
+            });
+            composition.EventMediator.FireEvent(new OpenDataflowEvent("Listing"));
+            Drop((DataflowEditingContext)composition.Shell.ActiveEditingContext, "Read From File", 40, 40);
+            composition.Shell.SaveActiveEditor();
+            Assert.Null(ServiceFacade.Instance.DataFlowService.GetDataflow("Listing").reports[0].reportInputs[0].stageDefinition);
         }
 
         [Fact]
@@ -240,6 +253,13 @@ namespace Elvizo.Tests
             var breadcrumb = Start.Descendants(composition.MainWindow.Editors.SelectedTab).OfType<Infragistics.Win.Misc.UltraNavigationBar>().Single();
             breadcrumb.SelectedLocation = breadcrumb.RootLocation;
             Assert.Same(controller.Canvas, Start.Descendants(composition.MainWindow.Editors.SelectedTab).OfType<CanvasControl>().Single());
+            // A pasted copy keeps the field rename on its channel inside.
+            ((Channel)embedded.ChildDataflow.Structure.Channels.Single()).FieldRenames.Add(new Elvizo.ESD.Dataflows.Channels.FieldRename("a", "b"));
+            Menu(context, embeddedNode, "Copy");
+            controller.Canvas.PointClicked = new Point(300, 300);
+            CanvasMenu(context, "Paste");
+            Stage pasted = controller.Dataflow.Structure.Nodes.OfType<Stage>().Single(s => s != embedded);
+            Assert.Equal("b", ((Channel)pasted.ChildDataflow.Structure.Channels.Single()).FieldRenames.Single().NewName);
             Menu(context, embeddedNode, "UnGroupEmbeddedFlow");
 
             Assert.NotSame(controller.Canvas, shown);

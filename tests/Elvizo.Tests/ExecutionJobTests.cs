@@ -113,8 +113,9 @@ namespace Elvizo.Tests
             string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "elvizo-tests", Guid.NewGuid().ToString("N") + ".xls");
             List<string> shown = new List<string>();
             bool exported = false;
+            List<string> seen;
 
-            using (new ModalAnswer(dialog =>
+            using (ModalAnswer answer = new ModalAnswer(dialog =>
             {
                 if (!(dialog is Elvizo.ESDCommonUI.CommonEditorDialog))
                 {
@@ -146,6 +147,10 @@ namespace Elvizo.Tests
                 filter.FilterControlText = "Billing";
                 Start.Descendants(dialog).OfType<Button>().First(button => button.Text == "Refresh").PerformClick();
                 shown.Add("filtered " + Names(jobs, "Name"));
+                // An ID filter left empty refreshes with no error box (asserted below).
+                filter.ColumnComboSelectedItem = "ID";
+                filter.FilterControlText = "";
+                Start.Descendants(dialog).OfType<Button>().First(button => button.Text == "Refresh").PerformClick();
                 // Between two dates on the Started column (picked again after Name).
                 filter.ColumnComboSelectedItem = "Started";
                 filter.FilterLogicComboEditorValue = FilterControl.IsBetweenOp;
@@ -160,8 +165,10 @@ namespace Elvizo.Tests
             }))
             {
                 composition.EventMediator.FireEvent(new ShowJobManagerEvent());
+                seen = answer.Seen;
             }
 
+            Assert.DoesNotContain(seen, box => box.StartsWith("MessageBoxForm"));
             Assert.Equal(new[]
             {
                 "jobs Billing Orders Billing Orders Billing Orders",
@@ -264,29 +271,39 @@ namespace Elvizo.Tests
             // The server's runs take two seconds; the report is written when the job ends.
             Thread.Sleep(2500);
             List<string> shown = new List<string>();
-            bool detailsSeen = false;
+            // The details of Orders, then of Billing, each answered once.
+            List<string> detailsSeen = new List<string>();
 
             using (new ModalAnswer(dialog =>
             {
                 if (dialog.Text == "Execution History")
                 {
-                    if (detailsSeen)
+                    if (detailsSeen.Count == 2)
                     {
                         return ModalAnswer.Close(dialog, DialogResult.Cancel);
                     }
                     JobHistoryControl jobs = Start.Descendants(dialog).OfType<JobHistoryControl>().First();
-                    Select(Start.Descendants(jobs).OfType<UltraGrid>().First(), "Orders");
+                    Select(Start.Descendants(jobs).OfType<UltraGrid>().First(), detailsSeen.Count == 0 ? "Orders" : "Billing");
                     Button details = Start.Descendants(jobs).OfType<Button>().First(button => button.Name == "detailButton");
                     dialog.BeginInvoke(new Action(details.PerformClick));
                     return false;
                 }
-                if (detailsSeen)
+                List<Infragistics.Win.UltraWinTree.UltraTreeNode> nodes = All(Start.Tree(dialog).Nodes).ToList();
+                if (detailsSeen.Contains(nodes[0].Text))
                 {
                     // The details dialog is answered once: a later tick can come before it has closed.
                     return false;
                 }
-                detailsSeen = true;
-                List<Infragistics.Win.UltraWinTree.UltraTreeNode> nodes = All(Start.Tree(dialog).Nodes).ToList();
+                detailsSeen.Add(nodes[0].Text);
+                if (nodes[0].Text == "Billing")
+                {
+                    // A plain flow's snapshot is shown again when Job Definition is selected a second time.
+                    nodes.First(node => node.Key == "JobDefinition").Selected = true;
+                    nodes.First(node => node.Text == "Execution information").Selected = true;
+                    nodes.First(node => node.Key == "JobDefinition").Selected = true;
+                    shown.Add("Billing again " + Start.Descendants(dialog).OfType<CanvasControl>().Sum(again => again.CanvasObjects.Length) + " objects");
+                    return ModalAnswer.Close(dialog, DialogResult.Cancel);
+                }
                 shown.Add(string.Join(" / ", nodes.Select(node => node.Text)));
                 shown.Add("status " + Start.Descendants(dialog).OfType<JobStatusControl>().First().Status);
                 nodes.First(node => node.Key == "JobDefinition").Selected = true;
@@ -310,7 +327,8 @@ namespace Elvizo.Tests
                 "status succeeded",
                 "snapshot 3 objects read-only",
                 "inside Write",
-                "report 1 True"
+                "report 1 True",
+                "Billing again 2 objects"
             }, shown);
         }
 

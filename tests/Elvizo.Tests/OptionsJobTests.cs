@@ -405,6 +405,8 @@ namespace Elvizo.Tests
                 Step<DataflowTypeConversionOptionsControl>(dialog =>
                 {
                     Start.Descendants(dialog).OfType<TextBox>().First(box => box.Visible).Text = "yyyy-MM-dd";
+                    // Applied, then OK with no further edit.
+                    Press(dialog, "Apply");
                     Press(dialog, "OK");
                 }));
 
