@@ -380,7 +380,7 @@ namespace Elvizo.Tests
 
             composition.Shell.SaveActiveEditor();
             // Read back from the server: closing this editor fails in the process-flow editor's
-            // dispose (issue 9's area).
+            // dispose.
             NotificationDefinition kept = Assert.Single(ServiceFacade.Instance.ProcessflowService.GetDefinition("Nightly").Notifications);
             Assert.Equal(new[] { "ops@example.com" }, kept.destinations);
         }
