@@ -138,11 +138,6 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.Opening
 
             // Need to get the name if user has write permission to the dataflow
             var dataflowDef = retriever.Get( dataflowID, checkOut );
-            if( dataflowDef == null )
-            {
-                log.Error( string.Format( "No dataflow definition found for id: {0}", dataflowID ) );
-                return null;
-            }
 
             // Use the "checkedOut" value of the retrieved dataflow.
             if( dataflowDef != null )
@@ -150,6 +145,11 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.Opening
                 // The server's answer wins over the local permission check. If the flow could not
                 // be checked out, it opens with ModifyAccess even when the user has write rights.
                 checkOut = dataflowDef.CheckedOut;
+            }
+            else
+            {
+                log.Error( string.Format( "No dataflow definition found for id: {0}", dataflowID ) );
+                return null;
             }
 
             log.Debug("Dataflow retrieved from server");
