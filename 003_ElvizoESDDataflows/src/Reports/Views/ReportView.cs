@@ -36,10 +36,10 @@ namespace Elvizo.ESD.Dataflows.Reports.Views
         private IDataflowNode[] allStages;
         private ParameterGridHelper parameterGridHelper;
         /// <summary>
-        /// Index of the stage checked when the list was first filled, or -1 if none; Revert
-        /// restores exactly this item.
+        /// Name of the stage checked when the list was first filled, or null if none; Revert
+        /// restores exactly this item, wherever the sorted list now holds it.
         /// </summary>
-        private int orgCheckIndex;
+        private string orgCheckName;
 
         public IEventMediator EventMediator
         {
@@ -227,6 +227,7 @@ namespace Elvizo.ESD.Dataflows.Reports.Views
                 }
 
                 // check the original stage
+                int orgCheckIndex = (orgCheckName == null) ? -1 : reportControl.StageCheckedListBox.Items.IndexOf(orgCheckName);
                 if (orgCheckIndex != -1)
                 {
                     reportControl.StageCheckedListBox.SetItemChecked(orgCheckIndex, true);
@@ -356,16 +357,7 @@ namespace Elvizo.ESD.Dataflows.Reports.Views
 
                 if (checkedListBox.Items.Contains(stageNode.Name))
                 {
-                    int removedIndex = checkedListBox.Items.IndexOf(stageNode.Name);
                     checkedListBox.Items.Remove(stageNode.Name);
-                    if (removedIndex == orgCheckIndex)
-                    {
-                        orgCheckIndex = -1;
-                    }
-                    else if (removedIndex < orgCheckIndex)
-                    {
-                        orgCheckIndex--;
-                    }
                 }
             }
         }
@@ -441,21 +433,10 @@ namespace Elvizo.ESD.Dataflows.Reports.Views
                         int oldIndex = checkedListBox.Items.IndexOf(dataflowNodeRenamedEvent.OldName);
                         CheckState originalCheckState = checkedListBox.GetItemCheckState(oldIndex);
                         checkedListBox.Items.Remove(dataflowNodeRenamedEvent.OldName);
-                        int newIndex = checkedListBox.Items.Add(dataflowNodeRenamedEvent.NewName, originalCheckState);
-                        if (oldIndex == orgCheckIndex)
+                        checkedListBox.Items.Add(dataflowNodeRenamedEvent.NewName, originalCheckState);
+                        if (dataflowNodeRenamedEvent.OldName == orgCheckName)
                         {
-                            orgCheckIndex = newIndex;
-                        }
-                        else
-                        {
-                            if (oldIndex < orgCheckIndex)
-                            {
-                                orgCheckIndex--;
-                            }
-                            if (newIndex <= orgCheckIndex)
-                            {
-                                orgCheckIndex++;
-                            }
+                            orgCheckName = dataflowNodeRenamedEvent.NewName;
                         }
                     }
                 }
@@ -618,12 +599,12 @@ namespace Elvizo.ESD.Dataflows.Reports.Views
 
             if (stageCheckedListBox.CheckedIndices.Count == 0)
             {
-                orgCheckIndex = -1;
+                orgCheckName = null;
             }
             else
             {
-                // Because checking is single-select, the first checked index is the only one.
-                orgCheckIndex = stageCheckedListBox.CheckedIndices[0];
+                // Because checking is single-select, the first checked item is the only one.
+                orgCheckName = (string)stageCheckedListBox.CheckedItems[0];
             }
 
             // establish the event listener after initializing the check boxes
