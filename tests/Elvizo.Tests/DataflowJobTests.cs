@@ -286,6 +286,37 @@ namespace Elvizo.Tests
         }
 
         [Fact]
+        public void DE7_AStageWhoseReportPortFeedsAReportBecomesAnEmbeddedFlowThatKeepsItsOutputChannel()
+        {
+            // The loader stage's output goes to a writer and its report port to a report.
+            ServiceFacade.Instance.DataFlowService.AddDataflow(new Elvizo.ESD.SAL.DataTypes.DataflowDefinition
+            {
+                ID = "Loads",
+                stages = new Elvizo.ESD.SAL.DataTypes.StageDefinitionCollection
+                {
+                    new Elvizo.ESD.SAL.DataTypes.StageDefinition { id = "b", label = "Load", stageName = "dbsink",
+                        outputPorts = new Elvizo.ESD.SAL.DataTypes.PortDefinitionCollection { new Elvizo.ESD.SAL.DataTypes.PortDefinition { id = "p1", portName = "output", label = "Output", channel = "c" } } },
+                    new Elvizo.ESD.SAL.DataTypes.StageDefinition { id = "w", label = "Write", stageName = "Write To File",
+                        inputPorts = new Elvizo.ESD.SAL.DataTypes.PortDefinitionCollection { new Elvizo.ESD.SAL.DataTypes.PortDefinition { id = "p2", portName = "input", label = "Input", channel = "c" } } }
+                },
+                channels = new Elvizo.ESD.SAL.DataTypes.ChannelDefinitionCollection { new Elvizo.ESD.SAL.DataTypes.ChannelDefinition { id = "c" } },
+                reports = new[] { new Elvizo.ESD.SAL.DataTypes.ReportDefinition { id = "r", label = "Listing", reportTemplateName = "Old Listing",
+                    reportInputs = new[] { new Elvizo.ESD.SAL.DataTypes.ReportInput { name = "rc", stageDefinition = "b", field_transformers = new Elvizo.ESD.SAL.DataTypes.FieldTransformerDefinition[0] } } } }
+            });
+            composition.EventMediator.FireEvent(new OpenDataflowEvent("Loads"));
+            DataflowEditingContext context = (DataflowEditingContext)composition.Shell.ActiveEditingContext;
+            DataflowController controller = context.DataflowController;
+
+            using (new ModalAnswer(dialog => Name(dialog, "Loading")))
+            {
+                Menu(context, controller.ModelViewAssociation.GetAssociatedCanvasObject(controller.Dataflow.Structure.FindStageByName("Load")), "CreateEmbeddedFlow");
+            }
+
+            Stage embedded = controller.Dataflow.Structure.FindStageByName("Loading");
+            Assert.Same(embedded, controller.Dataflow.Structure.FindStageByName("Write").InputPorts[0].Channel.FromPort.DataflowNode);
+        }
+
+        [Fact]
         public void DE8_StageBecomesAnExposedReusableSubflow()
         {
             DataflowEditingContext context = NewJob();

@@ -171,15 +171,14 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.EmbeddedFlow
                 foreach (var outputPort in outputStage.OutputPorts)
                 {
                     var outputChannel = outputPort.Channel;
-                    if (outputChannel != null && NeedChangeOutputChannel(selectedStages, outputChannel))
+                    // Build makes no new port for a report port, so its channel is not moved.
+                    if (outputChannel != null && !outputPort.IsReport && NeedChangeOutputChannel(selectedStages, outputChannel))
                     {
                         outputChannels.Add(outputChannel);
 
                         if (outputPorts != null && outputPorts.Length != 0)
                         {
-                            // The nth external channel takes the nth new output port. Build skips
-                            // report ports but this loop does not, so a connected report port
-                            // shifts the pairing.
+                            // The nth external channel takes the nth new output port.
                             outputChannel.FromPort = outputPorts[count];
                         }
                         // Remove channel from original port.
