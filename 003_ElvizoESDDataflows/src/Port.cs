@@ -216,13 +216,13 @@ namespace Elvizo.ESD.Dataflows
                             name = field.Name;
                         }
 
-                        // First name wins: a field whose name is already in result is skipped. The
-                        // accepted field is renamed in place, which changes the shared IField
-                        // object.
+                        // First name wins: a field whose name is already in result is skipped. A
+                        // renamed field is a copy, so the other node's own field keeps its name.
                         if (result.FindByName(name) == null)
                         {
-                            field.Name = name;
-                            result.Add(field);
+                            IField added = (name == field.Name) ? field : FieldHelper.CopyField(field);
+                            added.Name = name;
+                            result.Add(added);
                         }
                     }
                 }

@@ -230,6 +230,17 @@ namespace Elvizo.Tests
         }
 
         [Fact]
+        public void FieldsSeenThroughARenamingChannelLeaveTheUpstreamFieldItsName()
+        {
+            IField upstream = new Field("a", Schema());
+            Channel channel = Connect(new[] { upstream }, new IField[0]);
+            channel.FieldRenames.Add(new FieldRename("a", "b"));
+
+            Assert.Contains("b", ((Port)channel.ToPort).GetAllFields().Cast<IField>().Select(f => f.Name));
+            Assert.Equal("a", upstream.Name);
+        }
+
+        [Fact]
         public void SwappedNamesCountAsNoRename()
         {
             Channel channel = Connect(new IField[0], new IField[0]);
