@@ -29,6 +29,7 @@ using Elvizo.ESD.Dataflows.Options.TypeConversion;
 using Elvizo.ESD.Dataflows.Options.WebServices;
 using Elvizo.ESD.Dataflows.Reports.Models;
 using Elvizo.ESD.Dataflows.Stages;
+using Elvizo.ESD.Dataflows.Stages.Models;
 using Elvizo.ESD.Dataflows.Stages.Views.Runtime;
 using Elvizo.ESD.EnterpriseServer.PlugInSDK.Interfaces;
 using Elvizo.ESD.SAL;
@@ -212,6 +213,9 @@ namespace Elvizo.Tests
             Drop(editor, new StageSpec("Write To File"));
             string tabs = null;
             bool remote = false;
+            // A first opening is cancelled.
+            Answer(() => composition.EventMediator.FireEvent(new ObjectDoubleClickedEvent(editor.DataflowController.Canvas.ID, reader)),
+                Step<DataflowNodeViewerControl>(dialog => Press(dialog, "Cancel")));
 
             List<string> seen = Answer(() => composition.EventMediator.FireEvent(new ObjectDoubleClickedEvent(editor.DataflowController.Canvas.ID, reader)),
                 Step<DataflowNodeViewerControl>(dialog =>
@@ -235,6 +239,8 @@ namespace Elvizo.Tests
             Assert.Equal(2, seen.Count);
             Assert.True(remote);
             Assert.True(editor.Dirty, tabs);
+            // The value went to the stage, not to its defaults.
+            Assert.Equal("", ((IStageOptionsModel)((Stage)editor.DataflowController.ModelViewAssociation.GetAssociatedModelObject(reader)).Model).InitialOptionValues["file"]);
             Stage stage = SaveAndReopen(composition).DataflowController.Dataflow.Structure.Nodes.OfType<Stage>().First(node => node.Name == "Read From File");
             Assert.Contains(stage.Options.Cast<DefinitionProperty>(), option => option.Name == "file" && option.Value == "orders.csv");
             Assert.Contains("file=orders.csv", stage.Settings);

@@ -529,9 +529,9 @@ namespace Elvizo.ESD.Dataflows.Stages.Views.Options
             {
                 if (toGlobal)
                 {
-                    // Assigns the initial table itself, not a copy. Later edits then change
-                    // InitialOptionValues too.
-                    stageOptionsModel.OptionValues = stageOptionsModel.InitialOptionValues;
+                    // Assigns a copy of the initial table, so later edits leave the defaults as
+                    // they are.
+                    stageOptionsModel.OptionValues = new Hashtable(stageOptionsModel.InitialOptionValues);
                 }
                 else
                 {
