@@ -683,7 +683,7 @@ namespace Elvizo.ESD.Dataflows.Stages
         {
           EmptyStageDescriptor emptyStageDescriptor = new EmptyStageDescriptor(stageInfo.Descriptor);
           // With an empty name, StageInfo falls back to the descriptor name.
-          StageInfo emptyStageInfo = new StageInfo("", emptyStageDescriptor);
+          StageInfo emptyStageInfo = new StageInfo("", emptyStageDescriptor, infoMap.StageInfoHelper.CreateErrorStageConsoleItem(emptyStageDescriptor.name));
           infoMap.Add(emptyStageInfo);
         }
       }
@@ -709,11 +709,9 @@ namespace Elvizo.ESD.Dataflows.Stages
     private void RefreshPainter()
     {
       StageInfo stageInfo = stageMetadata.StageInfo;
-      // IsStageUnconfig reads stageInfo.Descriptor before the null check below, so a null
-      // StageInfo throws here.
-      VisualCue.StageUnConfig = IsStageUnconfig(stageInfo);
       if (stageInfo != null)
       {
+        VisualCue.StageUnConfig = IsStageUnconfig(stageInfo);
         eventMediator.FireEvent(new NodePainterChangedEvent(this));
       }
     }

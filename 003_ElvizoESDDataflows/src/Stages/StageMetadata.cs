@@ -357,7 +357,7 @@ namespace Elvizo.ESD.Dataflows.Stages
             // only refresh option model value
             IStageOptionsModel stageOptionModel = this.stageModel as IStageOptionsModel;
 
-            if (stageOptionModel != null)
+            if (stageOptionModel != null && StageInfo != null)
             {
                 // The initial values are always rebuilt. The current values are kept only if
                 // global options are overridden.
