@@ -317,6 +317,34 @@ namespace Elvizo.Tests
         }
 
         [Fact]
+        public void DE7_ChannelsAtTheEdgeOfTheSelectionKeepThePortsMadeForTheirStagesBesideFreeOnes()
+        {
+            DataflowEditingContext context = NewJob();
+            CanvasNode freeReader = Drop(context, "Read From File", 40, 40);
+            CanvasNode freeWriter = Drop(context, "Write To File", 300, 40);
+            CanvasNode source = Drop(context, "Read From File", 40, 200);
+            CanvasNode writer = Drop(context, "Write To File", 300, 200);
+            CanvasNode reader = Drop(context, "Read From File", 40, 360);
+            CanvasNode target = Drop(context, "Write To File", 300, 360);
+            Link(context, source, writer);
+            Link(context, reader, target);
+            DataflowController controller = context.DataflowController;
+
+            CanvasNode[] selected = { freeReader, freeWriter, writer, reader };
+            using (new ModalAnswer(dialog => Name(dialog, "Middle")))
+            {
+                Run(composition.Get<ContextMenuProvider>("ContextMenuProvider").GetActionable(selected, controller), "Create Embedded Flow");
+            }
+
+            // Inside, the built-in behind each moved channel's new port joins that channel's stage.
+            IDataflowPort fromPort = ((Stage)Model(context, target)).InputPorts[0].Channel.FromPort;
+            IDataflowPort toPort = ((Stage)Model(context, source)).OutputPorts[0].Channel.ToPort;
+            IDataflowNode[] inside = ((Stage)fromPort.DataflowNode).ChildDataflow.Structure.Nodes;
+            Assert.Equal(reader.Text, inside.OfType<Elvizo.ESD.Dataflows.BuiltIns.Output>().Single(o => o.Name == fromPort.Name).InputPorts[0].Channel.FromPort.DataflowNode.Name);
+            Assert.Equal(writer.Text, inside.OfType<Elvizo.ESD.Dataflows.BuiltIns.Input>().Single(i => i.Name == toPort.Name).OutputPorts[0].Channel.ToPort.DataflowNode.Name);
+        }
+
+        [Fact]
         public void DE8_StageBecomesAnExposedReusableSubflow()
         {
             DataflowEditingContext context = NewJob();

@@ -127,8 +127,8 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.EmbeddedFlow
         }
 
         /// <summary>
-        /// The count advances in the same order Build used to add ports, so the nth external
-        /// channel gets the nth new input port. This holds only when both skip the same channels.
+        /// The count advances in the same order Build used to add ports, free ports included, so
+        /// each external channel gets the new input port made for its own port.
         /// </summary>
         private IList ChangeInputChannel(Hashtable selectedStages, IEnumerable<Stage> selectedInputStages, Stage newStage)
         {
@@ -153,6 +153,11 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.EmbeddedFlow
                         }
                         // Remove channel from original port.
                         inputPort.Channel = null;
+                        count++;
+                    }
+                    else if (inputChannel == null)
+                    {
+                        // Build made a new port for a free port as well.
                         count++;
                     }
                 }
@@ -183,6 +188,11 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.EmbeddedFlow
                         }
                         // Remove channel from original port.
                         outputPort.Channel = null;
+                        count++;
+                    }
+                    else if (outputChannel == null && !outputPort.IsReport)
+                    {
+                        // Build made a new port for a free port as well.
                         count++;
                     }
                 }
