@@ -157,7 +157,9 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.EmbeddedFlow
                     }
                     else if (inputChannel == null)
                     {
-                        // Build made a new port for a free port as well.
+                        // Build made a new port for a free port as well. The null keeps the
+                        // list index equal to the port index, as ChangeInputLink pairs them.
+                        inputChannels.Add(null);
                         count++;
                     }
                 }
@@ -192,7 +194,9 @@ namespace Elvizo.ESD.Common.Applications.Dataflows.Editing.EmbeddedFlow
                     }
                     else if (outputChannel == null && !outputPort.IsReport)
                     {
-                        // Build made a new port for a free port as well.
+                        // Build made a new port for a free port as well. The null keeps the
+                        // list index equal to the port index, as ChangeOutputLink pairs them.
+                        outputChannels.Add(null);
                         count++;
                     }
                 }
