@@ -72,18 +72,7 @@ namespace Elvizo.Tests
         public void DE1_AFlowUsingAStageTheServerNoLongerKnowsOpensWholeAndValidationNamesIt()
         {
             // Writer2 was a subflow whose exposure was taken back.
-            ServiceFacade.Instance.DataFlowService.AddDataflow(new Elvizo.ESD.SAL.DataTypes.DataflowDefinition
-            {
-                ID = "Orders",
-                stages = new Elvizo.ESD.SAL.DataTypes.StageDefinitionCollection
-                {
-                    new Elvizo.ESD.SAL.DataTypes.StageDefinition { id = "a", label = "Read", stageName = "Read From File",
-                        outputPorts = new Elvizo.ESD.SAL.DataTypes.PortDefinitionCollection { new Elvizo.ESD.SAL.DataTypes.PortDefinition { id = "p1", portName = "output", channel = "c" } } },
-                    new Elvizo.ESD.SAL.DataTypes.StageDefinition { id = "b", label = "Write", stageName = "Writer2",
-                        inputPorts = new Elvizo.ESD.SAL.DataTypes.PortDefinitionCollection { new Elvizo.ESD.SAL.DataTypes.PortDefinition { id = "p2", portName = "Input", channel = "c" } } }
-                },
-                channels = new Elvizo.ESD.SAL.DataTypes.ChannelDefinitionCollection { new Elvizo.ESD.SAL.DataTypes.ChannelDefinition { id = "c" } }
-            });
+            ServiceFacade.Instance.DataFlowService.AddDataflow(Joined("Orders", "Read From File", "Read", "Writer2", "Write"));
 
             composition.EventMediator.FireEvent(new OpenDataflowEvent("Orders"));
             DataflowController controller = Assert.IsType<DataflowEditingContext>(composition.Shell.ActiveEditingContext).DataflowController;
@@ -289,20 +278,10 @@ namespace Elvizo.Tests
         public void DE7_AStageWhoseReportPortFeedsAReportBecomesAnEmbeddedFlowThatKeepsItsOutputChannel()
         {
             // The loader stage's output goes to a writer and its report port to a report.
-            ServiceFacade.Instance.DataFlowService.AddDataflow(new Elvizo.ESD.SAL.DataTypes.DataflowDefinition
-            {
-                ID = "Loads",
-                stages = new Elvizo.ESD.SAL.DataTypes.StageDefinitionCollection
-                {
-                    new Elvizo.ESD.SAL.DataTypes.StageDefinition { id = "b", label = "Load", stageName = "dbsink",
-                        outputPorts = new Elvizo.ESD.SAL.DataTypes.PortDefinitionCollection { new Elvizo.ESD.SAL.DataTypes.PortDefinition { id = "p1", portName = "output", label = "Output", channel = "c" } } },
-                    new Elvizo.ESD.SAL.DataTypes.StageDefinition { id = "w", label = "Write", stageName = "Write To File",
-                        inputPorts = new Elvizo.ESD.SAL.DataTypes.PortDefinitionCollection { new Elvizo.ESD.SAL.DataTypes.PortDefinition { id = "p2", portName = "input", label = "Input", channel = "c" } } }
-                },
-                channels = new Elvizo.ESD.SAL.DataTypes.ChannelDefinitionCollection { new Elvizo.ESD.SAL.DataTypes.ChannelDefinition { id = "c" } },
-                reports = new[] { new Elvizo.ESD.SAL.DataTypes.ReportDefinition { id = "r", label = "Listing", reportTemplateName = "Old Listing",
-                    reportInputs = new[] { new Elvizo.ESD.SAL.DataTypes.ReportInput { name = "rc", stageDefinition = "b", field_transformers = new Elvizo.ESD.SAL.DataTypes.FieldTransformerDefinition[0] } } } }
-            });
+            Elvizo.ESD.SAL.DataTypes.DataflowDefinition loads = Joined("Loads", "dbsink", "Load", "Write To File", "Write");
+            loads.reports = new[] { new Elvizo.ESD.SAL.DataTypes.ReportDefinition { id = "r", label = "Listing", reportTemplateName = "Old Listing",
+                reportInputs = new[] { new Elvizo.ESD.SAL.DataTypes.ReportInput { name = "rc", stageDefinition = "a", field_transformers = new Elvizo.ESD.SAL.DataTypes.FieldTransformerDefinition[0] } } } };
+            ServiceFacade.Instance.DataFlowService.AddDataflow(loads);
             composition.EventMediator.FireEvent(new OpenDataflowEvent("Loads"));
             DataflowEditingContext context = (DataflowEditingContext)composition.Shell.ActiveEditingContext;
             DataflowController controller = context.DataflowController;
@@ -652,6 +631,25 @@ namespace Elvizo.Tests
             outline.SelectedNode = outline.Nodes["Write To File"];
             RuleTestDialogs.Answer(() => Start.Protected(inside.Controls.OfType<DiagramView>().Single(), "OnKeyDown", new KeyEventArgs(Keys.Delete)));
             Assert.DoesNotContain("Write To File", inside.CanvasObjects.OfType<CanvasNode>().Select(n => n.Text));
+        }
+
+        /// <summary>
+        /// A flow whose first stage feeds the second through the channel "c".
+        /// </summary>
+        private static Elvizo.ESD.SAL.DataTypes.DataflowDefinition Joined(string id, string fromKind, string from, string toKind, string to)
+        {
+            return new Elvizo.ESD.SAL.DataTypes.DataflowDefinition
+            {
+                ID = id,
+                stages = new Elvizo.ESD.SAL.DataTypes.StageDefinitionCollection
+                {
+                    new Elvizo.ESD.SAL.DataTypes.StageDefinition { id = "a", label = from, stageName = fromKind,
+                        outputPorts = new Elvizo.ESD.SAL.DataTypes.PortDefinitionCollection { new Elvizo.ESD.SAL.DataTypes.PortDefinition { id = "p1", portName = "output", label = "Output", channel = "c" } } },
+                    new Elvizo.ESD.SAL.DataTypes.StageDefinition { id = "b", label = to, stageName = toKind,
+                        inputPorts = new Elvizo.ESD.SAL.DataTypes.PortDefinitionCollection { new Elvizo.ESD.SAL.DataTypes.PortDefinition { id = "p2", portName = "input", label = "Input", channel = "c" } } }
+                },
+                channels = new Elvizo.ESD.SAL.DataTypes.ChannelDefinitionCollection { new Elvizo.ESD.SAL.DataTypes.ChannelDefinition { id = "c" } }
+            };
         }
 
         private DataflowEditingContext NewJob()
