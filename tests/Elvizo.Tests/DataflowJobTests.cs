@@ -322,8 +322,8 @@ namespace Elvizo.Tests
             Assert.Equal(reader.Text, inside.OfType<Elvizo.ESD.Dataflows.BuiltIns.Output>().Single(o => o.Name == fromPort.Name).InputPorts[0].Channel.FromPort.DataflowNode.Name);
             Assert.Equal(writer.Text, inside.OfType<Elvizo.ESD.Dataflows.BuiltIns.Input>().Single(i => i.Name == toPort.Name).OutputPorts[0].Channel.ToPort.DataflowNode.Name);
             // The links on the canvas start and end at those ports too.
-            Assert.Same(controller.ModelViewAssociation.GetAssociatedCanvasObject(fromPort), Link(controller, fromPort.Channel).FromCanvasPort);
-            Assert.Same(controller.ModelViewAssociation.GetAssociatedCanvasObject(toPort), Link(controller, toPort.Channel).ToCanvasPort);
+            Assert.Same(controller.ModelViewAssociation.GetAssociatedCanvasObject(fromPort), ((ICanvasLink)controller.ModelViewAssociation.GetAssociatedCanvasObject(fromPort.Channel)).FromCanvasPort);
+            Assert.Same(controller.ModelViewAssociation.GetAssociatedCanvasObject(toPort), ((ICanvasLink)controller.ModelViewAssociation.GetAssociatedCanvasObject(toPort.Channel)).ToCanvasPort);
         }
 
         [Fact]
@@ -730,11 +730,6 @@ namespace Elvizo.Tests
             ICanvasLink link = canvas.CreateLink(from.OutputCanvasPorts[0], to.InputCanvasPorts[0]);
             composition.EventMediator.FireEvent(new LinkCreatedEvent(canvas.ID, link));
             return link;
-        }
-
-        private static ICanvasLink Link(DataflowController controller, IDataflowChannel channel)
-        {
-            return (ICanvasLink)controller.ModelViewAssociation.GetAssociatedCanvasObject(channel);
         }
 
         private ObjectRenamedEvent Rename(DataflowEditingContext context, CanvasNode node, string newName)
